@@ -1,0 +1,66 @@
+using System;
+using System.Linq;
+using drataVio.core;
+using drataVio.models;
+using drataVio.models.profiles;
+using drataVio.models.types;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace prefabs.profile
+{
+	/// <summary>
+	/// Shows latest achievements, then fills free slots with dimmed default ones.
+	/// </summary>
+	public class ProfileAchievementInfo : MonoBehaviour {
+
+		public Text acvTitle;
+
+		public ProfileAchievement[] latestAchievements;
+
+		private static readonly int[] _defaultAcv = new int[]
+		{
+			50,
+			31,
+			185
+		};
+
+		public void Refresh(IUserProfileable user) {
+			this.acvTitle.text = Models.i18n.Get("profileNewAchievements");
+			if (UserHelpers.IsMyUser(user)) {
+				Text text = this.acvTitle;
+				// Only for the own user: counts achievements at max stage over all "user"-class
+				// achievements, e.g. " (12/80)".
+				text.text = string.Concat(new object[]
+				{
+					text.text,
+					" (",
+					Models.user.achievements.Values.Count((User.UserAchievement v) => v.stage == v.GetCon().maxStage),
+					"/",
+					Models.con.achievements.Values.Count((Constants.Achievement v) => v.clazz == "user"),
+					")"
+				});
+			}
+			int num = 0;
+			// Latest achievements must not exceed the latestAchievements array length.
+			foreach (Achievement achievement in user.latestAchievements) {
+				this.latestAchievements[num].SetData(achievement.acvID, achievement.stage, 1f);
+				num++;
+			}
+			int[] array = ProfileAchievementInfo._defaultAcv;
+			for (int i = 0; i < array.Length; i++) {
+				int num2 = array[i];
+				// Stops at three shown tiles, the size of the default list; defaults already
+				// earned are skipped.
+				if (num >= ProfileAchievementInfo._defaultAcv.Length) {
+					break;
+				}
+				if (!user.latestAchievements.Any((Achievement v) => v.acvID == num2)) {
+					// Placeholders show stage 1 at 35% alpha.
+					this.latestAchievements[num].SetData(num2, 1, 0.35f);
+					num++;
+				}
+			}
+		}
+	}
+}
