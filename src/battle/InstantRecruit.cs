@@ -84,7 +84,7 @@ namespace battle {
         var buyAndStartCoins = BuyAndStart.GetCoinsForCost(cost);
 
         int finishCoins;
-        Town.NextEntry next = Models.town.GetNext(NextEntry.Clazz.unitBattle);
+        Town.NextEntry next = Models.town.GetNext(Town.NextEntry.Clazz.unitBattle);
         if (next != null) {
           double secondsLeft = (next.dtEnd - App.ServerNow).TotalSeconds;
           double spent = (next.dtEnd - next.dtStart).TotalSeconds;

@@ -1,3 +1,4 @@
+using Constants = drataVio.models.Constants;
 using System;
 using drataVio;
 using drataVio.core;
@@ -51,7 +52,7 @@ namespace prefabs
             // Set around the subscriptions so that any Changed callback raised during Init skips
             // its refresh, and Refresh runs once at the end.
             _initializing = true;
-            Models.town.Changed += OnTownChanged;
+            Town.Changed += OnTownChanged;
 
             switch (model.type)
             {
@@ -74,7 +75,7 @@ namespace prefabs
             // and DeInit unsubscribes under the same flag.
             if (_hasBuildingWares)
             {
-                Models.town.wares.Changed += OnWaresChanged;
+                Wares.Changed += OnWaresChanged;
             }
 
             _initializing = false;
@@ -87,10 +88,10 @@ namespace prefabs
         /// </summary>
         public void DeInit()
         {
-            Models.town.Changed -= OnTownChanged;
+            Town.Changed -= OnTownChanged;
             if (_hasBuildingWares)
             {
-                Models.town.wares.Changed -= OnWaresChanged;
+                Wares.Changed -= OnWaresChanged;
             }
 
             if (_timer != null)

@@ -1,3 +1,4 @@
+using Constants = drataVio.models.Constants;
 using System.Linq;
 using drataVio;
 using drataVio.models;
@@ -28,12 +29,12 @@ namespace prefabs
 
         private void OnEnable()
         {
-            Models.town.Changed += OnTownChanged;
+            Town.Changed += OnTownChanged;
         }
 
         private void OnDisable()
         {
-            Models.town.Changed -= OnTownChanged;
+            Town.Changed -= OnTownChanged;
         }
 
         private void OnTownChanged()

@@ -1,3 +1,4 @@
+using Constants = drataVio.models.Constants;
 using System.Linq;
 using drataVio.core;
 using drataVio.core.actions;

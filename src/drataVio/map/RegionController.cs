@@ -1,9 +1,6 @@
-using drataVio.audio;
-using drataVio.core.mercLib;
 using drataVio.models;
 using drataVio.models.types;
 using prefabs;
-using prefabs.map;
 using UnityEngine;
 
 namespace drataVio.map

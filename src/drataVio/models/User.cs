@@ -376,7 +376,7 @@ namespace drataVio.models
 			return durationItems.ContainsKey("transportSpeed") ? Models.con.game.transportSpeedFactor : 1;
 		}
 
-		public AvatarItem.Sex GetCurrentSex()
+		public types.AvatarItem.Sex GetCurrentSex()
 		{
 			// Needs exactly one enabled avatar item in the avatar slot; if there is none, First
 			// throws.

@@ -1,7 +1,8 @@
+using Constants = drataVio.models.Constants;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using drataVio.battle;
+using battle;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;

@@ -1,7 +1,6 @@
 using System.Linq;
 using drataVio;
 using drataVio.models;
-using scene.shop;
 using UnityEngine;
 using UnityEngine.UI;
 

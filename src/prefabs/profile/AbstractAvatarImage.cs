@@ -87,7 +87,7 @@ namespace prefabs.profile {
             image.SetNativeSize();
         }
 
-        protected void SetImageOptional(ResourceHolder.Bundle<int, Sprite> bundle, Image image, int id, int prevId) {
+        protected void SetImageOptional(ResourceHolder.Bundle<int, Sprite> bundle, Image image, int id, int prevId = -1) {
             if (id == prevId) {return;}
             // Optional layers use zero or below to mean "nothing worn" and hide the image instead.
             if (id <= 0) {

@@ -1,3 +1,4 @@
+using Constants = drataVio.models.Constants;
 using System.Collections.Generic;
 using System.Linq;
 using drataVio.core;
@@ -9,6 +10,7 @@ using scene;
 using scene.audio;
 using UnityEngine;
 using UnityEngine.UI;
+using AvatarItem = drataVio.models.types.AvatarItem;
 
 namespace prefabs.profile
 {

@@ -1,3 +1,4 @@
+using Constants = drataVio.models.Constants;
 using drataVio.models;
 using scene;
 using UnityEngine;

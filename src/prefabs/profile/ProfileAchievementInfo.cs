@@ -1,3 +1,4 @@
+using Constants = drataVio.models.Constants;
 using System;
 using System.Linq;
 using drataVio.core;

@@ -20,7 +20,7 @@ namespace prefabs.profile
 		public void SetData(IUserProfile profile) {
 			// Indexed by Slot casts, so the parsed array must cover the avatar and horse slots.
 			int[] array = base.parseAvatarString(profile.image);
-			AvatarItemPositions pos = (Models.con.avatarItems[array[(int)Slot.avatar]].sex == AvatarItem.Sex.male) ? AvatarItemPositions.male : AvatarItemPositions.female;
+			AvatarItemPositions pos = (Models.con.avatarItems[array[(int)Slot.avatar]].sex == drataVio.models.types.AvatarItem.Sex.male) ? AvatarItemPositions.male : AvatarItemPositions.female;
 			// With visibleHorse off the horse image is hidden and its sprite left as is.
 			if (this.visibleHorse) {
 				this.horse.rectTransform.anchoredPosition = pos.horse;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Constants;
 using drataVio.core;
 using Object = UnityEngine.Object;
-using Town;
 using UnityEngine;
 
 namespace drataVio.models.types
@@ -18,10 +16,10 @@ namespace drataVio.models.types
 
         public global::models.types.Reward[] items;
 
-        public static IEnumerable<global::Town.NextEntry> GetConstructionTimeOptions()
+        public static IEnumerable<Town.NextEntry> GetConstructionTimeOptions()
         {
             // Only building entries, soonest finishing first.
-            return Models.town.next.Values.Where(e => e.clazz == NextEntry.Clazz.building).OrderBy(v => v.dtEnd);
+            return Models.town.next.Values.Where(e => e.clazz == Town.NextEntry.Clazz.building).OrderBy(v => v.dtEnd);
         }
 
         public static IEnumerable<Constants.AvatarItem> GetAvatarItemChoiceOptions(string type)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using drataVio.models.datamodels;
 
 namespace drataVio.models.types.AvatarItem {
     /// <summary>
