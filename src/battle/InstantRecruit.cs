@@ -71,7 +71,7 @@ namespace battle {
       if (inventoryUnits != null) {
         new ConsumeInventoryItem(new ActionButton(_button), inventoryUnits, string.Empty).Run(itemConsumedResult => {
             if (itemConsumedResult.deltaCharges <= 0) {
-              Dialog.Ok(Models.i18n.Get("inventory_notConsumable_title"), Models.i18n.Get("inventory_notConsumable_title"));
+              Dialog.Ok(Models.i18n.Get("inventory_notConsumable_title"), Models.i18n.Get("inventory_notConsumable_text"));
             } else {
               AnimatedOverlay.Show(itemConsumedResult);
             }

@@ -108,13 +108,13 @@ namespace battle {
       if (_camShaker) {
         _camShaker.Shake(0.05f, 0.4f, 15);
       }
+      shadowBlob.SetActive(false);
       if (!_animationSound) {
         return;
       }
       // The die sound plays at full volume, unlike the quieter steps.
       unitAudio.volume = 1;
       unitAudio.PlayOneShot(dieSound);
-      shadowBlob.SetActive(false);
     }
   }
 }

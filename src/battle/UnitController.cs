@@ -141,9 +141,9 @@ namespace battle {
         running = true;
         animator.SetFloat(ANIMATOR_SPEED, entering ? ENTERING_SPEED : RUNNING_SPEED);
         navMeshAgent.speed = entering ? ENTERING_AGENT_SPEED : RUNNING_AGENT_SPEED;
-        // The name says squared, but this takes a square root. With stopping distance 0.15, the
-        // threshold is sqrt(0.5) ≈ 0.71, compared against a squared distance.
-        var sqrSlowDownDistance = Mathf.Sqrt(navMeshAgent.stoppingDistance + STOP_RUNNING_DISTANCE);
+        // Squared to compare against a squared distance. With stopping distance 0.15, the slow-down
+        // starts 0.5 from the destination, a threshold of 0.25.
+        var sqrSlowDownDistance = Mathf.Pow(navMeshAgent.stoppingDistance + STOP_RUNNING_DISTANCE, 2);
 
         return _promiseTimer.WaitUntil(a => {
           if (!navMeshAgent.enabled) {

@@ -54,9 +54,8 @@ namespace battle {
     }
 
     public void ApplyDamage(Unit origin, int damage) {
-      // Nothing stops the amount going below zero; an overkill leaves a negative amount and never
-      // reports a new amount of exactly 0.
-      amount -= damage;
+      // An overkill stops at zero, so the unit still reports a new amount of 0 and dies.
+      amount = Math.Max(amount - damage, 0);
       if (DamageEvent != null) {
         DamageEvent(origin, damage);
       }

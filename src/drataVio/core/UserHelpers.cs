@@ -1,0 +1,32 @@
+using drataVio.models;
+using drataVio.models.profiles;
+using UnityEngine;
+
+namespace drataVio.core
+{
+    public static class UserHelpers
+    {
+        public static Sprite RankIcon(IUserProfile profile)
+        {
+            return global::scene.ResourceHolder.rankIconsNamed[profile.rank];
+        }
+
+        /// <summary>
+        /// The text "rank.N" of the profile's rank.
+        /// </summary>
+        public static string RankText(IUserProfile profile)
+        {
+            return Models.i18n.Get("rank." + profile.rank);
+        }
+
+        public static string GroupText(IUserProfileable user)
+        {
+            return user.group.name;
+        }
+
+        public static bool IsMyUser(IUserProfileable user)
+        {
+            return user.userID == Models.user.userID;
+        }
+    }
+}

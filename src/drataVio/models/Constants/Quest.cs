@@ -1,0 +1,5 @@
+namespace drataVio.models.Constants {
+  public sealed class Quest {
+    public int questID;
+  }
+}

@@ -1,0 +1,9 @@
+namespace drataVio.models.types {
+  public static class Happening {
+    public enum Status {
+      active,
+      warmup,
+      cooldown
+    }
+  }
+}

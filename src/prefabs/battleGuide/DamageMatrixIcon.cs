@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace prefabs.battleGuide
+{
+    public class DamageMatrixIcon : MonoBehaviour
+    {
+        public string unitType;
+        public Text damage;
+    }
+}

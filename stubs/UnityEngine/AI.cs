@@ -1,0 +1,54 @@
+// Stand-in for the Unity engine, not the engine.
+namespace UnityEngine.AI
+{
+	// No navmesh: a path is the straight line to the destination, found at once.
+	public class NavMeshAgent : Behaviour
+	{
+		public float speed = 3.5f, stoppingDistance;
+		public bool updateRotation = true;
+		[System.NonSerialized] Vector3 _destination;
+		[field: System.NonSerialized] public bool hasPath { get; private set; }
+		[field: System.NonSerialized] public Vector3 velocity { get; set; }
+		public bool isStopped { get; set; }
+		public bool pathPending => false;
+		public Vector3 destination { get => _destination; set => SetDestination(value); }
+		public float remainingDistance => hasPath ? Vector3.Distance(transform.position, _destination) : 0;
+
+		public bool SetDestination(Vector3 target)
+		{
+			if (!isActiveAndEnabled) { Debug.LogError("\"SetDestination\" can only be called on an active agent that has been placed on a NavMesh."); return false; }
+			_destination = target;
+			hasPath = true;
+			return true;
+		}
+		public bool Warp(Vector3 pos)
+		{
+			transform.position = _destination = pos;
+			ResetPath();
+			return true;
+		}
+		public void ResetPath() { hasPath = false; velocity = Vector3.zero; }
+		public void CompleteOffMeshLink() { }
+		internal override void EnabledChanged() { if (!enabled) ResetPath(); }
+
+		internal override void EngineUpdate()
+		{
+			if (!hasPath || isStopped) { velocity = Vector3.zero; return; }
+			var d = _destination - transform.position;
+			var dist = d.magnitude;
+			if (dist <= stoppingDistance) { ResetPath(); return; }
+			var dir = dist > 0 ? d / dist : Vector3.zero;
+			var step = speed * Time.deltaTime;
+			if (updateRotation && new Vector3(dir.x, 0, dir.z).sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(new Vector3(dir.x, 0, dir.z));
+			if (dist - stoppingDistance - step < 1e-3f)
+			{
+				// arrived: a hair inside the stopping distance, path done
+				transform.position = _destination - dir * Mathf.Max(0, stoppingDistance - 1e-3f);
+				ResetPath();
+				return;
+			}
+			velocity = dir * speed;
+			transform.position += dir * step;
+		}
+	}
+}

@@ -1,0 +1,227 @@
+// Stand-in for the Unity engine, not the engine.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class YieldInstruction { }
+
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour owner;
+		internal System.Collections.IEnumerator routine;
+		internal readonly Stack<System.Collections.IEnumerator> stack = new Stack<System.Collections.IEnumerator>();
+		internal object wait;
+		internal bool done;
+		internal int frame = -1;
+	}
+
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal readonly float seconds;
+		internal float until;
+		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+
+	public static class Time
+	{
+		public static float deltaTime { get; internal set; } = 0.1f;
+		public static float time { get; internal set; }
+		public static int frameCount { get; internal set; }
+	}
+
+	public static class Screen
+	{
+		static Rect? _safeArea;
+		public static int width { get; set; } = 1080;
+		public static int height { get; set; } = 1920;
+		// Settable here (stand-in), full screen by default.
+		public static Rect safeArea { get => _safeArea ?? new Rect(0, 0, width, height); set => _safeArea = value; }
+		internal static void Reset() { width = 1080; height = 1920; _safeArea = null; }
+	}
+
+	public static class Random
+	{
+		static System.Random rng = new System.Random(0);
+		public static void InitState(int seed) => rng = new System.Random(seed);
+		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
+		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
+	}
+
+	public static class Debug
+	{
+		public static void Log(object message) => Console.WriteLine(message);
+		public static void Log(object message, Object context) => Log(message);
+		public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
+		public static void LogWarning(object message, Object context) => LogWarning(message);
+		public static void LogError(object message) => Console.WriteLine("Error: " + message);
+		public static void LogError(object message, Object context) => LogError(message);
+		public static void LogException(Exception e) => Console.WriteLine("Exception: " + e);
+	}
+
+	public static class PlayerPrefs
+	{
+		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+		public static void SetInt(string key, int value) => values[key] = value;
+		public static void SetFloat(string key, float value) => values[key] = value;
+		public static void SetString(string key, string value) => values[key] = value;
+		public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+		public static float GetFloat(string key, float defaultValue = 0) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
+		public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+		public static bool HasKey(string key) => values.ContainsKey(key);
+		public static void DeleteKey(string key) => values.Remove(key);
+		public static void DeleteAll() => values.Clear();
+		public static void Save() { }
+	}
+
+	public static class Resources
+	{
+		internal static readonly Dictionary<(Type, string), Object> cache = new Dictionary<(Type, string), Object>();
+		// Blank asset of type T named by the path (no art here); the same one for the same path.
+		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+		public static Object Load(string path) => Load(path, typeof(Object));
+		public static Object Load(string path, Type type)
+		{
+			if (!cache.TryGetValue((type, path), out var o))
+			{
+				if (type == typeof(GameObject)) o = new GameObject(path, false) { asset = true };
+				else o = (Object)Activator.CreateInstance(type, true);
+				o.name = path;
+				cache[(type, path)] = o;
+			}
+			return o;
+		}
+		public static T[] LoadAll<T>(string path) where T : Object => new T[0];
+	}
+
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type t0, Type t1 = null, Type t2 = null) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
+	}
+
+	// ---- engine components and assets ----
+
+	public class Camera : Behaviour
+	{
+		public float fieldOfView = 60, nearClipPlane = 0.3f;
+		public float aspect => (float)Screen.width / Screen.height;
+		public static Camera main
+		{
+			get
+			{
+				foreach (var b in Host.Behaviours())
+					if (b is Camera c && c.enabled && c.CompareTag("MainCamera")) return c;
+				return null;
+			}
+		}
+
+		public Ray ScreenPointToRay(Vector3 p)
+		{
+			float nx = p.x / Screen.width * 2 - 1, ny = p.y / Screen.height * 2 - 1;
+			var tan = Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+			var local = new Vector3(nx * tan * aspect, ny * tan, 1);
+			var dir = transform.rotation * local;
+			return new Ray(transform.position + dir * nearClipPlane, dir);
+		}
+	}
+
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity;
+	}
+
+	public class Mesh : Object { }
+	public class Material : Object { }
+	public class Sprite : Object { }
+	public class AudioClip : Object { public float length; }
+	public class AnimationClip : Object { public float length; }
+	// The clips as the scene gives them (settable here).
+	public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips = new AnimationClip[0]; }
+
+	public class MeshFilter : Component { public Mesh mesh; }
+
+	public class ParticleSystem : Component
+	{
+		// Stand-in: how often Play was called.
+		[NonSerialized] public int playCount;
+		public bool isPlaying { get; private set; }
+		public float time;
+		public Color startColor = Color.white;
+		public void Play() { playCount++; isPlaying = true; }
+		public void Stop() => isPlaying = false;
+	}
+
+	public class AudioSource : Behaviour
+	{
+		// Stand-in: every clip played (Play and PlayOneShot), in order.
+		[NonSerialized] public List<AudioClip> played = new List<AudioClip>();
+		public AudioClip clip;
+		public float volume = 1, pitch = 1;
+		public bool isPlaying { get; private set; }
+		public void Play() { played.Add(clip); isPlaying = true; }
+		public void Stop() => isPlaying = false;
+		public void PlayOneShot(AudioClip c) => played.Add(c);
+		public void PlayOneShot(AudioClip c, float volumeScale) => played.Add(c);
+	}
+
+	public class CanvasGroup : Behaviour
+	{
+		public float alpha = 1;
+		public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+	}
+
+	public struct AnimatorStateInfo
+	{
+		public int shortNameHash;
+		public float normalizedTime, length;
+	}
+
+	public abstract class StateMachineBehaviour : ScriptableObject
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+	}
+
+	public class Animator : Behaviour
+	{
+		// Stand-in: the parameters set, by hash (a trigger is true until reset).
+		[NonSerialized] public readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
+		public RuntimeAnimatorController runtimeAnimatorController;
+
+		public static int StringToHash(string name)
+		{
+			unchecked
+			{
+				int h = (int)2166136261;
+				foreach (var ch in name) h = (h ^ ch) * 16777619;
+				return h;
+			}
+		}
+
+		T Get<T>(int id) => parameters.TryGetValue(id, out var v) && v is T t ? t : default;
+		public void SetBool(int id, bool value) => parameters[id] = value;
+		public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
+		public bool GetBool(int id) => Get<bool>(id);
+		public bool GetBool(string name) => GetBool(StringToHash(name));
+		public void SetFloat(int id, float value) => parameters[id] = value;
+		public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
+		public float GetFloat(int id) => Get<float>(id);
+		public float GetFloat(string name) => GetFloat(StringToHash(name));
+		public void SetInteger(int id, int value) => parameters[id] = value;
+		public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
+		public int GetInteger(int id) => Get<int>(id);
+		public int GetInteger(string name) => GetInteger(StringToHash(name));
+		public void SetTrigger(int id) => parameters[id] = true;
+		public void SetTrigger(string name) => SetTrigger(StringToHash(name));
+		public void ResetTrigger(int id) => parameters[id] = false;
+		public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
+	}
+}

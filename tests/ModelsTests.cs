@@ -1,0 +1,360 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using drataVio.core.actions;
+using drataVio.models;
+using drataVio.models.types;
+using Newtonsoft.Json;
+using prefabs;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Jobs 1-8 (models and data) and the rules they rest on, against the server stand-in.
+    /// </summary>
+    public sealed class ModelsTests : IDisposable
+    {
+        private readonly ServerFixture _server;
+
+        public ModelsTests()
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            Host.Reset();
+            _server = new ServerFixture();
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+        }
+
+        // Job 4
+        [Fact]
+        public void SlotAndCategoryRoundTripByNameAndOrder()
+        {
+            Assert.Equal("\"head\"", JsonConvert.SerializeObject(Slot.head));
+            Assert.Same(Slot.head, JsonConvert.DeserializeObject<Slot>("\"head\""));
+            Assert.Equal(new[] { 0, 2, 8 }, new int[] { Slot.bg, Slot.avatar, Slot.frame });
+            Assert.Equal(Slot.SORTED_SLOTS, Slot.SORTED_SLOTS.Reverse().OrderBy(s => s));
+            Assert.Same(Slot.badge, Slot.ByName("badge"));
+            Assert.Throws<ArgumentException>(() => Slot.ByName("bg"));
+            Assert.True(Slot.horse.nonRemovable && !Slot.head.nonRemovable);
+
+            Assert.Equal("\"decalTank\"", JsonConvert.SerializeObject(Category.decalTank));
+            Assert.Same(Category.fork, JsonConvert.DeserializeObject<Category>("\"fork\""));
+            Assert.Equal(10, (int) Category.decalTank);
+            Assert.Equal(Category.ALL_SORTED, Category.ALL_SORTED.Reverse().OrderBy(c => c));
+            Assert.Same(Category.lamp, Category.ByName("lamp"));
+            Assert.Throws<ArgumentException>(() => Category.ByName("wheel"));
+            Assert.ThrowsAny<Exception>(() => JsonConvert.DeserializeObject<Category>("null"));
+        }
+
+        // Job 1
+        [Fact]
+        public void TradePricesCarryTheSalesBoost()
+        {
+            Assert.Equal(new[] { "1.85", "18.8", "4.9", "60" },
+                new[] { "fur", "gold", "wood", "cattle" }.Select(Models.all.FormatTradePrice));
+            Assert.Throws<ArgumentException>(() => Models.all.FormatTradePrice("money"));
+
+            Models.user.durationItems.Remove("salesBoost");
+            Assert.Equal("1.23", Models.all.FormatTradePrice("fur"));
+        }
+
+        // Job 2
+        [Fact]
+        public void UserRules()
+        {
+            var user = Models.user;
+            Assert.Equal(50, user.rankProgress);
+            Assert.Equal(1, user.GetTrackedQuest().questID);
+            Assert.Equal(0f, user.GetTrackedQuest().GetProgress());
+            Assert.Equal(1, user.GetCompletedQuestsCount());
+            Assert.True(user.dailyReward.available);
+            Assert.Equal("desert", user.currentSkin);
+            Assert.Equal(1.5, user.GetSalesBoostFactor());
+            Assert.Equal(1, user.GetTransportSpeedFactor());
+            user.durationItems["transportSpeed"] = DateTime.UtcNow;
+            Assert.Equal(2, user.GetTransportSpeedFactor());
+            Assert.Equal(drataVio.models.types.AvatarItem.Sex.male, user.GetCurrentSex());
+            Assert.Equal(new[] { 2, 3, 1 }, user.latestAchievements.Select(a => a.acvID));
+            Assert.Equal(new[] { 1 }, user.townDecorations);
+            Assert.Contains("telegraph", user.builtBuildings);
+            Assert.DoesNotContain("doc", user.builtBuildings);
+            Assert.True(user.hasGroup && user.CanJoinGroup());
+            Assert.Equal(1, user.groupRank);
+
+            // The client's objective goes to the server, whose answer completes it.
+            user.HandleClientQuestProgress(User.UserQuest.QuestObjective.ClientObjective.TEXAS);
+            Assert.Equal(0.5f, Models.user.GetTrackedQuest().GetProgress());
+            Assert.False(Models.user.quests[0].HasOpenClientObjective(User.UserQuest.QuestObjective.ClientObjective.TEXAS));
+        }
+
+        [Fact]
+        public void RankProgressAtBothEndsAndCapped()
+        {
+            var user = Models.user;
+            user.rank = 0;
+            user.rankPoints = 50;
+            Assert.Equal(50, user.rankProgress);
+            user.rank = 2;
+            user.rankPoints = 900;
+            Assert.Equal(100, user.rankProgress);
+            user.rank = Models.con.ranks.Length;
+            Assert.Equal(100, user.rankProgress);
+        }
+
+        [Fact]
+        public void DailyRewardCountdownAndUserWithoutGroup()
+        {
+            Models.user.dailyReward.dtNext = drataVio.App.ServerNow.AddHours(2);
+            Assert.False(Models.user.dailyReward.available);
+            Assert.Equal(drataVio.core.Utilities.FormatTime(TimeSpan.FromHours(2)), Models.user.dailyReward.countdown);
+
+            Models.group.groupID = 0;
+            Assert.Null(Models.user.group);
+            Assert.Equal(0, Models.user.groupRank);
+        }
+
+        // Job 3
+        [Fact]
+        public void SettingsGoThroughTheServer()
+        {
+            var changes = new List<bool>();
+            Settings.SOUND.Changed += changes.Add;
+            try
+            {
+                Assert.True(Settings.SOUND.IsEnabled());
+                Settings.SOUND.SetValue(true);
+                Settings.SOUND.ToggleValue();
+                Assert.False(Settings.SOUND.IsEnabled());
+                Assert.False(Models.user.settings["sound"]);
+                Assert.Equal(new[] { false }, changes);
+            }
+            finally
+            {
+                Settings.SOUND.Changed -= changes.Add;
+            }
+            Settings.SOUND.SaveLocally(7);
+            Assert.Equal(7, PlayerPrefs.GetInt("settings.sound"));
+            Settings.SOUND.SaveLocally(true);
+            Assert.Equal(1, PlayerPrefs.GetInt(Settings.SOUND.dataStoreName));
+        }
+
+        // Job 5
+        [Fact]
+        public void RankingsRewardsAndIcons()
+        {
+            foreach (var name in new[] { "battle", "challenge", "town", "group", "hof", "groupHof", "happening", "groupHappening" })
+            {
+                Assert.Equal(name, Ranking.FromString(name).ToString());
+            }
+            Assert.Same(Ranking.GroupHof, Ranking.FromString("groupHof"));
+            Assert.True(Ranking.GroupHof.isGroup && Ranking.GroupHof.isHof && !Ranking.GroupHof.isHappening);
+            Assert.Throws<InvalidOperationException>(() => Ranking.FromString("week"));
+
+            Assert.Equal(new[] { 500, 300, 200, 100, 100 }, new[] { 1, 2, 3, 4, 50 }.Select(Ranking.GetHofReward));
+            Assert.Equal(new[] { 400, 250, 150, 75 }, new[] { 1, 2, 3, 10 }.Select(Ranking.GetGroupHofReward));
+            Assert.Equal(new[] { 300, 200, 100, 50 }, new[] { 1, 2, 3, 10 }.Select(Ranking.GetHappeningReward));
+            Assert.Equal(new[] { 250, 150, 80, 40 }, new[] { 1, 2, 3, 10 }.Select(Ranking.GetGroupHappeningReward));
+            Assert.Equal(new[] { "positionIcons/0", "positionIcons/2", "positionIcons/3", "positionIcons/3" },
+                new[] { 1, 3, 4, 11 }.Select(p => Ranking.GetPositionSprite(p).name));
+        }
+
+        // Job 6
+        [Fact]
+        public void InventoryUnitsConstructionTimeAndAvatarChoices()
+        {
+            Assert.Equal(2, Models.user.inventory.GetUnitsItem().amount);
+            Assert.Equal(new[] { 1 }, Inventory.GetConstructionTimeOptions().Select(e => e.nextID));
+            // Head items: 30 is owned, 31 is the other sex's, 32 fits.
+            Assert.Equal(new[] { 32 }, Inventory.GetAvatarItemChoiceOptions("head").Select(i => i.id));
+
+            Models.user.inventory.items[0].amount = 0;
+            Assert.Null(Models.user.inventory.GetUnitsItem());
+        }
+
+        // Job 7
+        [Fact]
+        public void ConstantsLookups()
+        {
+            Assert.Same(Models.con.achievements[2], Achievement.GetAcvCon(2));
+            Assert.Equal(3, Models.user.achievements[1].GetCon().maxStage);
+            Assert.Equal(1, Models.user.quests[0].GetCon().questID);
+            Assert.Throws<KeyNotFoundException>(() => Achievement.GetAcvCon(99));
+            Assert.Throws<KeyNotFoundException>(() => new Quest { questID = 99 }.GetCon());
+        }
+
+        // Job 8
+        [Fact]
+        public void NewsFromTheServer()
+        {
+            GetNewsData.Result result = null;
+            new GetNewsData().Run(r => result = r);
+            Assert.Equal("Fair in town", result.news.title);
+            Assert.False(result.news.IsEmpty());
+            Assert.Equal(new[] { "Calamity", "Doc" }, result.hofUsers.Select(u => u.name));
+            Assert.Equal("Dry Gulch Riders", result.groupWar.winner);
+
+            Assert.True(new GetNewsData.News().IsEmpty());
+            Assert.False(new GetNewsData.News { message = "" }.IsEmpty());
+        }
+    
+        [Fact]
+        public void MayUpgradeReasons()
+        {
+            var town = Models.town;
+            Assert.Equal(Town.FailureReason.Upgrading, town.MayUpgrade(town.buildings["barracks"]));
+            Assert.Equal(Town.FailureReason.MaxLevel, town.MayUpgrade(town.buildings["moneyDepot"]));
+            Assert.Equal(Town.FailureReason.Outpost, town.MayUpgrade(town.buildings["fur"]));
+            Assert.Equal(Town.FailureReason.Requirements, town.MayUpgrade(town.buildings["doc"]));
+            Assert.Equal("Needs Barracks level 3", town.GetRequirementText(town.buildings["doc"]));
+            Assert.Equal(Town.FailureReason.None, town.MayUpgrade(town.buildings["bakery"]));
+        }
+
+        [Fact]
+        public void EnergyStorageWaresAndCoinPrices()
+        {
+            var town = Models.town;
+            Assert.Equal(0.8f, town.GetEnergyLevel());
+            town.energyProduction = 120;
+            Assert.Equal(1f, town.GetEnergyLevel());
+            town.energyConsumption = 0;
+            Assert.Equal(1f, town.GetEnergyLevel());
+
+            Assert.False(town.IsStorageFull("wood"));
+            town.wares.wood = 2000;
+            Assert.True(town.IsStorageFull("wood"));
+            Assert.Throws<ArgumentException>(() => town.wares["coin"]);
+            var ware = (new Ware { money = 10, wood = 3 } - new Ware { money = 4, wood = 5 }) * 2;
+            Assert.Equal(new[] { 12, -4, 0 }, new[] { ware.money, ware["wood"], ware.gold });
+
+            // The town holds 5000 money; a coin buys 100 money or 60 seconds.
+            Assert.Equal(new[] { 0, 1, 3 }, new[] { 5000, 5001, 5201 }.Select(m => BuyAndStart.GetCoinsForCost(new Ware(m))));
+            Assert.Equal(new[] { 0, 1, 2 }, new[] { -5.0, 60, 61 }.Select(BuyAndStart.GetCoinsForTime));
+        }
+
+        [Fact]
+        public void UnitCounts()
+        {
+            Assert.Equal(new[] { 20, 30, 4, 6 }, Counts(UnitClass.BATTLE));
+            Assert.Equal(new[] { 30, 30, 0, 0 }, Counts(UnitClass.DEFENSE));
+            var unit = UnitClass.BATTLE.GetFirstUnit();
+            Assert.Equal("trooper", unit.type);
+            Assert.Equal(200, (unit.costs * 4).money);
+            Assert.Equal(2, Models.town.GetNext(Town.NextEntry.Clazz.unitBattle).nextID);
+            Assert.Null(Models.town.buildings["bakery"].GetNext());
+        }
+
+        private static int[] Counts(UnitClass c)
+        {
+            return new[] { c.GetUnitCount(), c.GetMaxUnitCount(), c.GetNextUnitCount(), c.GetRecruitableUnitCount() };
+        }
+
+        [Fact]
+        public void UpgradeJobsAndFinishThroughTheServer()
+        {
+            Assert.Equal(0, Models.town.GetJobCoins());
+            new UpgradeBuilding(null, Models.town.buildings["bakery"]).Run();
+            Assert.Equal(4400, Models.town.wares.money);
+            Assert.Equal(Town.FailureReason.Upgrading, Models.town.MayUpgrade(Models.town.buildings["bakery"]));
+            // Both jobs are busy: a third costs the coins that finish the one ending first.
+            var first = Inventory.GetConstructionTimeOptions().First();
+            Assert.Equal("bakery", first.type);
+            Assert.Equal(first.GetCompletionCoins(), Models.town.GetJobCoins());
+            Assert.True(Models.town.GetJobCoins() > 0);
+
+            var coins = Models.user.coin;
+            new FinishNext(null, Models.town.buildings["barracks"].GetNext().nextID).Run();
+            Assert.Equal(3, Models.town.buildings["barracks"].level);
+            Assert.Null(Models.town.buildings["barracks"].GetNext());
+            Assert.True(Models.user.coin < coins);
+        }
+
+        [Fact]
+        public void ChangeEventsAndListeners()
+        {
+            var calls = new List<Models.Types>();
+            Action<Models.Types> listener = calls.Add;
+            int towns = 0;
+            Action onTown = () => towns++;
+            Models.AddListener(Models.Types.user | Models.Types.wares, listener);
+            Town.Changed += onTown;
+            try
+            {
+                Assert.Equal(new[] { Models.Types.user | Models.Types.wares }, calls);
+                Assert.Equal(1, towns);
+
+                new UnloadTransport("wood").Run();
+                Assert.Single(calls);
+                Assert.Equal(2, towns);
+                Assert.Equal(2000, Models.town.wares.wood);
+                Assert.Equal(300, Models.map.transports["wood"].amount);
+
+                new TransferWares("bakery").Run();
+                Assert.Equal(Models.Types.wares, calls[1]);
+                Assert.Equal(5400, Models.town.wares.money);
+                Assert.Equal(0, Models.town.buildings["bakery"].wares);
+            }
+            finally
+            {
+                Models.RemoveListener(listener);
+                Town.Changed -= onTown;
+            }
+            new TransferWares("tailor").Run();
+            Assert.Equal(2, calls.Count);
+            Assert.Equal(3, towns);
+        }
+
+        [Fact]
+        public void ErrorAnswerShowsTheErrorDialog()
+        {
+            Dialog.view = Host.Create<DialogView>();
+            bool called = false;
+            new FinishNext(null, 999).Run(r => called = true);
+            Assert.False(called);
+            Assert.True(Dialog.view.gameObject.activeSelf);
+            Assert.Equal("Error", Dialog.view.title.text);
+            Assert.StartsWith("finishNext", Dialog.view.text.text);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task ActionButtonIsNotInteractableWhileTheRequestRuns()
+        {
+            var button = Host.Create<UnityEngine.UI.Button>();
+            var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            port.Start();
+            Server.url = "http://127.0.0.1:" + ((System.Net.IPEndPoint) port.LocalEndpoint).Port + "/";
+            port.Stop();
+            using (var http = new System.Net.HttpListener())
+            {
+                http.Prefixes.Add(Server.url);
+                http.Start();
+                bool? duringRequest = null;
+                var serve = System.Threading.Tasks.Task.Run(() =>
+                {
+                    var context = http.GetContext();
+                    duringRequest = button.interactable;
+                    var answer = System.Text.Encoding.UTF8.GetBytes("{\"result\":{},\"models\":{}}");
+                    context.Response.OutputStream.Write(answer, 0, answer.Length);
+                    context.Response.Close();
+                });
+                new ModifyUser(new ActionButton(button), "name", "Marshal").Run();
+                await serve;
+                Assert.False(duringRequest);
+                Assert.True(button.interactable);
+            }
+        }
+
+        [Fact]
+        public void TextsReplaceTheirNames()
+        {
+            Assert.Equal("5 of 9 wood unloaded: the storage is full.",
+                Models.i18n.Get("transport.storageFull.text", "unloaded", "5", "load", "9", "resource", "wood"));
+            Assert.Equal("no.such.text", Models.i18n.Get("no.such.text"));
+        }
+}
+}

@@ -1,0 +1,325 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using drataVio.animations;
+using drataVio.core;
+using drataVio.core.actions;
+using drataVio.models;
+using drataVio.models.profiles;
+using drataVio.scene;
+using drataVio.scene.ui;
+using drataVio.town;
+using drataVio.town.props;
+using Example;
+using prefabs;
+using prefabs.specialEvents;
+using scene;
+using scene.transitions;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Jobs 14-18 (the town) through the example's scene against the server stand-in.
+    /// </summary>
+    public sealed class TownTests : IDisposable
+    {
+        private readonly ServerFixture _server;
+        private readonly MainScene _scene;
+
+        public TownTests()
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            _scene = MainScene.Build();
+            _server = new ServerFixture();
+            Host.Frames(20);
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+        }
+
+        internal static PointerEventData Pointer(GameObject hit, Vector3 world, Vector2 screen = default)
+        {
+            var e = new PointerEventData(EventSystem.current) { position = screen, pressPosition = screen };
+            e.pointerCurrentRaycast = e.pointerPressRaycast = new RaycastResult { gameObject = hit, worldPosition = world };
+            return e;
+        }
+
+        private BuildingController Building(string type)
+        {
+            return _scene.town.buildingList.First(b => b.tag == type);
+        }
+
+        private void Tap(GameObject go, bool dragging = false)
+        {
+            var e = Pointer(go, Vector3.zero);
+            e.dragging = dragging;
+            _scene.town.cameraController.OnPointerClick(e);
+        }
+
+        private static Vector3 GroundUnder(Camera camera, Vector2 screen)
+        {
+            return new Plane(Vector3.up, Vector3.zero).GetIntersection(camera.ScreenPointToRay(screen));
+        }
+
+        // Job 14
+        [Fact]
+        public void CameraPansAndZoomsWithinBoundsAndHandsTapsToTheTown()
+        {
+            var rig = _scene.town.cameraController;
+            var camera = rig.camera;
+            // The rig looks down on the ground from 50 above it.
+            rig.transform.position = new Vector3(0, 50, 0);
+            rig.transform.rotation = Quaternion.Euler(90, 0, 0);
+            Assert.Equal(12, camera.fieldOfView);
+
+            // Dragging the ground 100 to the left moves the camera right up to the clamp box of
+            // field of view 12 (x at most 18).
+            var drag = Pointer(rig.gameObject, Vector3.zero);
+            rig.OnBeginDrag(drag);
+            drag.pointerCurrentRaycast = new RaycastResult { gameObject = rig.gameObject, worldPosition = new Vector3(-100, 0, 0) };
+            rig.OnDrag(drag);
+            Assert.Equal(18, camera.transform.localPosition.x, 3);
+
+            // The ground under the pointer stays under it while scrolling.
+            var screen = new Vector2(300, 600);
+            var before = GroundUnder(camera, screen);
+            rig.OnScroll(new PointerEventData(EventSystem.current) { position = screen, scrollDelta = new Vector2(0, 2) });
+            Assert.Equal(10, camera.fieldOfView);
+            Assert.Equal(before.x, GroundUnder(camera, screen).x, 2);
+            Assert.Equal(before.z, GroundUnder(camera, screen).z, 2);
+
+            // Two fingers 400 apart spread to 800: the field of view halves.
+            rig.gameObject.AddComponent<PinchAndDragInput>();
+            var input = rig.GetComponent<PinchAndDragInput>();
+            var first = Pointer(rig.gameObject, Vector3.zero, new Vector2(340, 960));
+            var second = Pointer(rig.gameObject, Vector3.zero, new Vector2(740, 960));
+            input.OnBeginDrag(first);
+            input.OnBeginDrag(second);
+            second.position = new Vector2(1140, 960);
+            input.OnDrag(second);
+            Assert.Equal(5, camera.fieldOfView, 3);
+            input.OnEndDrag(second);
+            input.OnEndDrag(first);
+
+            // A tap on a building selects it and opens its menu; a tap that ends a drag does not.
+            Tap(Building("telegraph").model, true);
+            Assert.False(Building("telegraph").selection.activeSelf);
+            Tap(Building("telegraph").model);
+            Assert.True(Building("telegraph").selection.activeSelf);
+            Assert.True(_scene.hud.buildingMenu.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CameraClampsAtBothFieldOfViewEnds()
+        {
+            var rig = _scene.town.cameraController;
+            var camera = rig.camera;
+            rig.OnScroll(new PointerEventData(EventSystem.current) { position = Screen.safeArea.center, scrollDelta = new Vector2(0, 100) });
+            Assert.Equal(4, camera.fieldOfView);
+            var drag = Pointer(rig.gameObject, Vector3.zero);
+            rig.OnBeginDrag(drag);
+            drag.pointerCurrentRaycast = new RaycastResult { gameObject = rig.gameObject, worldPosition = new Vector3(-100, -100, 0) };
+            rig.OnDrag(drag);
+            // Zoomed in, the box is 72 x 44 around (-2, 5).
+            Assert.Equal(new Vector3(34, 27, 0), camera.transform.localPosition);
+
+            // Zoomed out, the box is 36 x 22, and the camera is pulled back into it.
+            rig.OnScroll(new PointerEventData(EventSystem.current) { position = Screen.safeArea.center, scrollDelta = new Vector2(0, -100) });
+            Assert.Equal(13, camera.fieldOfView);
+            Assert.Equal(new Vector3(16, 16, 0), camera.transform.localPosition);
+        }
+
+        // Job 15
+        [Fact]
+        public void TownViewFollowsTheTownAndRoutesTaps()
+        {
+            var doc = Building("doc");
+            Assert.True(doc.forSaleIcon.activeSelf);
+            Assert.False(doc.model.activeSelf);
+            new UpgradeBuilding(null, Models.town.buildings["doc"]).Run();
+            new FinishNext(null, Models.town.buildings["doc"].GetNext().nextID).Run();
+            Assert.True(doc.model.activeSelf);
+            Assert.False(doc.forSaleIcon.activeSelf);
+
+            Tap(Building("fur").forSaleIcon.transform.GetChild(0).gameObject);
+            Assert.True(Building("fur").selection.activeSelf);
+            Assert.True(_scene.hud.buildingMenu.gameObject.activeSelf);
+
+            var xmas = new GameObject("star") { tag = "xmasEvent" };
+            Tap(xmas);
+            Assert.True(_scene.ui.pages.First(p => p.name == "XmasEventPage").activeSelf);
+
+            Tap(_scene.town.cameraController.gameObject);
+            Assert.False(Building("fur").selection.activeSelf);
+            Assert.False(_scene.hud.buildingMenu.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void VisitShowsTheOwnersTownAndIgnoresModelChanges()
+        {
+            var visited = new UserProfile { name = "Doc", builtBuildings = new[] { "doc" }, townDecorations = new[] { 2 } };
+            Transitions.PanTo(new TownController.VisitState(visited));
+            Assert.Same(visited, _scene.town.GetOwner());
+            Assert.True(Building("doc").model.activeSelf);
+            Assert.False(Building("telegraph").model.activeSelf);
+            Assert.False(Building("doc").forSaleIcon.activeSelf);
+            Assert.True(_scene.town.townDecorations[1].gameObject.activeSelf);
+            Assert.False(_scene.town.townDecorations[0].gameObject.activeSelf);
+
+            // A change of the user's town does not show while visiting; buildings stay locked.
+            new UpgradeBuilding(null, Models.town.buildings["fur"]).Run();
+            new FinishNext(null, Models.town.buildings["fur"].GetNext().nextID).Run();
+            Assert.False(Building("fur").model.activeSelf);
+            Tap(Building("doc").model);
+            Assert.False(Building("doc").selection.activeSelf);
+
+            Transitions.PanTo(new TownController.DefaultState());
+            Assert.True(Building("fur").model.activeSelf);
+            Assert.True(Building("telegraph").model.activeSelf);
+            Assert.True(_scene.town.townDecorations[0].gameObject.activeSelf);
+            Assert.False(_scene.town.townDecorations[1].gameObject.activeSelf);
+            // The seed's user takes part in the Christmas event only.
+            Assert.True(Controllers.specialEvents.xmas.gameObject.activeSelf);
+            Assert.False(Controllers.specialEvents.easter.gameObject.activeSelf);
+        }
+
+        // Job 16
+        [Fact]
+        public void WareAndTransportBuildingsShowTheirWaresIcons()
+        {
+            WaresIcon Icon(string type) =>
+                (Building(type) as WareBuildingController)?.waresIcon ?? ((TransportBuildingController) Building(type)).waresIcon;
+            // bakery and tailor hold more than 1% of the money production (10); housing holds 2.
+            Assert.True(Icon("bakery").gameObject.activeSelf);
+            Assert.True(Icon("tailor").gameObject.activeSelf);
+            Assert.False(Icon("housing").gameObject.activeSelf);
+            Assert.True(Icon("bakery")._isRotating);
+            Assert.Equal((Color) new Color32(74, 255, 33, 50), Icon("bakery").haloGlow.startColor);
+            // cattle and wood have arrived, gold is still on its way, fur has no transport.
+            Assert.True(Icon("cattle").gameObject.activeSelf);
+            Assert.True(Icon("wood").gameObject.activeSelf);
+            Assert.False(Icon("gold").gameObject.activeSelf);
+            Assert.False(Icon("fur").gameObject.activeSelf);
+        }
+
+        // Job 17
+        [Fact]
+        public void WaresIconTapCollectsMoneyAndUnloadsTransports()
+        {
+            var ani = Host.Create<TransferWaresAni>();
+            var bakery = ((WareBuildingController) Building("bakery")).waresIcon;
+            bakery.disappearCurve = AnimationCurve.Linear(0, 1, 1, 0);
+            _scene.town.ProcessTouch(new Vector2(10, 10), bakery.gameObject);
+            Assert.Equal(5000, Models.town.wares.money);
+            Host.Frames(5);
+            Assert.Equal(5400, Models.town.wares.money);
+            Assert.Equal("+400", ani.label.text);
+            Assert.False(bakery.gameObject.activeSelf);
+
+            // The cattle transport's 300 fit; of the wood transport's 500 only 200 do.
+            var cattle = ((TransportBuildingController) Building("cattle")).waresIcon;
+            cattle.OnClick(Vector2.zero);
+            Assert.Equal(400, Models.town.wares.cattle);
+            Assert.False(cattle.gameObject.activeSelf);
+            Assert.False(Dialog.view.gameObject.activeSelf);
+            ((TransportBuildingController) Building("wood")).waresIcon.OnClick(Vector2.zero);
+            Assert.Equal(2000, Models.town.wares.wood);
+            Assert.Equal("200 of 500 wood unloaded: the storage is full.", Dialog.view.text.text);
+        }
+
+        [Fact]
+        public void WaresIconTapOnAFullStoreShowsStorageFull()
+        {
+            var tailor = ((WareBuildingController) Building("tailor")).waresIcon;
+            Models.town.wares.money = Models.town.maxWares.money;
+            tailor.OnClick(Vector2.zero);
+            Host.Frames(5);
+            Assert.Equal(20000, Models.town.wares.money);
+            Assert.Equal(300, Models.wares.buildings["tailor"]);
+            Assert.Equal("Storage full", Dialog.view.title.text);
+        }
+
+        // Job 18
+        [Fact]
+        public void TownLifeRunsOnFrames()
+        {
+            CitizenWayPoint WayPoint(Vector3 at)
+            {
+                var w = new GameObject("wayPoint").AddComponent<CitizenWayPoint>();
+                w.transform.position = at;
+                return w;
+            }
+            var a = WayPoint(Vector3.zero);
+            var b = WayPoint(new Vector3(10, 0, 0));
+            a.nextWayPoints = new[] { b };
+            b.nextWayPoints = new[] { a };
+            var system = Host.Create<CitizenSystemController>();
+            var citizen = new GameObject("citizen");
+            var c = citizen.AddComponent<CitizenController>();
+            c.navMeshAgent = citizen.AddComponent<NavMeshAgent>();
+            c.animator = citizen.AddComponent<Animator>();
+            system.citizens = new[] { c };
+            system.wayPoints = new[] { a };
+            Host.Frames(2);
+            Assert.True(c.animator.GetBool("walk"));
+            var xs = Enumerable.Range(0, 80).Select(_ => { Host.Frame(); return citizen.transform.position.x; }).ToList();
+            // Within sqrt(1.5) of a waypoint the citizen heads for the next one.
+            Assert.InRange(xs.Take(40).Max(), 10 - Math.Sqrt(1.5), 10);
+            Assert.InRange(xs.Skip(40).Min(), 0, Math.Sqrt(1.5));
+
+            // The cow and the horse pick a look within 15 s, and again after each animation.
+            var cow = Host.Create<CowBullController>();
+            cow.animator = cow.gameObject.AddComponent<Animator>();
+            var horse = Host.Create<HorseController>();
+            Host.Frames(151);
+            Assert.Contains(true, cow.animator.parameters.Values);
+            Assert.Contains(true, horse.animator.parameters.Values);
+            cow.animator.parameters.Clear();
+            new AnimationExitBehaviour().OnStateExit(cow.animator, default, 0);
+            Host.Frames(151);
+            Assert.NotEmpty(cow.animator.parameters);
+
+            // The train waits 45 to 180 s, then runs from start to end in 1 / speed seconds.
+            var train = Host.Create<TrainSystem>();
+            train.end.position = new Vector3(100, 0, 0);
+            train.positionCurve = train.wheeleCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            train.speed = 0.1f;
+            Host.Frame();
+            Assert.False(train.train.activeSelf);
+            var seen = 0f;
+            for (var i = 0; i < 200 && seen < 50; i++)
+            {
+                Host.Frame(1);
+                if (train.train.activeSelf) seen = train.train.transform.position.x;
+            }
+            Assert.InRange(seen, 50, 100);
+            Host.Frames(12, 1);
+            Assert.False(train.train.activeSelf);
+        }
+
+        [Fact]
+        public void WalkFollowsItsWaypoints()
+        {
+            var walker = new GameObject("walker");
+            var body = walker.AddComponent<Rigidbody>();
+            var walk = walker.AddComponent<Walk>();
+            walk.Speed = 10;
+            walk.Waypoints = new[] { new Vector3(10, 0, 0), new Vector3(10, 0, 10) }
+                .Select(p => new GameObject("waypoint") { transform = { position = p } }.transform).ToArray();
+            // The host moves the body by its velocity, as physics would.
+            for (var i = 0; i < 15; i++)
+            {
+                Host.Frame();
+                walker.transform.position += body.velocity * Time.deltaTime;
+            }
+            Assert.Equal(new Vector3(0, 0, 10), body.velocity);
+            Assert.Equal(10, walker.transform.position.x, 3);
+        }
+    }
+}
