@@ -153,7 +153,8 @@ namespace Tests
             Assert.Equal("0", c.defenderOverlay.current.text);
             Assert.True(units["trooper"].animator.GetBool("Victory"));
             Assert.False(units["guard"].animator.GetBool("Victory"));
-            Assert.Equal(units["engineer"].transform.position, c.attackerPositions[1].transform.position);
+            Assert.True(units["engineer"].IsOnTargetPosition());
+            Assert.Same(c.attackerPositions[1], units["engineer"].position);
 
             Transitions.PanTo(new TownController.DefaultState());
             Host.Frame();

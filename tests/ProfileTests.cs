@@ -75,7 +75,7 @@ namespace Tests
         }
 
         private static string[] Cart(AvatarPageController page) =>
-            page.cartItemList.GetComponentsInChildren<CartItemController>().Select(c => c.coinValue.gameObject.activeSelf ? c.coinValue.text : "-").ToArray();
+            page.cartItemList.GetComponentsInChildren<CartItemController>().Where(c => c.icon.sprite).Select(c => c.coinValue.gameObject.activeSelf ? c.coinValue.text : "-").ToArray();
 
         // Job 31
         [Fact]

@@ -13,6 +13,11 @@ namespace prefabs.specialEvents
         public SpecialEvent xmas;
         public SpecialEvent easter;
 
+        private void Start()
+        {
+            Refresh();
+        }
+
         public void Refresh()
         {
             halloween.SetVisible(Models.user.halloweenEvent != null);
