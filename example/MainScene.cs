@@ -166,11 +166,17 @@ namespace Example
 
         private void BuildMap()
         {
-            var mapController = Make<MapController>(null, "Map");
+            var mapController = Make<MapController>(null, "Map", false);
             map = mapController.gameObject;
             var ground = Make<MapCameraController>(map.transform, "ground", false);
+            ground.gameObject.AddComponent<PinchAndDragInput>();
             ground.map = mapController;
-            ground.camera = Camera(map.transform);
+            // The camera looks down on the map's ground from 100 above it.
+            var rig = Child(map.transform, "cameraRig").transform;
+            rig.localPosition = new Vector3(0, 100, 0);
+            rig.localRotation = Quaternion.Euler(90, 0, 0);
+            ground.camera = Camera(rig);
+            mapController.cameraController = ground;
             var region = Make<HappeningRegionController>(map.transform, "happening");
             Host.Fill(region.region);
         }

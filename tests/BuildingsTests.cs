@@ -161,6 +161,9 @@ namespace Tests
             Assert.True(menu._btnOutpost.gameObject.activeSelf);
             menu.OnOutpostClick();
             Assert.Equal("wood", UiController.FindPage<OutpostsPageController>().type);
+            menu.Show("shootingrange");
+            menu.OnTrainingClick();
+            Assert.True(UiController.FindPage<Training>().gameObject.activeSelf);
             menu.Show("telegraph");
             menu.OnGroupClick();
             Assert.True(UiController.FindPage<GroupPageController>().gameObject.activeSelf);

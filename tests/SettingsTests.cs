@@ -54,6 +54,13 @@ namespace Tests
             return (setting, range);
         }
 
+        private static AnimatedOverlay Overlay()
+        {
+            var overlay = Host.Create<AnimatedOverlay>();
+            overlay.targets = Enum.GetNames(typeof(Waypoint.Target)).Select(n => new GameObject(n).transform).ToArray();
+            return overlay;
+        }
+
         // Job 34
         [Fact]
         public void MusicStepsMutesAndSavesThroughTheRangeControl()
@@ -110,8 +117,7 @@ namespace Tests
         [Fact]
         public void ConsumedUnitsFlyToTheirTargetOnFrames()
         {
-            var overlay = Host.Create<AnimatedOverlay>();
-            overlay.targets = Enum.GetNames(typeof(Waypoint.Target)).Select(n => new GameObject(n).transform).ToArray();
+            var overlay = Overlay();
             overlay.targets[(int)Waypoint.Target.units].position = new Vector3(300, 40, 0);
             Assert.False(overlay.gameObject.activeSelf);
 
@@ -123,7 +129,7 @@ namespace Tests
             Assert.InRange(overlay.background.color.a, 0.1f, 0.9f);
             Host.Frames(22);
             Assert.Equal("6", overlay.itemCharges.text);
-            Assert.Equal(Vector3.one.x, overlay.itemImage.transform.localScale.x);
+            Assert.Equal(1f, overlay.itemImage.transform.localScale.x);
             Host.Frames(20);
             Assert.False(overlay.gameObject.activeSelf);
             Assert.Equal(new Vector3(300, 40, 0), overlay.itemImage.transform.position);
@@ -133,8 +139,7 @@ namespace Tests
         [Fact]
         public void RewardsShowTheirCaptionAndUnknownClassesThrow()
         {
-            var overlay = Host.Create<AnimatedOverlay>();
-            overlay.targets = Enum.GetNames(typeof(Waypoint.Target)).Select(n => new GameObject(n).transform).ToArray();
+            var overlay = Overlay();
             var coins = new Reward { clazz = "resource", type = "coin", amount = 100 };
             AnimatedOverlay.Show(coins);
             Assert.Equal(T("animatedOverview_reward_caption"), overlay.caption.text);

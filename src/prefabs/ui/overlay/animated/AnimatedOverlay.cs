@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using drataVio.core.actions;
 using models.types;
 using UnityEngine;
@@ -51,22 +50,7 @@ namespace prefabs.ui.overlay.animated
             StartCoroutine(Run(content));
         }
 
-        /// <summary>
-        /// Runs the steps one after another on this object's frames.
-        /// </summary>
         private IEnumerator Run(Content content)
-        {
-            foreach (var step in Steps(content))
-            {
-                while (step.MoveNext())
-                {
-                    yield return step.Current;
-                }
-            }
-            gameObject.SetActive(false);
-        }
-
-        private IEnumerable<IEnumerator> Steps(Content content)
         {
             caption.text = content.caption;
             description.text = content.description;
@@ -75,6 +59,7 @@ namespace prefabs.ui.overlay.animated
             foreach (var item in content.animatedItems)
             {
                 itemImage.sprite = item.sprite;
+                itemCharges.text = "";
                 itemImage.transform.localPosition = Vector3.zero;
                 itemImage.SetActive(true);
                 yield return Tools.FadeScale(itemImage.transform, 0f, 1f, FADE);
@@ -84,6 +69,7 @@ namespace prefabs.ui.overlay.animated
                 itemImage.SetActive(false);
             }
             yield return Tools.FadeAlpha(background, 1f, 0f, FADE);
+            gameObject.SetActive(false);
         }
     }
 }

@@ -1,0 +1,158 @@
+using System;
+using System.Globalization;
+using drataVio;
+using drataVio.map;
+using drataVio.models;
+using drataVio.models.types;
+using Example;
+using Newtonsoft.Json.Linq;
+using prefabs;
+using prefabs.rankings;
+using scene.ui;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Jobs 25-26 (the map) through the example's scene against the server stand-in, the map
+    /// toggled on from the town.
+    /// </summary>
+    public sealed class MapTests : IDisposable
+    {
+        private readonly ServerFixture _server;
+        private readonly MainScene _scene;
+        private readonly MapCameraController _ground;
+        private readonly HappeningRegionController _region;
+
+        public MapTests()
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            _scene = MainScene.Build();
+            _server = new ServerFixture();
+            Host.Frames(2);
+            _scene.game.ToggleMap();
+            Host.Frames(20);
+            _ground = _scene.map.GetComponentInChildren<MapCameraController>();
+            _region = _scene.map.GetComponentInChildren<HappeningRegionController>();
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+        }
+
+        private void Tap(bool dragging = false)
+        {
+            var e = TownTests.Pointer(_region.region.gameObject, Vector3.zero);
+            e.dragging = dragging;
+            _ground.OnPointerClick(e);
+        }
+
+        private static bool Shown<T>() where T : Component
+        {
+            return UiController.FindPage<T>().gameObject.activeSelf;
+        }
+
+        private void AssertLook(Color color, bool icon, bool countdown)
+        {
+            Assert.Equal(color, _region.region.color);
+            Assert.Equal(new[] { icon, countdown }, new[] { _region.icon.activeSelf, _region.countdown.gameObject.activeSelf });
+        }
+
+        private static void SetHappening(string status)
+        {
+            var all = JObject.FromObject(Models.all);
+            all["happening"] = status == null ? null : new JObject { ["status"] = status, ["dtEnd"] = App.ServerNow.AddSeconds(90) };
+            Models.Apply(new JObject { ["all"] = all });
+        }
+
+        // Job 25
+        [Fact]
+        public void EventRegionShowsThePhaseAndItsTapCountsTheQuestAndOpensTheRanking()
+        {
+            Assert.False(_scene.town.gameObject.activeSelf);
+            // The seed's event is active for two more hours.
+            AssertLook(MapColors.happeningActive, true, true);
+            Assert.StartsWith("01:59:5", _region.countdown.text);
+
+            Tap();
+            Assert.Equal(1, Models.user.quests[0].objectives[0].progress);
+            Assert.True(Shown<RankingPageController>());
+            Assert.Equal(Ranking.Happening, UiController.FindPage<RankingPageController>().ranking);
+        }
+
+        [Fact]
+        public void EachPhaseHasItsLookAndPage()
+        {
+            SetHappening("warmup");
+            AssertLook(MapColors.happeningWarmup, true, true);
+            Assert.Equal("00:01:30", _region.countdown.text);
+            Host.Frames(11);
+            Assert.Equal("00:01:29", _region.countdown.text);
+            Tap();
+            Assert.True(Shown<HappeningWarmupPage>());
+
+            SetHappening("cooldown");
+            AssertLook(MapColors.happeningCooldown, true, false);
+            Tap();
+            Assert.True(Shown<RankingPageController>());
+
+            SetHappening(null);
+            AssertLook(MapColors.happeningDefault, false, false);
+            Tap();
+            Assert.Equal("No event", Dialog.view.title.text);
+
+            // Hidden with the map, the region is not refreshed.
+            _scene.game.ToggleMap();
+            SetHappening("active");
+            Assert.Equal(MapColors.happeningDefault, _region.region.color);
+        }
+
+        // Job 26
+        [Fact]
+        public void CameraDragsAndZoomsWithinBoundsAndHandsTapsToTheMap()
+        {
+            var camera = _ground.camera;
+            var input = _ground.GetComponent<scene.PinchAndDragInput>();
+            void Drag(float by)
+            {
+                var e = TownTests.Pointer(_ground.gameObject, Vector3.zero);
+                input.OnBeginDrag(e);
+                e.pointerCurrentRaycast = new RaycastResult { gameObject = _ground.gameObject, worldPosition = new Vector3(-by, 0, -by) };
+                input.OnDrag(e);
+                input.OnEndDrag(e);
+            }
+            void Scroll(float by) =>
+                _ground.OnScroll(new PointerEventData(EventSystem.current) { position = Screen.safeArea.center, scrollDelta = new Vector2(0, by) });
+
+            // Zoomed out (68) the camera keeps within x 20 and y 6, zoomed in (22) within 100 and 60.
+            Assert.Equal(68, camera.fieldOfView);
+            Drag(100);
+            Assert.Equal(new Vector3(20, 6, 0), camera.transform.localPosition);
+            Scroll(100);
+            Assert.Equal(22, camera.fieldOfView);
+            Drag(200);
+            Assert.Equal(new Vector3(100, 60, 0), camera.transform.localPosition);
+            Scroll(-100);
+            Assert.Equal(68, camera.fieldOfView);
+            Assert.Equal(new Vector3(20, 6, 0), camera.transform.localPosition);
+
+            // Two fingers 200 apart spread to 400: the field of view halves.
+            var first = TownTests.Pointer(_ground.gameObject, Vector3.zero, new Vector2(440, 960));
+            var second = TownTests.Pointer(_ground.gameObject, Vector3.zero, new Vector2(640, 960));
+            input.OnBeginDrag(first);
+            input.OnBeginDrag(second);
+            second.position = new Vector2(840, 960);
+            input.OnDrag(second);
+            Assert.Equal(34, camera.fieldOfView, 3);
+
+            // A tap that ends a drag is no tap.
+            Tap(true);
+            Assert.False(Shown<RankingPageController>());
+            Tap();
+            Assert.True(Shown<RankingPageController>());
+        }
+    }
+}
