@@ -59,8 +59,8 @@ namespace Tests
         internal static void Arm(MainScene scene)
         {
             var camera = scene.town.cameraController.camera.gameObject;
-            camera.AddComponent<CameraShaker>();
-            Host.Fill(camera.AddComponent<DeathOverlay>());
+            if (!camera.GetComponent<CameraShaker>()) camera.AddComponent<CameraShaker>();
+            if (!camera.GetComponent<DeathOverlay>()) Host.Fill(camera.AddComponent<DeathOverlay>());
             foreach (var c in new ABattleController[] { scene.town.battleController, scene.town.halloweenBattleController, scene.town.xmasBattleController, scene.town.easterBattleController })
             {
                 c.unitPrefabs = new[] { "trooper", "engineer", "guard" }.Select(Unit).ToArray();

@@ -1,4 +1,3 @@
-using scene;
 using UnityEngine;
 
 namespace drataVio.map
