@@ -13,6 +13,7 @@ using prefabs.menu;
 using prefabs.profile;
 using prefabs.rankings;
 using prefabs.specialEvents;
+using prefabs.ui.overlay.animated;
 using scene;
 using scene.ui;
 using UnityEngine;
@@ -118,7 +119,17 @@ namespace Example
             ui = Make<UiController>(null, "UI", false);
             ui.hud = headUpDisplay;
             ui.overlays = Make<Overlay>(ui.transform, "overlay");
+            // The build overlay: a row per building (named by its type) and the decorations.
+            var build = ui.overlays.build.transform;
+            var rows = Make<BuildPageItems>(build, "buildings");
+            rows.buildItems = BUILDINGS.Concat(WARE_BUILDINGS).Concat(TRANSPORT_BUILDINGS).Select(type => Make<BuildItem>(rows.transform, type)).ToArray();
+            var decorations = Make<DecorationPage>(build, "decorations", false);
+            decorations.prefab = Host.Prefab<DecorationItem>();
+            Host.Fill(decorations);
             ui.overlays.build.SetActive(false);
+            // The items' waypoints, one per target.
+            var animated = Make<AnimatedOverlay>(ui.transform, "animatedOverlay");
+            animated.targets = Enum.GetNames(typeof(Waypoint.Target)).Select(target => Child(animated.transform, target).transform).ToArray();
             ui.dialog = Make<DialogView>(ui.transform, "dialog");
             ui.dialog.SetActive(false);
             ui.pages = PAGES.Select(type =>
@@ -126,10 +137,55 @@ namespace Example
                 var page = new GameObject(type.Name);
                 page.SetActive(false);
                 page.transform.SetParent(ui.transform, false);
-                Host.Fill(page.AddComponent(type));
+                var c = page.AddComponent(type);
+                Host.Fill(c);
+                Parts(c);
                 Make<Text>(page.transform, "title").text = type.Name;
                 return page;
             }).ToArray();
+        }
+
+        /// <summary>
+        /// The pages' parts as their prefabs hold them: nested parts, parts that point back at
+        /// their page, prefabs.
+        /// </summary>
+        private static void Parts(Component page)
+        {
+            switch (page)
+            {
+                case BuildingUpgradePage upgrade:
+                    FillParts(upgrade.item);
+                    break;
+                case MyProfilePageController profile:
+                    FillParts(profile);
+                    // Three tiles, as many as the default achievements.
+                    var latest = profile.profileAchievements.transform;
+                    profile.profileAchievements.latestAchievements = Enumerable.Range(0, 3).Select(i => Make<ProfileAchievement>(latest, "latest" + i)).ToArray();
+                    break;
+                case AvatarPageController avatar:
+                    foreach (var part in new Component[] { avatar.avatarChange.controller, avatar.itemBox.pageController, avatar.cartItemList.pageController, avatar.itemBox.avatarItemPrefab, avatar.cartItemList.cartItemPrefab })
+                    {
+                        UnityEngine.Object.Destroy(part.gameObject);
+                    }
+                    avatar.avatarChange.controller = avatar.itemBox.pageController = avatar.cartItemList.pageController = avatar;
+                    avatar.itemBox.avatarItemPrefab = Host.Prefab<AvatarItemController>();
+                    avatar.cartItemList.cartItemPrefab = Host.Prefab<CartItemController>();
+                    break;
+                case MedalsPageController medals:
+                    medals.medalPrefab.gameObject.AddComponent<CanvasGroup>();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Fills the parts under c one level deeper.
+        /// </summary>
+        private static void FillParts(Component c)
+        {
+            foreach (var part in c.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                Host.Fill(part);
+            }
         }
 
         private void BuildTown()

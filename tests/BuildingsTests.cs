@@ -37,23 +37,13 @@ namespace Tests
         private static string T(string key, params object[] args) => Models.i18n.Get(key, args);
 
         /// <summary>
-        /// Build rows named by type under the build overlay, opened by the HUD's build button.
+        /// Opens the build overlay by the HUD's build button; gives the rows of the types.
         /// </summary>
         private BuildItem[] OpenBuildList(params string[] types)
         {
-            var go = new GameObject("buildings");
-            go.SetActive(false);
-            go.transform.SetParent(UiController.overlay.build.transform, false);
-            var page = go.AddComponent<BuildPageItems>();
-            page.buildItems = types.Select(type =>
-            {
-                var item = Host.Create<BuildItem>(type);
-                item.transform.SetParent(go.transform, false);
-                return item;
-            }).ToArray();
-            go.SetActive(true);
             _scene.hud.bottomLeft.OnShowBuildMenuClick();
-            return page.buildItems;
+            var rows = UiController.overlay.build.GetComponentInChildren<BuildPageItems>().buildItems;
+            return types.Select(type => rows.First(r => r.name == type)).ToArray();
         }
 
         private void ConfirmDialog()
@@ -170,9 +160,6 @@ namespace Tests
 
             // The info page shows the building's row.
             var page = UiController.FindPage<BuildingUpgradePage>();
-            Host.Fill(page.item.btnUpgrade);
-            Host.Fill(page.item.money);
-            Host.Fill(page.item.time);
             menu.OnBuildingInfoClick();
             Assert.Equal(T("building.telegraph"), page.titleText.text);
             Assert.Equal(T("building.upgrade"), page.item.btnUpgrade.label.text);
@@ -186,13 +173,8 @@ namespace Tests
         [Fact]
         public void DecorationsListActivateAndBuy()
         {
-            var go = new GameObject("decorations");
-            go.SetActive(false);
-            var page = go.AddComponent<DecorationPage>();
-            page.container = go;
-            page.prefab = Host.Prefab<DecorationItem>();
-            go.SetActive(true);
-            var items = go.GetComponentsInChildren<DecorationItem>();
+            OpenBuildList();
+            var items = UiController.overlay.build.GetComponentsInChildren<DecorationItem>();
             // Position 4 last, then by position and id; 4 is not for sale but owned, 6 neither.
             Assert.Equal(new[] { "2", "5", "1", "4", "3" }, items.Select(i => i.image.sprite.name.Split('/').Last()));
             var coinItem = items[0];

@@ -1,9 +1,11 @@
 using System;
 using System.Globalization;
+using drataVio;
 using drataVio.core;
 using drataVio.map;
 using drataVio.models;
 using drataVio.scene;
+using Newtonsoft.Json.Linq;
 using Example;
 using prefabs;
 using prefabs.rankings;
@@ -49,13 +51,13 @@ namespace Tests
         }
 
         /// <summary>
-        /// Hides and shows the map: the region refreshes as it is enabled.
+        /// An answer from the server carrying the All model with that event phase.
         /// </summary>
-        private void Reshow(types.Happening.Status? status)
+        private static void Apply(drataVio.models.types.Happening.Status? status)
         {
-            _scene.map.SetActive(false);
-            Models.all.happening = status == null ? null : new All.Happening { status = status.Value, dtEnd = App.ServerNow.AddSeconds(90) };
-            _scene.map.SetActive(true);
+            var all = JObject.FromObject(Models.all);
+            all["happening"] = status == null ? null : JObject.FromObject(new All.Happening { status = status.Value, dtEnd = App.ServerNow.AddSeconds(90) });
+            Models.Apply(new JObject { ["all"] = all });
         }
 
         // Job 25
@@ -73,11 +75,11 @@ namespace Tests
             Assert.Same(drataVio.models.types.Ranking.Happening, UiPage<RankingPageController>().ranking);
             Assert.True(UiPage<RankingPageController>().gameObject.activeSelf);
 
-            Reshow(drataVio.models.types.Happening.Status.warmup);
+            Apply(drataVio.models.types.Happening.Status.warmup);
             Assert.Equal(MapColors.happeningWarmup, _region.region.color);
             Assert.Equal("00:01:30", _region.countdown.text);
-            Host.Frames(11);
-            Assert.Equal("00:01:29", _region.countdown.text);
+            Host.Frames(25);
+            Assert.Equal("00:01:28", _region.countdown.text);
             Tap(_region.gameObject);
             Assert.True(UiPage<HappeningWarmupPage>().gameObject.activeSelf);
             // A tap that ends a drag opens nothing.
@@ -85,12 +87,17 @@ namespace Tests
             Tap(_region.gameObject, true);
             Assert.False(UiPage<HappeningWarmupPage>().gameObject.activeSelf);
 
-            Reshow(drataVio.models.types.Happening.Status.cooldown);
+            // A hidden map's region does not follow; shown again, it catches up.
+            _scene.map.SetActive(false);
+            Apply(drataVio.models.types.Happening.Status.cooldown);
+            Assert.Equal(MapColors.happeningWarmup, _region.region.color);
+            _scene.map.SetActive(true);
             Assert.Equal(MapColors.happeningCooldown, _region.region.color);
             Assert.True(_region.icon.activeSelf);
             Assert.False(_region.countdown.gameObject.activeSelf);
 
-            Reshow(null);
+            Apply(null);
+            Host.Frames(20);
             Assert.Equal(MapColors.happeningDefault, _region.region.color);
             Assert.False(_region.icon.activeSelf);
             Tap(_region.gameObject);
@@ -119,14 +126,14 @@ namespace Tests
             _camera.OnDrag(drag);
             Assert.Equal(20, camera.transform.localPosition.x, 3);
 
-            // Pinching to a quarter of the finger spread zooms in to the narrowest 22; x may
-            // then reach 100.
+            // Spreading the fingers to four times their distance zooms in to the narrowest 22; x
+            // may then reach 100.
             var input = _camera.GetComponent<PinchAndDragInput>();
-            var first = TownTests.Pointer(_camera.gameObject, Vector3.zero, new Vector2(140, 960));
-            var second = TownTests.Pointer(_camera.gameObject, Vector3.zero, new Vector2(940, 960));
+            var first = TownTests.Pointer(_camera.gameObject, Vector3.zero, new Vector2(440, 960));
+            var second = TownTests.Pointer(_camera.gameObject, Vector3.zero, new Vector2(640, 960));
             input.OnBeginDrag(first);
             input.OnBeginDrag(second);
-            second.position = new Vector2(340, 960);
+            second.position = new Vector2(1240, 960);
             input.OnDrag(second);
             Assert.Equal(22, camera.fieldOfView);
             input.OnEndDrag(second);

@@ -39,36 +39,6 @@ namespace Tests
 
         private static Constants.AvatarItem Item(int id) => Models.con.avatarItems[id];
 
-        /// <summary>
-        /// The scene's page fills one level deep; its parts point back at the page and their
-        /// prefabs get their own parts, as the prefab holds them.
-        /// </summary>
-        private static AvatarPageController AvatarPage()
-        {
-            var page = UiController.FindPage<AvatarPageController>();
-            foreach (var other in new Component[] { page.avatarChange.controller, page.itemBox.pageController, page.cartItemList.pageController })
-            {
-                other.SetActive(false);
-            }
-            page.avatarChange.controller = page.itemBox.pageController = page.cartItemList.pageController = page;
-            foreach (var prefab in new Component[] { page.itemBox.avatarItemPrefab, page.cartItemList.cartItemPrefab })
-            {
-                Host.Fill(prefab);
-                prefab.SetActive(false);
-            }
-            return page;
-        }
-
-        private MyProfilePageController ProfilePage()
-        {
-            var page = UiController.FindPage<MyProfilePageController>();
-            Host.Fill(page.profileUser.image);
-            Host.Fill(page.profileGroup.groupIcon);
-            Host.Fill(page.profileMedals.medalPrefab);
-            page.profileAchievements.latestAchievements = Enumerable.Range(0, 3).Select(i => Host.Create<ProfileAchievement>()).ToArray();
-            return page;
-        }
-
         private void ConfirmDialog()
         {
             _scene.ui.dialog.okButton.onClick.Invoke();
@@ -81,7 +51,7 @@ namespace Tests
         [Fact]
         public void AvatarEditorChoosesItemsResetsAndBuys()
         {
-            var page = AvatarPage();
+            var page = UiController.FindPage<AvatarPageController>();
             UiController.FindPage<MyProfilePageController>().OnEditAvatarClick();
             Assert.True(page.gameObject.activeSelf);
             Assert.Equal("500", page.userCoins.text);
@@ -124,7 +94,7 @@ namespace Tests
         [Fact]
         public void AvatarChangeAcrossSexesCarriesMatchingItems()
         {
-            var page = AvatarPage();
+            var page = UiController.FindPage<AvatarPageController>();
             Fullscreen.Show<AvatarPageController>();
             page.OnChangeAvatarClick();
             Assert.True(page.avatarChangeContainer.activeSelf);
@@ -149,7 +119,7 @@ namespace Tests
         [Fact]
         public void MyProfileShowsTheBoxesAndRenames()
         {
-            var page = ProfilePage();
+            var page = UiController.FindPage<MyProfilePageController>();
             Fullscreen.Show<MyProfilePageController>();
             Assert.Equal("Sheriff", page.profileUser.usernameText.text);
             Assert.Equal(T("rank_2"), page.profileUser.rankname.text);
@@ -201,7 +171,6 @@ namespace Tests
         public void MedalsUnlockByIteration()
         {
             var page = UiController.FindPage<MedalsPageController>();
-            page.medalPrefab.gameObject.AddComponent<CanvasGroup>();
             UiController.FindPage<MyProfilePageController>().OnShowMedalsClick();
             var medals = page.medalsContainer.GetComponentsInChildren<Medal>();
             Assert.Equal(25, medals.Length);

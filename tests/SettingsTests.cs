@@ -23,11 +23,12 @@ namespace Tests
     public sealed class SettingsTests : IDisposable
     {
         private readonly ServerFixture _server;
+        private readonly MainScene _scene;
 
         public SettingsTests()
         {
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            MainScene.Build();
+            _scene = MainScene.Build();
             _server = new ServerFixture();
             Host.Frames(5);
         }
@@ -54,12 +55,7 @@ namespace Tests
             return (setting, range);
         }
 
-        private static AnimatedOverlay Overlay()
-        {
-            var overlay = Host.Create<AnimatedOverlay>();
-            overlay.targets = Enum.GetNames(typeof(Waypoint.Target)).Select(n => new GameObject(n).transform).ToArray();
-            return overlay;
-        }
+        private AnimatedOverlay Overlay() => _scene.ui.GetComponentInChildren<AnimatedOverlay>(true);
 
         // Job 34
         [Fact]

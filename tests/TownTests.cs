@@ -73,9 +73,11 @@ namespace Tests
         {
             var rig = _scene.town.cameraController;
             var camera = rig.camera;
-            // The rig looks down on the ground from 50 above it.
-            rig.transform.position = new Vector3(0, 50, 0);
-            rig.transform.rotation = Quaternion.Euler(90, 0, 0);
+            // The camera's rig looks down on the ground from 50 above it.
+            var cameraRig = new GameObject("cameraRig").transform;
+            cameraRig.position = new Vector3(0, 50, 0);
+            cameraRig.rotation = Quaternion.Euler(90, 0, 0);
+            camera.transform.SetParent(cameraRig, false);
             Assert.Equal(12, camera.fieldOfView);
 
             // Dragging the ground 100 to the left moves the camera right up to the clamp box of
@@ -171,6 +173,9 @@ namespace Tests
             Assert.False(Building("doc").forSaleIcon.activeSelf);
             Assert.True(_scene.town.townDecorations[1].gameObject.activeSelf);
             Assert.False(_scene.town.townDecorations[0].gameObject.activeSelf);
+            _scene.town.UpdateOwner(new UserProfile { townDecorations = new[] { 3 } });
+            Assert.False(_scene.town.townDecorations[1].gameObject.activeSelf);
+            Assert.True(_scene.town.townDecorations[2].gameObject.activeSelf);
 
             // A change of the user's town does not show while visiting; buildings stay locked.
             new UpgradeBuilding(null, Models.town.buildings["fur"]).Run();
@@ -238,6 +243,10 @@ namespace Tests
         {
             var tailor = ((WareBuildingController) Building("tailor")).waresIcon;
             Models.town.wares.money = Models.town.maxWares.money;
+            ((WareBuildingController) Building("tailor")).AdjustWaresIcon("tailor");
+            // Red for a full store; a building at its most wares stops spinning.
+            Assert.Equal((Color) new Color32(255, 0, 0, 50), tailor.haloGlow.startColor);
+            Assert.False(tailor._isRotating);
             tailor.OnClick(Vector2.zero);
             Host.Frames(5);
             Assert.Equal(20000, Models.town.wares.money);
