@@ -53,8 +53,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// What the scene's battle prefabs hold: unit prefabs (named by type) with an agent and an
-        /// animator with a shoot clip, positions, filled overlays, and the camera's effects.
+        /// What the scene's battle prefabs hold beyond the example's: units with their agent and
+        /// animator (with a shoot clip) on themselves, and the main camera's effects.
         /// </summary>
         internal static void Arm(MainScene scene)
         {
@@ -63,18 +63,14 @@ namespace Tests
             if (!camera.GetComponent<DeathOverlay>()) Host.Fill(camera.AddComponent<DeathOverlay>());
             foreach (var c in new ABattleController[] { scene.town.battleController, scene.town.halloweenBattleController, scene.town.xmasBattleController, scene.town.easterBattleController })
             {
-                c.unitPrefabs = new[] { "trooper", "engineer", "guard" }.Select(Unit).ToArray();
-                c.attackerPositions = Positions(c.transform, 0);
-                c.defenderPositions = Positions(c.transform, 20);
-                c.attackerEntry.position = new Vector3(-10, 0, 0);
-                foreach (var overlay in new[] { c.attackerOverlay, c.defenderOverlay })
-                {
-                    Host.Fill(overlay);
-                    var icons = new[] { "powerOffensive", "healthOffensive" }.Select(n => Host.Create<BoosterIcon>(n)).ToArray();
-                    foreach (var icon in icons) icon.transform.SetParent(overlay.transform, false);
-                    typeof(BattlePartyOverlayController).GetField("boosterIcons", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(overlay, icons);
-                }
+                c.unitPrefabs = MainScene.UNITS.Select(Unit).ToArray();
             }
+        }
+
+        private static float[] Boosters(BattlePartyOverlayController overlay)
+        {
+            return ((BoosterIcon[]) typeof(BattlePartyOverlayController).GetField("boosterIcons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(overlay))
+                .Select(i => i.GetComponentInChildren<CanvasGroup>().alpha).ToArray();
         }
 
         internal static UnitController Unit(string type)
@@ -100,36 +96,14 @@ namespace Tests
             }).ToArray();
         }
 
+        /// <summary>
+        /// The seed's battle: 100 troopers and 50 engineers against 80 guards, three shots.
+        /// </summary>
         private static GetBattleInfo.Result Result()
         {
-            return new GetBattleInfo.Result
-            {
-                attacker = new UserProfile { name = "Sheriff", userID = 42, image = "1.10.1.20.30.40.0.0.0" },
-                defender = new UserProfile { name = "Doc", userID = 8, image = "1.10.3.22.32.40.0.0.0", builtBuildings = new[] { "doc" }, townDecorations = new int[0] },
-                attackerParty = new GetBattleInfo.Party
-                {
-                    units = new Dictionary<string, int> { { "trooper", 100 }, { "engineer", 50 } },
-                    positions = new Dictionary<string, int> { { "trooper", 0 }, { "engineer", 1 } },
-                    boosters = new[] { "powerOffensive" }
-                },
-                defenderParty = new GetBattleInfo.Party
-                {
-                    units = new Dictionary<string, int> { { "guard", 80 } },
-                    positions = new Dictionary<string, int> { { "guard", 2 } },
-                    boosters = new string[0]
-                },
-                shots = new[]
-                {
-                    new GetBattleInfo.Shot { party = Constants.BattlePartyType.defender, unit = "guard", target = "trooper", damage = 30 },
-                    new GetBattleInfo.Shot { party = Constants.BattlePartyType.attacker, unit = "trooper", target = "guard", damage = 50 },
-                    new GetBattleInfo.Shot { party = Constants.BattlePartyType.attacker, unit = "engineer", target = "guard", damage = 45 }
-                }
-            };
-        }
-
-        private T Units<T>(ABattleController c, Func<UnitController[], T> f)
-        {
-            return f(c.GetComponentsInChildren<UnitController>());
+            GetBattleInfo.Result result = null;
+            new GetBattleInfo(1).Run(r => result = r);
+            return result;
         }
 
         // Jobs 23 and 19
@@ -140,7 +114,7 @@ namespace Tests
             Transitions.PanTo(TownController.BattlePlayState.Town(Result()));
             Assert.False(_scene.town.hideDuringBattle[0].activeSelf);
             Assert.True(_scene.town.showDuringBattle[0].activeSelf);
-            Assert.Equal(3, Units(c, u => u.Length));
+            Assert.Equal(3, c.GetComponentsInChildren<UnitController>().Length);
             Assert.Equal("150", c.attackerOverlay.start.text);
             Assert.Equal("80", c.defenderOverlay.current.text);
 
@@ -173,8 +147,7 @@ namespace Tests
             unit.SetData(new UnitModel(Constants.BattlePartyType.attacker, "trooper", 10));
             overlay.SetData(Models.user, new[] { unit }, new[] { "healthOffensive" });
             Assert.Equal("Sheriff", overlay.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "username").text);
-            var icons = (BoosterIcon[]) typeof(BattlePartyOverlayController).GetField("boosterIcons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(overlay);
-            Assert.Equal(new[] { 0.4f, 1f }, icons.Select(i => i.GetComponentInChildren<CanvasGroup>().alpha));
+            Assert.Equal(new[] { 0.4f, 1f, 0.4f, 0.4f }, Boosters(overlay));
             Assert.True(overlay.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "rankName").gameObject.activeSelf);
 
             overlay.SetData(new Npc { name = "Bandits" }, 500);
@@ -226,8 +199,7 @@ namespace Tests
             Assert.Equal(HUDView.DEFENSE, UiController.headUpDisplay.view);
             Assert.Equal("guard", c.GetComponentInChildren<UnitController>().model.type);
             Assert.Equal("30", c.defenderOverlay.start.text);
-            Assert.Equal(new[] { 1f, 0.4f }, ((BoosterIcon[]) typeof(BattlePartyOverlayController).GetField("boosterIcons", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(c.defenderOverlay)).Select(i => i.GetComponentInChildren<CanvasGroup>().alpha));
+            Assert.Equal(new[] { 1f, 0.4f, 0.4f, 0.4f }, Boosters(c.defenderOverlay));
         }
 
         // Job 21

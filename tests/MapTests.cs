@@ -1,15 +1,14 @@
 using System;
 using System.Globalization;
 using drataVio;
-using drataVio.core;
 using drataVio.map;
 using drataVio.models;
-using drataVio.scene;
-using Newtonsoft.Json.Linq;
+using drataVio.models.types;
 using Example;
+using Newtonsoft.Json.Linq;
 using prefabs;
 using prefabs.rankings;
-using scene;
+using scene.ui;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -17,13 +16,14 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 25-26 (the map) through the example's scene against the server stand-in.
+    /// Jobs 25-26 (the map) through the example's scene against the server stand-in, the map
+    /// toggled on from the town.
     /// </summary>
     public sealed class MapTests : IDisposable
     {
         private readonly ServerFixture _server;
         private readonly MainScene _scene;
-        private readonly MapCameraController _camera;
+        private readonly MapCameraController _ground;
         private readonly HappeningRegionController _region;
 
         public MapTests()
@@ -31,10 +31,10 @@ namespace Tests
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             _scene = MainScene.Build();
             _server = new ServerFixture();
-            Host.Frames(20);
+            Host.Frames(2);
             _scene.game.ToggleMap();
             Host.Frames(20);
-            _camera = _scene.map.GetComponentInChildren<MapCameraController>();
+            _ground = _scene.map.GetComponentInChildren<MapCameraController>();
             _region = _scene.map.GetComponentInChildren<HappeningRegionController>();
         }
 
@@ -43,110 +43,116 @@ namespace Tests
             _server.Dispose();
         }
 
-        private void Tap(GameObject go, bool dragging = false)
+        private void Tap(bool dragging = false)
         {
-            var e = TownTests.Pointer(go, Vector3.zero);
+            var e = TownTests.Pointer(_region.region.gameObject, Vector3.zero);
             e.dragging = dragging;
-            _camera.OnPointerClick(e);
+            _ground.OnPointerClick(e);
         }
 
-        /// <summary>
-        /// An answer from the server carrying the All model with that event phase.
-        /// </summary>
-        private static void Apply(drataVio.models.types.Happening.Status? status)
+        private static bool Shown<T>() where T : Component
+        {
+            return UiController.FindPage<T>().gameObject.activeSelf;
+        }
+
+        private void AssertLook(Color color, bool icon, bool countdown)
+        {
+            Assert.Equal(color, _region.region.color);
+            Assert.Equal(new[] { icon, countdown }, new[] { _region.icon.activeSelf, _region.countdown.gameObject.activeSelf });
+        }
+
+        private static void SetHappening(string status)
         {
             var all = JObject.FromObject(Models.all);
-            all["happening"] = status == null ? null : JObject.FromObject(new All.Happening { status = status.Value, dtEnd = App.ServerNow.AddSeconds(90) });
+            all["happening"] = status == null ? null : new JObject { ["status"] = status, ["dtEnd"] = App.ServerNow.AddSeconds(90) };
             Models.Apply(new JObject { ["all"] = all });
         }
 
         // Job 25
         [Fact]
-        public void EventRegionShowsThePhaseAndItsTapOpensThePhasesPage()
+        public void EventRegionShowsThePhaseAndItsTapCountsTheQuestAndOpensTheRanking()
         {
+            Assert.False(_scene.town.gameObject.activeSelf);
             // The seed's event is active for two more hours.
-            Assert.Equal(MapColors.happeningActive, _region.region.color);
-            Assert.True(_region.icon.activeSelf);
-            Assert.Equal(Utilities.FormatTime((Models.all.happening.dtEnd - App.ServerNow).TotalSeconds), _region.countdown.text);
-            Assert.StartsWith("01:59:", _region.countdown.text);
+            AssertLook(MapColors.happeningActive, true, true);
+            Assert.StartsWith("01:59:5", _region.countdown.text);
 
-            Tap(_region.region.gameObject);
+            Tap();
             Assert.Equal(1, Models.user.quests[0].objectives[0].progress);
-            Assert.Same(drataVio.models.types.Ranking.Happening, UiPage<RankingPageController>().ranking);
-            Assert.True(UiPage<RankingPageController>().gameObject.activeSelf);
-
-            Apply(drataVio.models.types.Happening.Status.warmup);
-            Assert.Equal(MapColors.happeningWarmup, _region.region.color);
-            Assert.Equal("00:01:30", _region.countdown.text);
-            Host.Frames(25);
-            Assert.Equal("00:01:28", _region.countdown.text);
-            Tap(_region.gameObject);
-            Assert.True(UiPage<HappeningWarmupPage>().gameObject.activeSelf);
-            // A tap that ends a drag opens nothing.
-            Window.HideSilently();
-            Tap(_region.gameObject, true);
-            Assert.False(UiPage<HappeningWarmupPage>().gameObject.activeSelf);
-
-            // A hidden map's region does not follow; shown again, it catches up.
-            _scene.map.SetActive(false);
-            Apply(drataVio.models.types.Happening.Status.cooldown);
-            Assert.Equal(MapColors.happeningWarmup, _region.region.color);
-            _scene.map.SetActive(true);
-            Assert.Equal(MapColors.happeningCooldown, _region.region.color);
-            Assert.True(_region.icon.activeSelf);
-            Assert.False(_region.countdown.gameObject.activeSelf);
-
-            Apply(null);
-            Host.Frames(20);
-            Assert.Equal(MapColors.happeningDefault, _region.region.color);
-            Assert.False(_region.icon.activeSelf);
-            Tap(_region.gameObject);
-            Assert.Equal(Models.i18n.Get("happening.inactive.title"), Dialog.view.title.text);
-            Assert.True(Dialog.view.gameObject.activeSelf);
+            Assert.True(Shown<RankingPageController>());
+            Assert.Equal(Ranking.Happening, UiController.FindPage<RankingPageController>().ranking);
         }
 
-        private T UiPage<T>() where T : Component
+        [Fact]
+        public void EachPhaseHasItsLookAndPage()
         {
-            return Array.Find(_scene.ui.pages, p => p.GetComponent<T>()).GetComponent<T>();
+            SetHappening("warmup");
+            AssertLook(MapColors.happeningWarmup, true, true);
+            Assert.Equal("00:01:30", _region.countdown.text);
+            Host.Frames(11);
+            Assert.Equal("00:01:29", _region.countdown.text);
+            Tap();
+            Assert.True(Shown<HappeningWarmupPage>());
+
+            SetHappening("cooldown");
+            AssertLook(MapColors.happeningCooldown, true, false);
+            Tap();
+            Assert.True(Shown<RankingPageController>());
+
+            SetHappening(null);
+            AssertLook(MapColors.happeningDefault, false, false);
+            Tap();
+            Assert.Equal("No event", Dialog.view.title.text);
+
+            // Hidden with the map, the region is not refreshed.
+            _scene.game.ToggleMap();
+            SetHappening("active");
+            Assert.Equal(MapColors.happeningDefault, _region.region.color);
         }
 
         // Job 26
         [Fact]
-        public void MapCameraDragsAndZoomsWithinBoundsByFieldOfView()
+        public void CameraDragsAndZoomsWithinBoundsAndHandsTapsToTheMap()
         {
-            var camera = _camera.camera;
+            var camera = _ground.camera;
+            var input = _ground.GetComponent<scene.PinchAndDragInput>();
+            void Drag(float by)
+            {
+                var e = TownTests.Pointer(_ground.gameObject, Vector3.zero);
+                input.OnBeginDrag(e);
+                e.pointerCurrentRaycast = new RaycastResult { gameObject = _ground.gameObject, worldPosition = new Vector3(-by, 0, -by) };
+                input.OnDrag(e);
+                input.OnEndDrag(e);
+            }
+            void Scroll(float by) =>
+                _ground.OnScroll(new PointerEventData(EventSystem.current) { position = Screen.safeArea.center, scrollDelta = new Vector2(0, by) });
+
+            // Zoomed out (68) the camera keeps within x 20 and y 6, zoomed in (22) within 100 and 60.
             Assert.Equal(68, camera.fieldOfView);
-            var rig = camera.transform.parent;
-            var start = camera.transform.localPosition;
+            Drag(100);
+            Assert.Equal(new Vector3(20, 6, 0), camera.transform.localPosition);
+            Scroll(100);
+            Assert.Equal(22, camera.fieldOfView);
+            Drag(200);
+            Assert.Equal(new Vector3(100, 60, 0), camera.transform.localPosition);
+            Scroll(-100);
+            Assert.Equal(68, camera.fieldOfView);
+            Assert.Equal(new Vector3(20, 6, 0), camera.transform.localPosition);
 
-            // Zoomed out, x stays within [-20, 20].
-            var drag = TownTests.Pointer(_camera.gameObject, Vector3.zero);
-            _camera.OnBeginDrag(drag);
-            drag.pointerCurrentRaycast = new RaycastResult { gameObject = _camera.gameObject, worldPosition = new Vector3(-500, 0, 0) };
-            _camera.OnDrag(drag);
-            Assert.Equal(20, camera.transform.localPosition.x, 3);
-
-            // Spreading the fingers to four times their distance zooms in to the narrowest 22; x
-            // may then reach 100.
-            var input = _camera.GetComponent<PinchAndDragInput>();
-            var first = TownTests.Pointer(_camera.gameObject, Vector3.zero, new Vector2(440, 960));
-            var second = TownTests.Pointer(_camera.gameObject, Vector3.zero, new Vector2(640, 960));
+            // Two fingers 200 apart spread to 400: the field of view halves.
+            var first = TownTests.Pointer(_ground.gameObject, Vector3.zero, new Vector2(440, 960));
+            var second = TownTests.Pointer(_ground.gameObject, Vector3.zero, new Vector2(640, 960));
             input.OnBeginDrag(first);
             input.OnBeginDrag(second);
-            second.position = new Vector2(1240, 960);
+            second.position = new Vector2(840, 960);
             input.OnDrag(second);
-            Assert.Equal(22, camera.fieldOfView);
-            input.OnEndDrag(second);
-            input.OnEndDrag(first);
-            _camera.OnBeginDrag(drag = TownTests.Pointer(_camera.gameObject, Vector3.zero));
-            drag.pointerCurrentRaycast = new RaycastResult { gameObject = _camera.gameObject, worldPosition = new Vector3(-500, 0, 0) };
-            _camera.OnDrag(drag);
-            Assert.Equal(100, camera.transform.localPosition.x, 3);
+            Assert.Equal(34, camera.fieldOfView, 3);
 
-            // Scrolling out to 68 pulls it back into [-20, 20].
-            _camera.OnScroll(new PointerEventData(EventSystem.current) { position = Screen.safeArea.center, scrollDelta = new Vector2(0, -100) });
-            Assert.Equal(68, camera.fieldOfView);
-            Assert.Equal(20, camera.transform.localPosition.x, 3);
+            // A tap that ends a drag is no tap.
+            Tap(true);
+            Assert.False(Shown<RankingPageController>());
+            Tap();
+            Assert.True(Shown<RankingPageController>());
         }
     }
 }

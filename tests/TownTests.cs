@@ -71,8 +71,8 @@ namespace Tests
         [Fact]
         public void CameraPansAndZoomsWithinBoundsAndHandsTapsToTheTown()
         {
-            var rig = _scene.town.cameraController;
-            var camera = rig.camera;
+            var ground = _scene.town.cameraController;
+            var camera = ground.camera;
             // The camera's rig looks down on the ground from 50 above it.
             var cameraRig = new GameObject("cameraRig").transform;
             cameraRig.position = new Vector3(0, 50, 0);
@@ -82,25 +82,25 @@ namespace Tests
 
             // Dragging the ground 100 to the left moves the camera right up to the clamp box of
             // field of view 12 (x at most 18).
-            var drag = Pointer(rig.gameObject, Vector3.zero);
-            rig.OnBeginDrag(drag);
-            drag.pointerCurrentRaycast = new RaycastResult { gameObject = rig.gameObject, worldPosition = new Vector3(-100, 0, 0) };
-            rig.OnDrag(drag);
+            var drag = Pointer(ground.gameObject, Vector3.zero);
+            ground.OnBeginDrag(drag);
+            drag.pointerCurrentRaycast = new RaycastResult { gameObject = ground.gameObject, worldPosition = new Vector3(-100, 0, 0) };
+            ground.OnDrag(drag);
             Assert.Equal(18, camera.transform.localPosition.x, 3);
 
             // The ground under the pointer stays under it while scrolling.
             var screen = new Vector2(300, 600);
             var before = GroundUnder(camera, screen);
-            rig.OnScroll(new PointerEventData(EventSystem.current) { position = screen, scrollDelta = new Vector2(0, 2) });
+            ground.OnScroll(new PointerEventData(EventSystem.current) { position = screen, scrollDelta = new Vector2(0, 2) });
             Assert.Equal(10, camera.fieldOfView);
             Assert.Equal(before.x, GroundUnder(camera, screen).x, 2);
             Assert.Equal(before.z, GroundUnder(camera, screen).z, 2);
 
             // Two fingers 400 apart spread to 800: the field of view halves.
-            rig.gameObject.AddComponent<PinchAndDragInput>();
-            var input = rig.GetComponent<PinchAndDragInput>();
-            var first = Pointer(rig.gameObject, Vector3.zero, new Vector2(340, 960));
-            var second = Pointer(rig.gameObject, Vector3.zero, new Vector2(740, 960));
+            ground.gameObject.AddComponent<PinchAndDragInput>();
+            var input = ground.GetComponent<PinchAndDragInput>();
+            var first = Pointer(ground.gameObject, Vector3.zero, new Vector2(340, 960));
+            var second = Pointer(ground.gameObject, Vector3.zero, new Vector2(740, 960));
             input.OnBeginDrag(first);
             input.OnBeginDrag(second);
             second.position = new Vector2(1140, 960);
@@ -108,6 +108,16 @@ namespace Tests
             Assert.Equal(5, camera.fieldOfView, 3);
             input.OnEndDrag(second);
             input.OnEndDrag(first);
+            // A locked camera cancels the gesture.
+            var at = camera.transform.localPosition;
+            ground.SetState(new CameraState(at, camera.transform.localRotation, 5, 0, true));
+            input.OnBeginDrag(first);
+            first.pointerCurrentRaycast = new RaycastResult { gameObject = ground.gameObject, worldPosition = new Vector3(-100, 0, 0) };
+            input.OnDrag(first);
+            Assert.Null(first.pointerDrag);
+            Assert.Equal(at, camera.transform.localPosition);
+            ground.SetState(new CameraState(camera.transform.localPosition, camera.transform.localRotation, 5, 0));
+            Host.Frame();
 
             // A tap on a building selects it and opens its menu; a tap that ends a drag does not.
             Tap(Building("telegraph").model, true);
@@ -120,19 +130,19 @@ namespace Tests
         [Fact]
         public void CameraClampsAtBothFieldOfViewEnds()
         {
-            var rig = _scene.town.cameraController;
-            var camera = rig.camera;
-            rig.OnScroll(new PointerEventData(EventSystem.current) { position = Screen.safeArea.center, scrollDelta = new Vector2(0, 100) });
+            var ground = _scene.town.cameraController;
+            var camera = ground.camera;
+            ground.OnScroll(new PointerEventData(EventSystem.current) { position = Screen.safeArea.center, scrollDelta = new Vector2(0, 100) });
             Assert.Equal(4, camera.fieldOfView);
-            var drag = Pointer(rig.gameObject, Vector3.zero);
-            rig.OnBeginDrag(drag);
-            drag.pointerCurrentRaycast = new RaycastResult { gameObject = rig.gameObject, worldPosition = new Vector3(-100, -100, 0) };
-            rig.OnDrag(drag);
+            var drag = Pointer(ground.gameObject, Vector3.zero);
+            ground.OnBeginDrag(drag);
+            drag.pointerCurrentRaycast = new RaycastResult { gameObject = ground.gameObject, worldPosition = new Vector3(-100, -100, 0) };
+            ground.OnDrag(drag);
             // Zoomed in, the box is 72 x 44 around (-2, 5).
             Assert.Equal(new Vector3(34, 27, 0), camera.transform.localPosition);
 
             // Zoomed out, the box is 36 x 22, and the camera is pulled back into it.
-            rig.OnScroll(new PointerEventData(EventSystem.current) { position = Screen.safeArea.center, scrollDelta = new Vector2(0, -100) });
+            ground.OnScroll(new PointerEventData(EventSystem.current) { position = Screen.safeArea.center, scrollDelta = new Vector2(0, -100) });
             Assert.Equal(13, camera.fieldOfView);
             Assert.Equal(new Vector3(16, 16, 0), camera.transform.localPosition);
         }

@@ -6,7 +6,8 @@ namespace scene
 {
 	/// <summary>
 	/// Turns the pointers dragged over a camera's ground into a drag with one finger and a pinch
-	/// with two, handed to the IPinchAndDragHandler on the same object.
+	/// with two, handed to the IPinchAndDragHandler on the same object. A handler that clears a
+	/// pointer's pointerDrag cancels that pointer's gesture, as the event system does.
 	/// </summary>
 	public class PinchAndDragInput : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
@@ -20,6 +21,7 @@ namespace scene
 
 		public void OnBeginDrag(PointerEventData e)
 		{
+			e.pointerDrag = gameObject;
 			_pointers.Add(e);
 			if (_pointers.Count == 1)
 			{
@@ -32,10 +34,15 @@ namespace scene
 				_pinch = new PinchEventData(_pointers[0], _pointers[1]);
 				handler.OnBeginPinch(_pinch);
 			}
+			DropCancelled();
 		}
 
 		public void OnDrag(PointerEventData e)
 		{
+			if (!_pointers.Contains(e))
+			{
+				return;
+			}
 			if (_pinch != null)
 			{
 				handler.OnPinch(_pinch);
@@ -44,11 +51,15 @@ namespace scene
 			{
 				handler.OnDrag(e);
 			}
+			DropCancelled();
 		}
 
 		public void OnEndDrag(PointerEventData e)
 		{
-			_pointers.Remove(e);
+			if (!_pointers.Remove(e))
+			{
+				return;
+			}
 			if (_pinch != null)
 			{
 				handler.OnEndPinch(_pinch);
@@ -62,6 +73,15 @@ namespace scene
 			else if (_pointers.Count == 0)
 			{
 				handler.OnEndDrag(e);
+			}
+		}
+
+		private void DropCancelled()
+		{
+			_pointers.RemoveAll(p => p.pointerDrag == null);
+			if (_pinch != null && _pointers.Count < 2)
+			{
+				_pinch = null;
 			}
 		}
 	}
