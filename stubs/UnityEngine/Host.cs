@@ -17,7 +17,8 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
-		// One frame: Time advances, Start (once, before the first Update), Update, coroutines, delayed Destroy.
+		// One frame: Time advances, Start (once, before the first Update), bodies move by their velocity, Update,
+		// coroutines, delayed Destroy.
 		public static void Frame(float deltaTime = 0.1f)
 		{
 			Time.deltaTime = deltaTime;
@@ -31,6 +32,8 @@ namespace UnityEngine
 						m.started = true;
 						if (Send(m, "Start") is IEnumerator e) m.StartCoroutine(e);
 					}
+			foreach (var r in objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToList())
+				r.transform.position += r.velocity * deltaTime;
 			var all = Behaviours();
 			foreach (var b in all)
 				if (b.isActiveAndEnabled && !b.destroyed)
