@@ -6,6 +6,7 @@ using drataVio;
 using drataVio.map;
 using drataVio.scene.ui;
 using drataVio.town;
+using drataVio.town.props;
 using prefabs;
 using prefabs.battleGuide;
 using prefabs.group;
@@ -17,6 +18,7 @@ using prefabs.ui.overlay.animated;
 using scene;
 using scene.ui;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.UI;
 
 namespace Example
@@ -40,6 +42,10 @@ namespace Example
         public static readonly string[] UNITS = { "trooper", "engineer", "support", "assault", "recon", "specops", "guard" };
         public static readonly string[] BOOSTERS = { "powerOffensive", "healthOffensive", "powerDefensive", "healthDefensive" };
         public static readonly int[] DECORATIONS = { 1, 2, 3, 4, 5, 6 };
+        /// <summary>
+        /// The unit types with a battle guide chapter and a damage column.
+        /// </summary>
+        private static readonly string[] GUIDE_UNITS = { "trooper", "engineer", "support", "assault", "recon", "specops" };
 
         /// <summary>
         /// The pages that Window.Show and Fullscreen.Show open.
@@ -130,6 +136,7 @@ namespace Example
             // The items' waypoints, one per target.
             var animated = Make<AnimatedOverlay>(ui.transform, "animatedOverlay");
             animated.targets = Enum.GetNames(typeof(Waypoint.Target)).Select(target => Child(animated.transform, target).transform).ToArray();
+            Make<TransferWaresAni>(ui.transform, "transferWaresAni");
             ui.dialog = Make<DialogView>(ui.transform, "dialog");
             ui.dialog.SetActive(false);
             ui.pages = PAGES.Select(type =>
@@ -174,6 +181,46 @@ namespace Example
                 case MedalsPageController medals:
                     medals.medalPrefab.gameObject.AddComponent<CanvasGroup>();
                     break;
+                case BattleGuide guide:
+                    Guide(guide);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The battle guide's parts as its prefab holds them: a damage column and a unit prefab per
+        /// unit type, the chapters' screens (hidden) and the booster hints by name, five places a
+        /// side for the staged fights.
+        /// </summary>
+        private static void Guide(BattleGuide guide)
+        {
+            var content2D = Get<BattleGuideContent2D>(guide, "content2D");
+            var screens = Get<BattleGuideScreens>(content2D, "guideScreens");
+            Host.Fill(screens);
+            foreach (var matrix in new[] { Get<DamageMatrix>(content2D, "damageMatrix"), Get<DamageMatrix>(screens, "matrixForAssault"), Get<DamageMatrix>(screens, "matrixForRecon") })
+            {
+                matrix.icons = GUIDE_UNITS.Select(type => Make<DamageMatrixIcon>(matrix.transform, type)).ToArray();
+                foreach (var icon in matrix.icons)
+                {
+                    icon.unitType = icon.name;
+                }
+            }
+            Set(content2D, "damageIcons", GUIDE_UNITS.Select(type => Make<CanvasGroup>(content2D.transform, type)).ToArray());
+            Set(screens, "boosterHints", BOOSTERS.Select(type => Make<Text>(screens.transform, type)).ToArray());
+            Set(screens, "guideScreens", GUIDE_UNITS.Append("shootingrange").SelectMany(type => BattleGuideScenario.FindChapter(type).steps)
+                .Select(step => step.screen).Where(screen => screen != null).Distinct().Select(screen =>
+                {
+                    var go = Child(screens.transform, screen);
+                    go.SetActive(false);
+                    return go;
+                }).ToArray());
+            var content3D = Get<BattleGuideContent3D>(guide, "content3D");
+            var units = GUIDE_UNITS.Select(type => Host.Prefab<BattleGuideUnit>(type)).ToArray();
+            Set(content3D, "unitPrefabsLeft", units);
+            Set(content3D, "unitPrefabsRight", units);
+            foreach (var side in new[] { "left", "right" })
+            {
+                Set(content3D, side + "Positions", Enumerable.Range(0, 5).Select(i => Child(content3D.transform, side + i).transform).ToArray());
             }
         }
 
@@ -193,13 +240,22 @@ namespace Example
             town = Make<TownController>(null, "Town", false);
             var t = town.transform;
             town.cameraController = Make<TownCameraController>(t, "ground", false);
+            town.cameraController.gameObject.AddComponent<PinchAndDragInput>();
             town.cameraController.town = town;
-            town.cameraController.camera = Camera(t);
+            // The camera looks down on the town's ground from 50 above it; battles shake it and
+            // flash it when a unit dies.
+            var rig = Child(t, "cameraRig").transform;
+            rig.localPosition = new Vector3(0, 50, 0);
+            rig.localRotation = Quaternion.Euler(90, 0, 0);
+            town.cameraController.camera = Camera(rig);
+            town.cameraController.camera.gameObject.AddComponent<CameraShaker>();
+            Host.Fill(town.cameraController.camera.gameObject.AddComponent<DeathOverlay>());
             town.buildingList = BUILDINGS.Select(type => Building<BuildingController>(t, type))
                 .Concat(WARE_BUILDINGS.Select(type => Building<WareBuildingController>(t, type)))
                 .Concat(TRANSPORT_BUILDINGS.Select(type => Building<TransportBuildingController>(t, type)))
                 .ToArray();
             town.hideDuringBattle = new[] { Child(t, "townLife") };
+            TownLife(town.hideDuringBattle[0].transform);
             town.showDuringBattle = new[] { Child(t, "battleField") };
             town.showDuringBattle[0].SetActive(false);
             town.townDecorations = DECORATIONS.Select(id =>
@@ -211,13 +267,48 @@ namespace Example
             town.meshCombiner = Make<MeshCombiner>(t, "meshCombiner");
             // Prefabs wait under an inactive root, as assets do.
             var prefabs = Root("Prefabs").transform;
-            var units = UNITS.Select(type => Make<UnitController>(prefabs, type)).ToArray();
+            var units = UNITS.Select(type => Unit(prefabs, type)).ToArray();
             var unitUi = Make<UnitUiController>(prefabs, "unitUi");
             town.battleController = Battle<TownBattleController>(t, "battle", units, unitUi);
             town.halloweenBattleController = Battle<SpecialEventBattleController>(t, "halloweenBattle", units, unitUi);
             town.xmasBattleController = Battle<SpecialEventBattleController>(t, "xmasBattle", units, unitUi);
             town.easterBattleController = Battle<SpecialEventBattleController>(t, "easterBattle", units, unitUi);
-            Make<SpecialEvents>(t, "specialEvents");
+            var specialEvents = Make<SpecialEvents>(t, "specialEvents");
+            // Each event's scenery holds its event object and its boss, tagged for taps.
+            foreach (var e in new[] { specialEvents.halloween, specialEvents.xmas, specialEvents.easter })
+            {
+                Child(e.transform, "event").tag = e.name + "Event";
+                Child(e.transform, "boss").tag = e.name + "Boss";
+            }
+        }
+
+        /// <summary>
+        /// Town life: a citizen walking between two waypoints 10 apart, a cow and a horse (their
+        /// animators beside them, for the animation exit), the train running 100 along x in 10 s.
+        /// </summary>
+        private static void TownLife(Transform life)
+        {
+            var citizens = Make<CitizenSystemController>(life, "citizens", false);
+            citizens.wayPoints = new[] { 0, 10 }.Select(x =>
+            {
+                var wayPoint = Make<CitizenWayPoint>(citizens.transform, "wayPoint" + x);
+                wayPoint.transform.localPosition = new Vector3(x, 0, 0);
+                return wayPoint;
+            }).ToArray();
+            citizens.wayPoints[0].nextWayPoints = new[] { citizens.wayPoints[1] };
+            citizens.wayPoints[1].nextWayPoints = new[] { citizens.wayPoints[0] };
+            var citizen = Make<CitizenController>(citizens.transform, "citizen", false);
+            citizen.navMeshAgent = citizen.gameObject.AddComponent<NavMeshAgent>();
+            citizen.animator = citizen.gameObject.AddComponent<Animator>();
+            citizens.citizens = new[] { citizen };
+            var cow = Make<CowBullController>(life, "cow", false);
+            cow.animator = cow.gameObject.AddComponent<Animator>();
+            var horse = Make<HorseController>(life, "horse", false);
+            horse.animator = horse.gameObject.AddComponent<Animator>();
+            var train = Make<TrainSystem>(life, "train");
+            train.end.localPosition = new Vector3(100, 0, 0);
+            train.positionCurve = train.wheeleCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            train.speed = 0.1f;
         }
 
         private void BuildMap()
@@ -248,8 +339,27 @@ namespace Example
             {
                 icon.buildingType = type;
                 icon.tag = "waresIcon";
+                icon.disappearCurve = AnimationCurve.Linear(0, 1, 1, 0);
             }
             return building;
+        }
+
+        /// <summary>
+        /// A unit prefab: the agent on the unit; its model holds the animator (with a shoot clip)
+        /// and the UnitAnimator that takes the animations' events.
+        /// </summary>
+        private static UnitController Unit(Transform prefabs, string type)
+        {
+            var unit = Make<UnitController>(prefabs, type, false);
+            unit.navMeshAgent = unit.gameObject.AddComponent<NavMeshAgent>();
+            unit.navMeshAgent.stoppingDistance = 0.15f;
+            unit.unitAnim = Make<UnitAnimator>(unit.transform, "model", false);
+            unit.unitAnim.unit = unit;
+            unit.animator = unit.unitAnim.gameObject.AddComponent<Animator>();
+            unit.animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = "Shoot", length = 0.5f } } };
+            Host.Fill(unit.unitAnim);
+            Host.Fill(unit);
+            return unit;
         }
 
         private static T Battle<T>(Transform town, string name, UnitController[] units, UnitUiController unitUi) where T : ABattleController
@@ -262,8 +372,7 @@ namespace Example
             foreach (var overlay in new[] { "attackerOverlay", "defenderOverlay" })
             {
                 var o = Make<BattlePartyOverlayController>(battle.transform, overlay, false);
-                typeof(BattlePartyOverlayController).GetField("boosterIcons", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .SetValue(o, BOOSTERS.Select(type => Make<BoosterIcon>(o.transform, type)).ToArray());
+                Set(o, "boosterIcons", BOOSTERS.Select(type => Make<BoosterIcon>(o.transform, type)).ToArray());
                 typeof(T).GetField(overlay).SetValue(battle, o);
             }
             Host.Fill(battle);
@@ -286,6 +395,19 @@ namespace Example
                 position.transform.localPosition = new Vector3(i * 2, 0, party == "attacker" ? 10 : 0);
                 return position;
             }).ToArray();
+        }
+
+        /// <summary>
+        /// A private serialized field, read and set as the editor does.
+        /// </summary>
+        private static T Get<T>(object o, string field)
+        {
+            return (T) o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
+        private static void Set(object o, string field, object value)
+        {
+            o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
         }
 
         private static Camera Camera(Transform parent)

@@ -17,7 +17,7 @@ using prefabs.battleGuide;
 using scene.transitions;
 using scene.ui;
 using UnityEngine;
-using UnityEngine.AI;
+using UnityEngine.UI;
 using Xunit;
 using Constants = drataVio.models.Constants;
 using Settings = drataVio.models.types.Settings;
@@ -38,13 +38,11 @@ namespace Tests
             _scene = MainScene.Build();
             _server = new ServerFixture();
             Host.Frames(20);
-            Arm(_scene);
         }
 
-        public void Dispose()
-        {
-            _server.Dispose();
-        }
+        public void Dispose() => _server.Dispose();
+
+        private TownBattleController Battle => _scene.town.battleController;
 
         private sealed class Npc : INpcProfile
         {
@@ -52,48 +50,25 @@ namespace Tests
             public void Accept(IProfileView view) => view.Visit(this);
         }
 
+        private static T Get<T>(object o, string field) =>
+            (T) o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+
+        private static T Named<T>(Component c, string name) where T : Component =>
+            c.GetComponentsInChildren<T>(true).First(t => t.name == name);
+
+        private static float[] Boosters(BattlePartyOverlayController overlay) =>
+            Get<BoosterIcon[]>(overlay, "boosterIcons").Select(i => i.GetComponentInChildren<CanvasGroup>().alpha).ToArray();
+
         /// <summary>
-        /// What the scene's battle prefabs hold beyond the example's: units with their agent and
-        /// animator (with a shoot clip) on themselves, and the main camera's effects.
+        /// An attacker's trooper from the scene's prefab, its display facing the town's camera.
         /// </summary>
-        internal static void Arm(MainScene scene)
+        private UnitController Trooper(int amount)
         {
-            var camera = scene.town.cameraController.camera.gameObject;
-            if (!camera.GetComponent<CameraShaker>()) camera.AddComponent<CameraShaker>();
-            if (!camera.GetComponent<DeathOverlay>()) Host.Fill(camera.AddComponent<DeathOverlay>());
-            foreach (var c in new ABattleController[] { scene.town.battleController, scene.town.halloweenBattleController, scene.town.xmasBattleController, scene.town.easterBattleController })
-            {
-                c.unitPrefabs = MainScene.UNITS.Select(Unit).ToArray();
-            }
-        }
-
-        private static float[] Boosters(BattlePartyOverlayController overlay)
-        {
-            return ((BoosterIcon[]) typeof(BattlePartyOverlayController).GetField("boosterIcons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(overlay))
-                .Select(i => i.GetComponentInChildren<CanvasGroup>().alpha).ToArray();
-        }
-
-        internal static UnitController Unit(string type)
-        {
-            var unit = Host.Prefab<UnitController>(type);
-            UnityEngine.Object.Destroy(unit.unitAnim.unit.gameObject);
-            unit.unitAnim.unit = unit;
-            unit.navMeshAgent = unit.gameObject.AddComponent<NavMeshAgent>();
-            unit.navMeshAgent.stoppingDistance = 0.15f;
-            unit.animator = unit.gameObject.AddComponent<Animator>();
-            unit.animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = "Shoot", length = 0.5f } } };
+            var unit = UnityEngine.Object.Instantiate(Battle.unitPrefabs[0]);
+            unit.SetData(new UnitModel(Constants.BattlePartyType.attacker, "trooper", amount));
+            unit.SetDisplayUi(Battle.unitUiPrefab).SetData(unit.model);
+            unit.RotateUiToCamera(_scene.town.cameraController);
             return unit;
-        }
-
-        private static PositionController[] Positions(Transform parent, float z)
-        {
-            return Enumerable.Range(0, 3).Select(i =>
-            {
-                var p = new GameObject("position" + i).AddComponent<PositionController>();
-                p.transform.SetParent(parent, false);
-                p.transform.position = new Vector3(i * 3, 0, z);
-                return p;
-            }).ToArray();
         }
 
         /// <summary>
@@ -110,49 +85,40 @@ namespace Tests
         [Fact]
         public void PlaybackRunsTheShotsThroughUnitsAndOverlays()
         {
-            var c = _scene.town.battleController;
+            var c = Battle;
             Transitions.PanTo(TownController.BattlePlayState.Town(Result()));
-            Assert.False(_scene.town.hideDuringBattle[0].activeSelf);
-            Assert.True(_scene.town.showDuringBattle[0].activeSelf);
+            Assert.True(!_scene.town.hideDuringBattle[0].activeSelf && _scene.town.showDuringBattle[0].activeSelf);
             Assert.Equal(3, c.GetComponentsInChildren<UnitController>().Length);
-            Assert.Equal("150", c.attackerOverlay.start.text);
-            Assert.Equal("80", c.defenderOverlay.current.text);
+            Assert.Equal(new[] { "150", "80" }, new[] { c.attackerOverlay.start.text, c.defenderOverlay.current.text });
 
             Host.Frames(100);
             var units = c.GetComponentsInChildren<UnitController>().ToDictionary(u => u.model.type);
             Assert.Equal(70, units["trooper"].model.amount);
             // 95 damage on 80 guards: an overkill still ends at 0, and the guard dies.
-            Assert.Equal(0, units["guard"].model.amount);
-            Assert.True(units["guard"].dead);
-            Assert.Equal("30", c.attackerOverlay.losses.text);
-            Assert.Equal("120", c.attackerOverlay.current.text);
-            Assert.Equal("0", c.defenderOverlay.current.text);
-            Assert.True(units["trooper"].animator.GetBool("Victory"));
-            Assert.False(units["guard"].animator.GetBool("Victory"));
+            Assert.True(units["guard"].model.amount == 0 && units["guard"].dead);
+            Assert.Equal(new[] { "30", "120", "0" }, new[] { c.attackerOverlay.losses.text, c.attackerOverlay.current.text, c.defenderOverlay.current.text });
+            Assert.True(units["trooper"].animator.GetBool("Victory") && !units["guard"].animator.GetBool("Victory"));
             Assert.True(units["engineer"].IsOnTargetPosition());
             Assert.Same(c.attackerPositions[1], units["engineer"].position);
 
             Transitions.PanTo(new TownController.DefaultState());
             Host.Frame();
             Assert.Empty(c.GetComponentsInChildren<UnitController>());
-            Assert.False(c.attackerOverlay.gameObject.activeSelf);
-            Assert.True(_scene.town.hideDuringBattle[0].activeSelf);
+            Assert.True(!c.attackerOverlay.gameObject.activeSelf && _scene.town.hideDuringBattle[0].activeSelf);
         }
 
         [Fact]
         public void OverlayShowsUserOrNpcAndBoosters()
         {
-            var overlay = _scene.town.battleController.attackerOverlay;
-            var unit = UnityEngine.Object.Instantiate(Unit("trooper"));
-            unit.SetData(new UnitModel(Constants.BattlePartyType.attacker, "trooper", 10));
-            overlay.SetData(Models.user, new[] { unit }, new[] { "healthOffensive" });
-            Assert.Equal("Sheriff", overlay.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "username").text);
+            var overlay = Battle.attackerOverlay;
+            overlay.SetData(Models.user, new[] { Trooper(10) }, new[] { "healthOffensive" });
+            Assert.Equal("Sheriff", Named<Text>(overlay, "username").text);
             Assert.Equal(new[] { 0.4f, 1f, 0.4f, 0.4f }, Boosters(overlay));
-            Assert.True(overlay.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "rankName").gameObject.activeSelf);
+            Assert.True(Named<Text>(overlay, "rankName").gameObject.activeSelf);
 
             overlay.SetData(new Npc { name = "Bandits" }, 500);
-            Assert.Equal("Bandits", overlay.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "username").text);
-            Assert.False(overlay.GetComponentsInChildren<UnityEngine.UI.Text>(true).First(t => t.name == "rankName").gameObject.activeSelf);
+            Assert.Equal("Bandits", Named<Text>(overlay, "username").text);
+            Assert.False(Named<Text>(overlay, "rankName").gameObject.activeSelf);
             Assert.Equal("500", overlay.start.text);
         }
 
@@ -160,45 +126,43 @@ namespace Tests
         [Fact]
         public void TargetsAndDefenseShowInTheirStates()
         {
-            var units = new Dictionary<string, int> { { "trooper", 40 } };
-            var positions = new Dictionary<string, int> { { "trooper", 1 } };
+            var units = new Dictionary<string, int> { ["trooper"] = 40 };
+            var positions = new Dictionary<string, int> { ["trooper"] = 1 };
             var revenge = new BattleTargetModel(new Revenge { battleID = 9, opponent = new Npc { name = "Bandits" }, units = units, positions = positions, skin = "desert" });
             Assert.Equal(new[] { 501, 9 }, new[] { revenge.sectorID, revenge.originalBattleID });
             var doc = new UserProfile { name = "Doc", image = "1.10.3.22.32.40.0.0.0", builtBuildings = new[] { "doc" }, townDecorations = new int[0] };
             var target = new BattleTargetModel(12, doc, units, positions, "default");
             Assert.Equal(new[] { 12, 0 }, new[] { target.sectorID, target.originalBattleID });
 
-            var c = _scene.town.battleController;
+            var c = Battle;
+            var halloween = _scene.town.halloweenBattleController;
+            var events = Controllers.specialEvents;
+            bool Stands(string type) => _scene.town.buildingList.First(b => b.tag == type).model.activeSelf;
+            var hud = UiController.headUpDisplay;
             Transitions.PanTo(TownController.BattleStartState.Town(target));
-            Assert.Equal(HUDView.START, UiController.headUpDisplay.view);
-            Assert.Equal("Doc", c.defenderOverlay.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "username").text);
-            Assert.Equal("40", c.defenderOverlay.start.text);
-            Assert.False(c.attackerOverlay.gameObject.activeSelf);
+            Assert.Equal(HUDView.START, hud.view);
+            Assert.Equal("Doc", Named<Text>(c.defenderOverlay, "username").text);
+            Assert.True(c.defenderOverlay.start.text == "40" && !c.attackerOverlay.gameObject.activeSelf);
             Assert.Equal(c.defenderPositions[1].transform.position, c.GetComponentInChildren<UnitController>().transform.position);
             // The target's town shows: only its doc stands.
-            Assert.True(_scene.town.buildingList.First(b => b.tag == "doc").model.activeSelf);
-            Assert.False(_scene.town.buildingList.First(b => b.tag == "telegraph").model.activeSelf);
+            Assert.True(Stands("doc") && !Stands("telegraph"));
 
             // An event's battle shows that event's scenery only; an NPC's town is the user's own.
             Transitions.PanTo(new TownController.DefaultState());
             Assert.Null(c.GetComponentInChildren<UnitController>());
             Transitions.PanTo(TownController.BattleStartState.Halloween(revenge));
-            Assert.True(Controllers.specialEvents.halloween.gameObject.activeSelf);
-            Assert.False(Controllers.specialEvents.xmas.gameObject.activeSelf);
-            Assert.True(_scene.town.buildingList.First(b => b.tag == "telegraph").model.activeSelf);
-            Assert.Equal("Bandits", _scene.town.halloweenBattleController.defenderOverlay.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "username").text);
+            Assert.True(events.halloween.gameObject.activeSelf && !events.xmas.gameObject.activeSelf && Stands("telegraph"));
+            Assert.Equal("Bandits", Named<Text>(halloween.defenderOverlay, "username").text);
             Transitions.PanTo(TownController.BattlePlayState.Halloween(Result()));
-            Assert.Equal(HUDView.PLAY, UiController.headUpDisplay.view);
-            Assert.Equal(3, _scene.town.halloweenBattleController.GetComponentsInChildren<UnitController>().Length);
+            Assert.Equal(HUDView.PLAY, hud.view);
+            Assert.Equal(3, halloween.GetComponentsInChildren<UnitController>().Length);
             Transitions.PanTo(new TownController.DefaultState());
-            Assert.False(Controllers.specialEvents.halloween.gameObject.activeSelf);
-            Assert.True(Controllers.specialEvents.xmas.gameObject.activeSelf);
+            Assert.True(!events.halloween.gameObject.activeSelf && events.xmas.gameObject.activeSelf);
 
             // The defense shows the user's 30 defense units.
-            UiController.headUpDisplay.ShowDefense();
-            Assert.Equal(HUDView.DEFENSE, UiController.headUpDisplay.view);
-            Assert.Equal("guard", c.GetComponentInChildren<UnitController>().model.type);
-            Assert.Equal("30", c.defenderOverlay.start.text);
+            hud.ShowDefense();
+            Assert.Equal(HUDView.DEFENSE, hud.view);
+            Assert.Equal(new[] { "guard", "30" }, new[] { c.GetComponentInChildren<UnitController>().model.type, c.defenderOverlay.start.text });
             Assert.Equal(new[] { 1f, 0.4f, 0.4f, 0.4f }, Boosters(c.defenderOverlay));
         }
 
@@ -206,12 +170,12 @@ namespace Tests
         [Fact]
         public void InstantRecruitUsesTheUnitsItemOrCoins()
         {
-            var overlay = Host.Create<prefabs.ui.overlay.animated.AnimatedOverlay>();
+            var overlay = _scene.ui.GetComponentInChildren<prefabs.ui.overlay.animated.AnimatedOverlay>(true);
             var recruit = Host.Create<InstantRecruit>();
-            var button = recruit.GetComponentInChildren<UnityEngine.UI.Button>();
+            var button = recruit.GetComponentInChildren<Button>();
             // 30 places less 20 units and 4 in training leave 6 free; with the 4 that makes 10.
-            Assert.Equal("+10", recruit.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "_amount").text);
-            Assert.True(recruit.GetComponentsInChildren<UnityEngine.UI.Image>(true).First(i => i.name == "_inventoryImg").gameObject.activeSelf);
+            Assert.Equal("+10", Named<Text>(recruit, "_amount").text);
+            Assert.True(Named<Image>(recruit, "_inventoryImg").gameObject.activeSelf);
             button.onClick.Invoke();
             Assert.Equal(26, Models.town.units["battle"]);
             Assert.Equal(1, Models.user.inventory.GetUnitsItem().amount);
@@ -226,7 +190,7 @@ namespace Tests
             Models.town.units["battle"] = 20;
             Models.town.wares.money = 100;
             InstantRecruit.Refresh();
-            Assert.True(recruit.GetComponentsInChildren<UnityEngine.UI.Image>(true).First(i => i.name == "_coinsImg").gameObject.activeSelf);
+            Assert.True(Named<Image>(recruit, "_coinsImg").gameObject.activeSelf);
             var next = Models.town.GetNext(drataVio.models.Town.NextEntry.Clazz.unitBattle);
             next.dtStart = drataVio.App.ServerNow.AddSeconds(-70);
             next.dtEnd = drataVio.App.ServerNow.AddSeconds(30);
@@ -242,17 +206,9 @@ namespace Tests
         [Fact]
         public void UnitsRunShootDieAndCheer()
         {
-            var positions = Positions(_scene.town.battleController.transform, 0);
-            UnitController Spawn(int amount)
-            {
-                var u = UnityEngine.Object.Instantiate(Unit("trooper"));
-                u.SetData(new UnitModel(Constants.BattlePartyType.attacker, "trooper", amount));
-                u.SetDisplayUi(Host.Prefab<UnitUiController>()).SetData(u.model);
-                u.RotateUiToCamera(_scene.town.cameraController);
-                return u;
-            }
-            var unit = Spawn(10);
-            var enemy = Spawn(5);
+            var positions = Battle.defenderPositions;
+            var unit = Trooper(10);
+            var enemy = Trooper(5);
             enemy.WarpToPosition(positions[2]);
             unit.WarpToPosition(new Vector3(0, 0, -10));
             var arrived = false;
@@ -269,8 +225,7 @@ namespace Tests
             unit.EndShootAnimation();
             unit.EndShootAnimation();
             Host.Frame();
-            Assert.True(shot);
-            Assert.False(unit.animator.GetBool("IsShooting"));
+            Assert.True(shot && !unit.animator.GetBool("IsShooting"));
             Assert.Equal(1, unit.unitAnim.muzzle.playCount);
             // Without loops it ends by time.
             shot = false;
@@ -286,8 +241,7 @@ namespace Tests
             Assert.True(Camera.main.GetComponent<DeathOverlay>().flash.gameObject.activeSelf);
             unit.CheerIfAlive();
             enemy.CheerIfAlive();
-            Assert.True(unit.animator.GetBool("Victory"));
-            Assert.False(enemy.animator.GetBool("Victory"));
+            Assert.True(unit.animator.GetBool("Victory") && !enemy.animator.GetBool("Victory"));
 
             // The die effect hides the shadow, with or without sound; the sound only with it.
             enemy.unitAnim.Die();
@@ -302,11 +256,10 @@ namespace Tests
         [Fact]
         public void SlowDownStartsAtStoppingDistancePlusItsRunningDistance()
         {
-            var unit = UnityEngine.Object.Instantiate(Unit("trooper"));
+            var unit = Trooper(10);
             unit.navMeshAgent.stoppingDistance = 1;
-            unit.SetData(new UnitModel(Constants.BattlePartyType.attacker, "trooper", 10));
-            unit.RotateUiToCamera(_scene.town.cameraController);
-            var target = Positions(unit.transform.parent, 10)[0];
+            // 10 ahead of the unit.
+            var target = Battle.attackerPositions[0];
             unit.RunToPosition(target);
             var slowed = 0f;
             for (var i = 0; i < 300 && slowed == 0; i++)
@@ -320,93 +273,46 @@ namespace Tests
             Assert.InRange(slowed, 1.1f, 1.35f);
         }
 
-        private static T Get<T>(object o, string field)
-        {
-            return (T) o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
-        private static void Set(object o, string field, object value)
-        {
-            o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
-        }
-
-        private static T[] Children<T>(Transform parent, IEnumerable<string> names) where T : Component
-        {
-            return names.Select(n =>
-            {
-                var c = Host.Create<T>(n);
-                c.transform.SetParent(parent, false);
-                return c;
-            }).ToArray();
-        }
-
         // Job 24
         [Fact]
         public void BattleGuideRunsChaptersStepsAndStagedFights()
         {
-            var types = new[] { "trooper", "engineer", "support", "assault", "recon", "specops" };
-            void Matrix(DamageMatrix m)
-            {
-                m.icons = Children<DamageMatrixIcon>(m.transform, types);
-                foreach (var icon in m.icons) icon.unitType = icon.name;
-            }
-            // The guide page as its prefab holds it.
             var guide = _scene.ui.pages.Select(p => p.GetComponent<BattleGuide>()).First(g => g);
-            var content2D = Get<BattleGuideContent2D>(guide, "content2D");
-            Matrix(Get<DamageMatrix>(content2D, "damageMatrix"));
-            var damageIcons = Children<CanvasGroup>(content2D.transform, types);
-            Set(content2D, "damageIcons", damageIcons);
-            var screens = Get<BattleGuideScreens>(content2D, "guideScreens");
-            Host.Fill(screens);
-            Matrix(Get<DamageMatrix>(screens, "matrixForAssault"));
-            Matrix(Get<DamageMatrix>(screens, "matrixForRecon"));
-            Set(screens, "boosterHints", Children<UnityEngine.UI.Text>(screens.transform, new[] { "powerOffensive" }));
-            Set(screens, "guideScreens", Children<RectTransform>(screens.transform, new[] { "trooper3", "engineer3", "booster" }).Select(t => t.gameObject).ToArray());
+            // The parts are named by their fields.
             var content3D = Get<BattleGuideContent3D>(guide, "content3D");
-            foreach (var side in new[] { "Left", "Right" })
-            {
-                Set(content3D, "unitPrefabs" + side, types.Select(t => Host.Prefab<BattleGuideUnit>(t)).ToArray());
-                Set(content3D, side.ToLower() + "Positions", Children<RectTransform>(content3D.transform, Enumerable.Range(0, 5).Select(i => side + i)).Select(t => (Transform) t).ToArray());
-            }
-            var text = Get<UnityEngine.UI.Text>(content2D, "text");
-            var enter = Get<UnityEngine.UI.Button>(content2D, "enterButton");
-            var back = Get<UnityEngine.UI.Button>(content2D, "backButton");
-            BattleGuideUnit Unit(string side, int i) =>
-                Get<Transform[]>(content3D, side + "Positions")[i].GetComponentInChildren<BattleGuideUnit>();
-            bool Shooting(BattleGuideUnit u) => Get<Animator>(u, "animator").GetBool("IsShooting");
+            var enter = Named<Button>(guide, "enterButton");
+            var back = Named<Button>(guide, "backButton");
+            var trooper3 = Named<Transform>(guide, "trooper3").gameObject;
+            BattleGuideUnit Unit(string side, int i) => Named<Transform>(guide, side + i).GetComponentInChildren<BattleGuideUnit>();
+            bool Is(string side, int i, string state) => Get<Animator>(Unit(side, i), "animator").GetBool(state);
 
             var introDone = false;
             BattleGuide.ShowForIntro().Then(() => introDone = true);
             Assert.True(guide.gameObject.activeSelf);
             // The trooper chapter: one trooper against one, each falling.
-            Assert.Equal(Models.i18n.Get("battleGuide.trooper.text1"), text.text);
+            Assert.Equal(Models.i18n.Get("battleGuide.trooper.text1"), Named<Text>(guide, "text").text);
             Assert.False(back.gameObject.activeSelf);
-            Assert.Equal("12", Get<DamageMatrix>(content2D, "damageMatrix").icons[1].damage.text);
-            Assert.Equal(new[] { 1f, 0.25f, 0.25f }, damageIcons.Take(3).Select(c => c.alpha));
-            Assert.Equal("16", Get<DamageMatrix>(screens, "matrixForAssault").icons[0].damage.text);
+            Assert.Equal("12", Named<DamageMatrix>(guide, "damageMatrix").icons[1].damage.text);
+            Assert.Equal(new[] { 1f, 0.25f, 0.25f }, new[] { "trooper", "engineer", "support" }.Select(type => Named<CanvasGroup>(guide, type).alpha));
+            Assert.Equal("16", Named<DamageMatrix>(guide, "matrixForAssault").icons[0].damage.text);
             Host.Frames(11);
-            Assert.True(Shooting(Unit("left", 0)) && Shooting(Unit("right", 0)));
+            Assert.True(Is("left", 0, "IsShooting") && Is("right", 0, "IsShooting"));
             Host.Frames(5);
-            Assert.True(Get<Animator>(Unit("left", 0), "animator").GetBool("Die"));
+            Assert.True(Is("left", 0, "Die"));
 
             // The next step stages five troopers against one; the last is a 2D screen.
             enter.onClick.Invoke();
             Assert.NotNull(Unit("left", 4));
             Host.Frames(16);
-            Assert.True(Get<Animator>(Unit("left", 0), "animator").GetBool("Die"));
-            Assert.False(Get<Animator>(Unit("left", 1), "animator").GetBool("Die"));
+            Assert.True(Is("left", 0, "Die") && !Is("left", 1, "Die"));
             enter.onClick.Invoke();
-            Assert.False(content3D.gameObject.activeSelf);
-            Assert.False(enter.gameObject.activeSelf);
-            Assert.True(screens.transform.Find("trooper3").gameObject.activeSelf);
+            Assert.True(!content3D.gameObject.activeSelf && !enter.gameObject.activeSelf && trooper3.activeSelf);
             back.onClick.Invoke();
-            Assert.True(content3D.gameObject.activeSelf);
-            Assert.False(screens.transform.Find("trooper3").gameObject.activeSelf);
+            Assert.True(content3D.gameObject.activeSelf && !trooper3.activeSelf);
 
             // Closing the guide ends the intro's wait.
-            Get<UnityEngine.UI.Button>(guide, "closeButton").onClick.Invoke();
-            Assert.True(introDone);
-            Assert.False(guide.gameObject.activeSelf);
+            Named<Button>(guide, "closeButton").onClick.Invoke();
+            Assert.True(introDone && !guide.gameObject.activeSelf);
         }
     }
 }

@@ -7,16 +7,12 @@ using drataVio.core.actions;
 using drataVio.models;
 using drataVio.models.profiles;
 using drataVio.scene;
-using drataVio.scene.ui;
 using drataVio.town;
 using drataVio.town.props;
 using Example;
-using prefabs;
-using prefabs.specialEvents;
 using scene;
 using scene.transitions;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -38,10 +34,7 @@ namespace Tests
             Host.Frames(20);
         }
 
-        public void Dispose()
-        {
-            _server.Dispose();
-        }
+        public void Dispose() => _server.Dispose();
 
         internal static PointerEventData Pointer(GameObject hit, Vector3 world, Vector2 screen = default)
         {
@@ -50,9 +43,20 @@ namespace Tests
             return e;
         }
 
-        private BuildingController Building(string type)
+        private BuildingController Building(string type) => _scene.town.buildingList.First(b => b.tag == type);
+
+        private WaresIcon Icon(string type) =>
+            (Building(type) as WareBuildingController)?.waresIcon ?? ((TransportBuildingController) Building(type)).waresIcon;
+
+        private bool[] FirstDecorations() => _scene.town.townDecorations.Take(3).Select(d => d.gameObject.activeSelf).ToArray();
+
+        /// <summary>
+        /// Builds the building's next level at once.
+        /// </summary>
+        private static void Upgrade(string type)
         {
-            return _scene.town.buildingList.First(b => b.tag == type);
+            new UpgradeBuilding(null, Models.town.buildings[type]).Run();
+            new FinishNext(null, Models.town.buildings[type].GetNext().nextID).Run();
         }
 
         private void Tap(GameObject go, bool dragging = false)
@@ -62,10 +66,25 @@ namespace Tests
             _scene.town.cameraController.OnPointerClick(e);
         }
 
-        private static Vector3 GroundUnder(Camera camera, Vector2 screen)
+        private static Vector3 GroundUnder(Camera camera, Vector2 screen) =>
+            new Plane(Vector3.up, Vector3.zero).GetIntersection(camera.ScreenPointToRay(screen));
+
+        /// <summary>
+        /// One finger drags the ground from its origin to the given point.
+        /// </summary>
+        private PointerEventData Drag(Vector3 to)
         {
-            return new Plane(Vector3.up, Vector3.zero).GetIntersection(camera.ScreenPointToRay(screen));
+            var input = _scene.town.cameraController.GetComponent<PinchAndDragInput>();
+            var e = Pointer(input.gameObject, Vector3.zero);
+            input.OnBeginDrag(e);
+            e.pointerCurrentRaycast = new RaycastResult { gameObject = input.gameObject, worldPosition = to };
+            input.OnDrag(e);
+            input.OnEndDrag(e);
+            return e;
         }
+
+        private void Scroll(float delta, Vector2 screen) =>
+            _scene.town.cameraController.OnScroll(new PointerEventData(EventSystem.current) { position = screen, scrollDelta = new Vector2(0, delta) });
 
         // Job 14
         [Fact]
@@ -73,31 +92,22 @@ namespace Tests
         {
             var ground = _scene.town.cameraController;
             var camera = ground.camera;
-            // The camera's rig looks down on the ground from 50 above it.
-            var cameraRig = new GameObject("cameraRig").transform;
-            cameraRig.position = new Vector3(0, 50, 0);
-            cameraRig.rotation = Quaternion.Euler(90, 0, 0);
-            camera.transform.SetParent(cameraRig, false);
             Assert.Equal(12, camera.fieldOfView);
 
             // Dragging the ground 100 to the left moves the camera right up to the clamp box of
             // field of view 12 (x at most 18).
-            var drag = Pointer(ground.gameObject, Vector3.zero);
-            ground.OnBeginDrag(drag);
-            drag.pointerCurrentRaycast = new RaycastResult { gameObject = ground.gameObject, worldPosition = new Vector3(-100, 0, 0) };
-            ground.OnDrag(drag);
+            Drag(new Vector3(-100, 0, 0));
             Assert.Equal(18, camera.transform.localPosition.x, 3);
 
             // The ground under the pointer stays under it while scrolling.
             var screen = new Vector2(300, 600);
             var before = GroundUnder(camera, screen);
-            ground.OnScroll(new PointerEventData(EventSystem.current) { position = screen, scrollDelta = new Vector2(0, 2) });
+            Scroll(2, screen);
             Assert.Equal(10, camera.fieldOfView);
             Assert.Equal(before.x, GroundUnder(camera, screen).x, 2);
             Assert.Equal(before.z, GroundUnder(camera, screen).z, 2);
 
             // Two fingers 400 apart spread to 800: the field of view halves.
-            ground.gameObject.AddComponent<PinchAndDragInput>();
             var input = ground.GetComponent<PinchAndDragInput>();
             var first = Pointer(ground.gameObject, Vector3.zero, new Vector2(340, 960));
             var second = Pointer(ground.gameObject, Vector3.zero, new Vector2(740, 960));
@@ -111,10 +121,7 @@ namespace Tests
             // A locked camera cancels the gesture.
             var at = camera.transform.localPosition;
             ground.SetState(new CameraState(at, camera.transform.localRotation, 5, 0, true));
-            input.OnBeginDrag(first);
-            first.pointerCurrentRaycast = new RaycastResult { gameObject = ground.gameObject, worldPosition = new Vector3(-100, 0, 0) };
-            input.OnDrag(first);
-            Assert.Null(first.pointerDrag);
+            Assert.Null(Drag(new Vector3(-100, 0, 0)).pointerDrag);
             Assert.Equal(at, camera.transform.localPosition);
             ground.SetState(new CameraState(camera.transform.localPosition, camera.transform.localRotation, 5, 0));
             Host.Frame();
@@ -130,19 +137,15 @@ namespace Tests
         [Fact]
         public void CameraClampsAtBothFieldOfViewEnds()
         {
-            var ground = _scene.town.cameraController;
-            var camera = ground.camera;
-            ground.OnScroll(new PointerEventData(EventSystem.current) { position = Screen.safeArea.center, scrollDelta = new Vector2(0, 100) });
+            var camera = _scene.town.cameraController.camera;
+            Scroll(100, Screen.safeArea.center);
             Assert.Equal(4, camera.fieldOfView);
-            var drag = Pointer(ground.gameObject, Vector3.zero);
-            ground.OnBeginDrag(drag);
-            drag.pointerCurrentRaycast = new RaycastResult { gameObject = ground.gameObject, worldPosition = new Vector3(-100, -100, 0) };
-            ground.OnDrag(drag);
+            Drag(new Vector3(-100, 0, -100));
             // Zoomed in, the box is 72 x 44 around (-2, 5).
             Assert.Equal(new Vector3(34, 27, 0), camera.transform.localPosition);
 
             // Zoomed out, the box is 36 x 22, and the camera is pulled back into it.
-            ground.OnScroll(new PointerEventData(EventSystem.current) { position = Screen.safeArea.center, scrollDelta = new Vector2(0, -100) });
+            Scroll(-100, Screen.safeArea.center);
             Assert.Equal(13, camera.fieldOfView);
             Assert.Equal(new Vector3(16, 16, 0), camera.transform.localPosition);
         }
@@ -154,8 +157,7 @@ namespace Tests
             var doc = Building("doc");
             Assert.True(doc.forSaleIcon.activeSelf);
             Assert.False(doc.model.activeSelf);
-            new UpgradeBuilding(null, Models.town.buildings["doc"]).Run();
-            new FinishNext(null, Models.town.buildings["doc"].GetNext().nextID).Run();
+            Upgrade("doc");
             Assert.True(doc.model.activeSelf);
             Assert.False(doc.forSaleIcon.activeSelf);
 
@@ -163,8 +165,7 @@ namespace Tests
             Assert.True(Building("fur").selection.activeSelf);
             Assert.True(_scene.hud.buildingMenu.gameObject.activeSelf);
 
-            var xmas = new GameObject("star") { tag = "xmasEvent" };
-            Tap(xmas);
+            Tap(Controllers.specialEvents.xmas.transform.Find("event").gameObject);
             Assert.True(_scene.ui.pages.First(p => p.name == "XmasEventPage").activeSelf);
 
             Tap(_scene.town.cameraController.gameObject);
@@ -181,15 +182,12 @@ namespace Tests
             Assert.True(Building("doc").model.activeSelf);
             Assert.False(Building("telegraph").model.activeSelf);
             Assert.False(Building("doc").forSaleIcon.activeSelf);
-            Assert.True(_scene.town.townDecorations[1].gameObject.activeSelf);
-            Assert.False(_scene.town.townDecorations[0].gameObject.activeSelf);
+            Assert.Equal(new[] { false, true, false }, FirstDecorations());
             _scene.town.UpdateOwner(new UserProfile { townDecorations = new[] { 3 } });
-            Assert.False(_scene.town.townDecorations[1].gameObject.activeSelf);
-            Assert.True(_scene.town.townDecorations[2].gameObject.activeSelf);
+            Assert.Equal(new[] { false, false, true }, FirstDecorations());
 
             // A change of the user's town does not show while visiting; buildings stay locked.
-            new UpgradeBuilding(null, Models.town.buildings["fur"]).Run();
-            new FinishNext(null, Models.town.buildings["fur"].GetNext().nextID).Run();
+            Upgrade("fur");
             Assert.False(Building("fur").model.activeSelf);
             Tap(Building("doc").model);
             Assert.False(Building("doc").selection.activeSelf);
@@ -197,8 +195,7 @@ namespace Tests
             Transitions.PanTo(new TownController.DefaultState());
             Assert.True(Building("fur").model.activeSelf);
             Assert.True(Building("telegraph").model.activeSelf);
-            Assert.True(_scene.town.townDecorations[0].gameObject.activeSelf);
-            Assert.False(_scene.town.townDecorations[1].gameObject.activeSelf);
+            Assert.Equal(new[] { true, false }, FirstDecorations().Take(2));
             // The seed's user takes part in the Christmas event only.
             Assert.True(Controllers.specialEvents.xmas.gameObject.activeSelf);
             Assert.False(Controllers.specialEvents.easter.gameObject.activeSelf);
@@ -208,28 +205,20 @@ namespace Tests
         [Fact]
         public void WareAndTransportBuildingsShowTheirWaresIcons()
         {
-            WaresIcon Icon(string type) =>
-                (Building(type) as WareBuildingController)?.waresIcon ?? ((TransportBuildingController) Building(type)).waresIcon;
-            // bakery and tailor hold more than 1% of the money production (10); housing holds 2.
-            Assert.True(Icon("bakery").gameObject.activeSelf);
-            Assert.True(Icon("tailor").gameObject.activeSelf);
-            Assert.False(Icon("housing").gameObject.activeSelf);
+            // bakery and tailor hold more than 1% of the money production (10), housing holds 2;
+            // cattle and wood have arrived, gold is still on its way, fur has no transport.
+            Assert.Equal(new[] { true, true, false, true, true, false, false },
+                new[] { "bakery", "tailor", "housing", "cattle", "wood", "gold", "fur" }.Select(type => Icon(type).gameObject.activeSelf));
             Assert.True(Icon("bakery")._isRotating);
             Assert.Equal((Color) new Color32(74, 255, 33, 50), Icon("bakery").haloGlow.startColor);
-            // cattle and wood have arrived, gold is still on its way, fur has no transport.
-            Assert.True(Icon("cattle").gameObject.activeSelf);
-            Assert.True(Icon("wood").gameObject.activeSelf);
-            Assert.False(Icon("gold").gameObject.activeSelf);
-            Assert.False(Icon("fur").gameObject.activeSelf);
         }
 
         // Job 17
         [Fact]
         public void WaresIconTapCollectsMoneyAndUnloadsTransports()
         {
-            var ani = Host.Create<TransferWaresAni>();
-            var bakery = ((WareBuildingController) Building("bakery")).waresIcon;
-            bakery.disappearCurve = AnimationCurve.Linear(0, 1, 1, 0);
+            var ani = _scene.ui.GetComponentInChildren<TransferWaresAni>(true);
+            var bakery = Icon("bakery");
             _scene.town.ProcessTouch(new Vector2(10, 10), bakery.gameObject);
             Assert.Equal(5000, Models.town.wares.money);
             Host.Frames(5);
@@ -238,12 +227,12 @@ namespace Tests
             Assert.False(bakery.gameObject.activeSelf);
 
             // The cattle transport's 300 fit; of the wood transport's 500 only 200 do.
-            var cattle = ((TransportBuildingController) Building("cattle")).waresIcon;
+            var cattle = Icon("cattle");
             cattle.OnClick(Vector2.zero);
             Assert.Equal(400, Models.town.wares.cattle);
             Assert.False(cattle.gameObject.activeSelf);
             Assert.False(Dialog.view.gameObject.activeSelf);
-            ((TransportBuildingController) Building("wood")).waresIcon.OnClick(Vector2.zero);
+            Icon("wood").OnClick(Vector2.zero);
             Assert.Equal(2000, Models.town.wares.wood);
             Assert.Equal("200 of 500 wood unloaded: the storage is full.", Dialog.view.text.text);
         }
@@ -251,7 +240,7 @@ namespace Tests
         [Fact]
         public void WaresIconTapOnAFullStoreShowsStorageFull()
         {
-            var tailor = ((WareBuildingController) Building("tailor")).waresIcon;
+            var tailor = Icon("tailor");
             Models.town.wares.money = Models.town.maxWares.money;
             ((WareBuildingController) Building("tailor")).AdjustWaresIcon("tailor");
             // Red for a full store; a building at its most wares stops spinning.
@@ -268,34 +257,17 @@ namespace Tests
         [Fact]
         public void TownLifeRunsOnFrames()
         {
-            CitizenWayPoint WayPoint(Vector3 at)
-            {
-                var w = new GameObject("wayPoint").AddComponent<CitizenWayPoint>();
-                w.transform.position = at;
-                return w;
-            }
-            var a = WayPoint(Vector3.zero);
-            var b = WayPoint(new Vector3(10, 0, 0));
-            a.nextWayPoints = new[] { b };
-            b.nextWayPoints = new[] { a };
-            var system = Host.Create<CitizenSystemController>();
-            var citizen = new GameObject("citizen");
-            var c = citizen.AddComponent<CitizenController>();
-            c.navMeshAgent = citizen.AddComponent<NavMeshAgent>();
-            c.animator = citizen.AddComponent<Animator>();
-            system.citizens = new[] { c };
-            system.wayPoints = new[] { a };
-            Host.Frames(2);
-            Assert.True(c.animator.GetBool("walk"));
-            var xs = Enumerable.Range(0, 80).Select(_ => { Host.Frame(); return citizen.transform.position.x; }).ToList();
-            // Within sqrt(1.5) of a waypoint the citizen heads for the next one.
-            Assert.InRange(xs.Take(40).Max(), 10 - Math.Sqrt(1.5), 10);
-            Assert.InRange(xs.Skip(40).Min(), 0, Math.Sqrt(1.5));
+            var life = _scene.town.hideDuringBattle[0];
+            var citizen = life.GetComponentInChildren<CitizenController>();
+            Assert.True(citizen.animator.GetBool("walk"));
+            var xs = Enumerable.Range(0, 100).Select(_ => { Host.Frame(); return citizen.transform.position.x; }).ToList();
+            // Within sqrt(1.5) of a waypoint (at 0 and 10) the citizen heads for the other one.
+            Assert.InRange(xs.Max(), 10 - Math.Sqrt(1.5), 10);
+            Assert.InRange(xs.Min(), 0, Math.Sqrt(1.5));
 
             // The cow and the horse pick a look within 15 s, and again after each animation.
-            var cow = Host.Create<CowBullController>();
-            cow.animator = cow.gameObject.AddComponent<Animator>();
-            var horse = Host.Create<HorseController>();
+            var cow = life.GetComponentInChildren<CowBullController>();
+            var horse = life.GetComponentInChildren<HorseController>();
             Host.Frames(151);
             Assert.Contains(true, cow.animator.parameters.Values);
             Assert.Contains(true, horse.animator.parameters.Values);
@@ -305,11 +277,7 @@ namespace Tests
             Assert.NotEmpty(cow.animator.parameters);
 
             // The train waits 45 to 180 s, then runs from start to end in 1 / speed seconds.
-            var train = Host.Create<TrainSystem>();
-            train.end.position = new Vector3(100, 0, 0);
-            train.positionCurve = train.wheeleCurve = AnimationCurve.Linear(0, 0, 1, 1);
-            train.speed = 0.1f;
-            Host.Frame();
+            var train = life.GetComponentInChildren<TrainSystem>();
             Assert.False(train.train.activeSelf);
             var seen = 0f;
             for (var i = 0; i < 200 && seen < 50; i++)
@@ -331,12 +299,7 @@ namespace Tests
             walk.Speed = 10;
             walk.Waypoints = new[] { new Vector3(10, 0, 0), new Vector3(10, 0, 10) }
                 .Select(p => new GameObject("waypoint") { transform = { position = p } }.transform).ToArray();
-            // The host moves the body by its velocity, as physics would.
-            for (var i = 0; i < 15; i++)
-            {
-                Host.Frame();
-                walker.transform.position += body.velocity * Time.deltaTime;
-            }
+            Host.Frames(15);
             Assert.Equal(new Vector3(0, 0, 10), body.velocity);
             Assert.Equal(10, walker.transform.position.x, 3);
         }

@@ -91,10 +91,9 @@ namespace RSG
             return next;
         }
 
-        /// <summary>Ends the chain; a rejection that reaches it is reported on the console.</summary>
+        /// <summary>Ends the chain; a rejection that reaches it (e.g. a cancelled wait) goes no further.</summary>
         public void Done()
         {
-            Subscribe(() => { }, e => Console.Error.WriteLine("Unhandled promise rejection: " + e));
         }
     }
 }
