@@ -10,7 +10,7 @@ namespace Example
     /// </summary>
     public static class Program
     {
-        public static void Main(string[] args)
+        public static void Main()
         {
             Console.WriteLine("server: " + Server.url);
             MainScene.Build();

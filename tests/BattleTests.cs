@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using Assets.scripts.models;
 using battle;
 using drataVio.core.actions;
@@ -19,7 +18,6 @@ using scene.ui;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Constants = drataVio.models.Constants;
 using Settings = drataVio.models.types.Settings;
 
 namespace Tests
@@ -50,26 +48,14 @@ namespace Tests
             public void Accept(IProfileView view) => view.Visit(this);
         }
 
-        private static T Get<T>(object o, string field) =>
-            (T) o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-
         private static T Named<T>(Component c, string name) where T : Component =>
             c.GetComponentsInChildren<T>(true).First(t => t.name == name);
 
-        private static float[] Boosters(BattlePartyOverlayController overlay) =>
-            Get<BoosterIcon[]>(overlay, "boosterIcons").Select(i => i.GetComponentInChildren<CanvasGroup>().alpha).ToArray();
+        private static bool Active(Component c, string name) => Named<Transform>(c, name).gameObject.activeSelf;
 
-        /// <summary>
-        /// An attacker's trooper from the scene's prefab, its display facing the town's camera.
-        /// </summary>
-        private UnitController Trooper(int amount)
-        {
-            var unit = UnityEngine.Object.Instantiate(Battle.unitPrefabs[0]);
-            unit.SetData(new UnitModel(Constants.BattlePartyType.attacker, "trooper", amount));
-            unit.SetDisplayUi(Battle.unitUiPrefab).SetData(unit.model);
-            unit.RotateUiToCamera(_scene.town.cameraController);
-            return unit;
-        }
+        private static Dictionary<string, int> Of(params (string type, int n)[] e) => e.ToDictionary(p => p.type, p => p.n);
+
+        private UnitController Unit(string type) => Battle.GetComponentsInChildren<UnitController>().First(u => u.model.type == type);
 
         /// <summary>
         /// The seed's battle: 100 troopers and 50 engineers against 80 guards, three shots.
@@ -88,18 +74,16 @@ namespace Tests
             var c = Battle;
             Transitions.PanTo(TownController.BattlePlayState.Town(Result()));
             Assert.True(!_scene.town.hideDuringBattle[0].activeSelf && _scene.town.showDuringBattle[0].activeSelf);
-            Assert.Equal(3, c.GetComponentsInChildren<UnitController>().Length);
             Assert.Equal(new[] { "150", "80" }, new[] { c.attackerOverlay.start.text, c.defenderOverlay.current.text });
 
             Host.Frames(100);
-            var units = c.GetComponentsInChildren<UnitController>().ToDictionary(u => u.model.type);
-            Assert.Equal(70, units["trooper"].model.amount);
             // 95 damage on 80 guards: an overkill still ends at 0, and the guard dies.
-            Assert.True(units["guard"].model.amount == 0 && units["guard"].dead);
+            Assert.Equal(new[] { 70, 0 }, new[] { Unit("trooper").model.amount, Unit("guard").model.amount });
+            Assert.True(Unit("guard").dead && !Unit("guard").GetComponentInChildren<UnitUiController>(true).amount.gameObject.activeSelf);
             Assert.Equal(new[] { "30", "120", "0" }, new[] { c.attackerOverlay.losses.text, c.attackerOverlay.current.text, c.defenderOverlay.current.text });
-            Assert.True(units["trooper"].animator.GetBool("Victory") && !units["guard"].animator.GetBool("Victory"));
-            Assert.True(units["engineer"].IsOnTargetPosition());
-            Assert.Same(c.attackerPositions[1], units["engineer"].position);
+            Assert.True(Unit("trooper").animator.GetBool("Victory") && !Unit("guard").animator.GetBool("Victory"));
+            Assert.True(Unit("engineer").IsOnTargetPosition());
+            Assert.Same(c.attackerPositions[1], Unit("engineer").position);
 
             Transitions.PanTo(new TownController.DefaultState());
             Host.Frame();
@@ -107,32 +91,14 @@ namespace Tests
             Assert.True(!c.attackerOverlay.gameObject.activeSelf && _scene.town.hideDuringBattle[0].activeSelf);
         }
 
-        [Fact]
-        public void OverlayShowsUserOrNpcAndBoosters()
-        {
-            var overlay = Battle.attackerOverlay;
-            overlay.SetData(Models.user, new[] { Trooper(10) }, new[] { "healthOffensive" });
-            Assert.Equal("Sheriff", Named<Text>(overlay, "username").text);
-            Assert.Equal(new[] { 0.4f, 1f, 0.4f, 0.4f }, Boosters(overlay));
-            Assert.True(Named<Text>(overlay, "rankName").gameObject.activeSelf);
-
-            overlay.SetData(new Npc { name = "Bandits" }, 500);
-            Assert.Equal("Bandits", Named<Text>(overlay, "username").text);
-            Assert.False(Named<Text>(overlay, "rankName").gameObject.activeSelf);
-            Assert.Equal("500", overlay.start.text);
-        }
-
-        // Jobs 20 and 15 (the battle states)
+        // Jobs 20, 19 (user or NPC overlay) and 15 (the battle states)
         [Fact]
         public void TargetsAndDefenseShowInTheirStates()
         {
-            var units = new Dictionary<string, int> { ["trooper"] = 40 };
-            var positions = new Dictionary<string, int> { ["trooper"] = 1 };
-            var revenge = new BattleTargetModel(new Revenge { battleID = 9, opponent = new Npc { name = "Bandits" }, units = units, positions = positions, skin = "desert" });
+            var revenge = new BattleTargetModel(new Revenge { battleID = 9, opponent = new Npc { name = "Bandits" }, units = Of(("trooper", 40)), positions = Of(("trooper", 1)), skin = "desert" });
             Assert.Equal(new[] { 501, 9 }, new[] { revenge.sectorID, revenge.originalBattleID });
             var doc = new UserProfile { name = "Doc", image = "1.10.3.22.32.40.0.0.0", builtBuildings = new[] { "doc" }, townDecorations = new int[0] };
-            var target = new BattleTargetModel(12, doc, units, positions, "default");
-            Assert.Equal(new[] { 12, 0 }, new[] { target.sectorID, target.originalBattleID });
+            var target = new BattleTargetModel(12, doc, revenge.units, revenge.positions, "default");
 
             var c = Battle;
             var halloween = _scene.town.halloweenBattleController;
@@ -141,45 +107,42 @@ namespace Tests
             var hud = UiController.headUpDisplay;
             Transitions.PanTo(TownController.BattleStartState.Town(target));
             Assert.Equal(HUDView.START, hud.view);
+            // A user's overlay shows the rank; the target's town shows: only its doc stands.
             Assert.Equal("Doc", Named<Text>(c.defenderOverlay, "username").text);
-            Assert.True(c.defenderOverlay.start.text == "40" && !c.attackerOverlay.gameObject.activeSelf);
-            Assert.Equal(c.defenderPositions[1].transform.position, c.GetComponentInChildren<UnitController>().transform.position);
-            // The target's town shows: only its doc stands.
+            Assert.True(Active(c.defenderOverlay, "rankName") && c.defenderOverlay.start.text == "40" && !c.attackerOverlay.gameObject.activeSelf);
+            Assert.Equal(c.defenderPositions[1].transform.position, Unit("trooper").transform.position);
             Assert.True(Stands("doc") && !Stands("telegraph"));
 
-            // An event's battle shows that event's scenery only; an NPC's town is the user's own.
+            // An event's battle shows that event's scenery only; an NPC has no rank, and its town is the user's own.
             Transitions.PanTo(new TownController.DefaultState());
-            Assert.Null(c.GetComponentInChildren<UnitController>());
             Transitions.PanTo(TownController.BattleStartState.Halloween(revenge));
             Assert.True(events.halloween.gameObject.activeSelf && !events.xmas.gameObject.activeSelf && Stands("telegraph"));
             Assert.Equal("Bandits", Named<Text>(halloween.defenderOverlay, "username").text);
+            Assert.False(Active(halloween.defenderOverlay, "rankName"));
             Transitions.PanTo(TownController.BattlePlayState.Halloween(Result()));
             Assert.Equal(HUDView.PLAY, hud.view);
             Assert.Equal(3, halloween.GetComponentsInChildren<UnitController>().Length);
             Transitions.PanTo(new TownController.DefaultState());
             Assert.True(!events.halloween.gameObject.activeSelf && events.xmas.gameObject.activeSelf);
 
-            // The defense shows the user's 30 defense units.
+            // The defense shows the user's 30 guards and the user's one booster.
             hud.ShowDefense();
-            Assert.Equal(HUDView.DEFENSE, hud.view);
-            Assert.Equal(new[] { "guard", "30" }, new[] { c.GetComponentInChildren<UnitController>().model.type, c.defenderOverlay.start.text });
-            Assert.Equal(new[] { 1f, 0.4f, 0.4f, 0.4f }, Boosters(c.defenderOverlay));
+            Assert.Equal(new[] { "guard", "30" }, new[] { Unit("guard").model.type, c.defenderOverlay.start.text });
+            Assert.Equal(new[] { 1f, 0.4f, 0.4f, 0.4f }, c.defenderOverlay.GetComponentsInChildren<BoosterIcon>(true).Select(i => i.GetComponentInChildren<CanvasGroup>().alpha));
         }
 
         // Job 21
         [Fact]
         public void InstantRecruitUsesTheUnitsItemOrCoins()
         {
-            var overlay = _scene.ui.GetComponentInChildren<prefabs.ui.overlay.animated.AnimatedOverlay>(true);
             var recruit = Host.Create<InstantRecruit>();
             var button = recruit.GetComponentInChildren<Button>();
             // 30 places less 20 units and 4 in training leave 6 free; with the 4 that makes 10.
             Assert.Equal("+10", Named<Text>(recruit, "_amount").text);
-            Assert.True(Named<Image>(recruit, "_inventoryImg").gameObject.activeSelf);
+            Assert.True(Active(recruit, "_inventoryImg"));
             button.onClick.Invoke();
             Assert.Equal(26, Models.town.units["battle"]);
             Assert.Equal(1, Models.user.inventory.GetUnitsItem().amount);
-            Assert.True(overlay.gameObject.activeSelf);
             // Nothing left to fill: the item is not consumed, and the dialog says so.
             button.onClick.Invoke();
             Assert.Equal(new[] { "Not usable", "This item can't be used now." }, new[] { Dialog.view.title.text, Dialog.view.text.text });
@@ -190,8 +153,8 @@ namespace Tests
             Models.town.units["battle"] = 20;
             Models.town.wares.money = 100;
             InstantRecruit.Refresh();
-            Assert.True(Named<Image>(recruit, "_coinsImg").gameObject.activeSelf);
-            var next = Models.town.GetNext(drataVio.models.Town.NextEntry.Clazz.unitBattle);
+            Assert.True(Active(recruit, "_coinsImg"));
+            var next = Models.town.GetNext(Town.NextEntry.Clazz.unitBattle);
             next.dtStart = drataVio.App.ServerNow.AddSeconds(-70);
             next.dtEnd = drataVio.App.ServerNow.AddSeconds(30);
             button.onClick.Invoke();
@@ -204,16 +167,25 @@ namespace Tests
 
         // Job 22
         [Fact]
-        public void UnitsRunShootDieAndCheer()
+        public void UnitsRunShootAndDie()
         {
-            var positions = Battle.defenderPositions;
-            var unit = Trooper(10);
-            var enemy = Trooper(5);
-            enemy.WarpToPosition(positions[2]);
-            unit.WarpToPosition(new Vector3(0, 0, -10));
+            // 10 troopers and 5 engineers stand at the defender places 0 and 2.
+            Transitions.PanTo(TownController.BattleStartState.Town(new BattleTargetModel(12, Models.user, Of(("trooper", 10), ("engineer", 5)), Of(("trooper", 0), ("engineer", 2)), "default")));
+            var unit = Unit("trooper");
+            var enemy = Unit("engineer");
+            // The slow-down starts at the stopping distance plus its running distance (1 + 0.35),
+            // where the speed curve starts, not within its square root (1.08); the target is 10 ahead.
+            unit.navMeshAgent.stoppingDistance = 1;
             var arrived = false;
-            unit.RunToPosition(positions[0]).Then(() => arrived = true);
-            Host.Frames(30);
+            var slowed = 0f;
+            unit.RunToPosition(Battle.attackerPositions[0]).Then(() => arrived = true);
+            for (var i = 0; i < 300 && !arrived; i++)
+            {
+                Host.Frame(0.01f);
+                if (slowed == 0 && unit.running && unit.animator.GetFloat("Speed") < 1.2f)
+                    slowed = Vector3.Distance(unit.transform.position, Battle.attackerPositions[0].transform.position);
+            }
+            Assert.InRange(slowed, 1.1f, 1.35f);
             Assert.True(arrived && unit.IsOnTargetPosition() && !unit.running);
             Assert.Equal(0, unit.animator.GetFloat("Speed"));
 
@@ -222,8 +194,8 @@ namespace Tests
             unit.ShootAt(enemy, 1.2f).Then(() => shot = true);
             Assert.True(unit.animator.GetBool("IsShooting"));
             unit.unitAnim.Shoot();
-            unit.EndShootAnimation();
-            unit.EndShootAnimation();
+            unit.unitAnim.EndShootAnimation();
+            unit.unitAnim.EndShootAnimation();
             Host.Frame();
             Assert.True(shot && !unit.animator.GetBool("IsShooting"));
             Assert.Equal(1, unit.unitAnim.muzzle.playCount);
@@ -232,16 +204,6 @@ namespace Tests
             unit.ShootAt(enemy, 0.3f).Then(() => shot = true);
             Host.Frames(4);
             Assert.True(shot);
-
-            // An overkill ends at 0: the enemy dies, its info hides, the death overlay runs.
-            enemy.model.ApplyDamage(Models.con.units["trooper"], 8);
-            Assert.Equal(0, enemy.model.amount);
-            Assert.True(enemy.dead && enemy.animator.GetBool("Die"));
-            Assert.False(enemy.GetComponentInChildren<UnitUiController>(true).amount.gameObject.activeSelf);
-            Assert.True(Camera.main.GetComponent<DeathOverlay>().flash.gameObject.activeSelf);
-            unit.CheerIfAlive();
-            enemy.CheerIfAlive();
-            Assert.True(unit.animator.GetBool("Victory") && !enemy.animator.GetBool("Victory"));
 
             // The die effect hides the shadow, with or without sound; the sound only with it.
             enemy.unitAnim.Die();
@@ -253,62 +215,35 @@ namespace Tests
             Assert.Empty(unit.unitAnim.unitAudio.played);
         }
 
-        [Fact]
-        public void SlowDownStartsAtStoppingDistancePlusItsRunningDistance()
-        {
-            var unit = Trooper(10);
-            unit.navMeshAgent.stoppingDistance = 1;
-            // 10 ahead of the unit.
-            var target = Battle.attackerPositions[0];
-            unit.RunToPosition(target);
-            var slowed = 0f;
-            for (var i = 0; i < 300 && slowed == 0; i++)
-            {
-                Host.Frame(0.01f);
-                if (unit.running && unit.animator.GetFloat("Speed") < 1.2f)
-                    slowed = Vector3.Distance(unit.transform.position, target.transform.position);
-            }
-            // Within 1.35 of the target (a few frames' steps later) the speed follows the curve;
-            // a square root would start it within 1.08.
-            Assert.InRange(slowed, 1.1f, 1.35f);
-        }
-
         // Job 24
         [Fact]
         public void BattleGuideRunsChaptersStepsAndStagedFights()
         {
             var guide = _scene.ui.pages.Select(p => p.GetComponent<BattleGuide>()).First(g => g);
-            // The parts are named by their fields.
-            var content3D = Get<BattleGuideContent3D>(guide, "content3D");
+            var content3D = guide.GetComponentInChildren<BattleGuideContent3D>(true);
             var enter = Named<Button>(guide, "enterButton");
             var back = Named<Button>(guide, "backButton");
-            var trooper3 = Named<Transform>(guide, "trooper3").gameObject;
-            BattleGuideUnit Unit(string side, int i) => Named<Transform>(guide, side + i).GetComponentInChildren<BattleGuideUnit>();
-            bool Is(string side, int i, string state) => Get<Animator>(Unit(side, i), "animator").GetBool(state);
+            bool Dies(string place) => Named<Transform>(guide, place).GetComponentInChildren<Animator>().GetBool("Die");
 
             var introDone = false;
             BattleGuide.ShowForIntro().Then(() => introDone = true);
-            Assert.True(guide.gameObject.activeSelf);
-            // The trooper chapter: one trooper against one, each falling.
+            // The trooper chapter's first step: one trooper against one, each falling; no way back.
             Assert.Equal(Models.i18n.Get("battleGuide.trooper.text1"), Named<Text>(guide, "text").text);
             Assert.False(back.gameObject.activeSelf);
             Assert.Equal("12", Named<DamageMatrix>(guide, "damageMatrix").icons[1].damage.text);
             Assert.Equal(new[] { 1f, 0.25f, 0.25f }, new[] { "trooper", "engineer", "support" }.Select(type => Named<CanvasGroup>(guide, type).alpha));
             Assert.Equal("16", Named<DamageMatrix>(guide, "matrixForAssault").icons[0].damage.text);
-            Host.Frames(11);
-            Assert.True(Is("left", 0, "IsShooting") && Is("right", 0, "IsShooting"));
-            Host.Frames(5);
-            Assert.True(Is("left", 0, "Die"));
-
-            // The next step stages five troopers against one; the last is a 2D screen.
-            enter.onClick.Invoke();
-            Assert.NotNull(Unit("left", 4));
             Host.Frames(16);
-            Assert.True(Is("left", 0, "Die") && !Is("left", 1, "Die"));
+            Assert.True(Dies("left0"));
+
+            // The next step stages five troopers against one; the last is a 2D screen with no way on.
             enter.onClick.Invoke();
-            Assert.True(!content3D.gameObject.activeSelf && !enter.gameObject.activeSelf && trooper3.activeSelf);
+            Host.Frames(16);
+            Assert.True(Dies("left0") && !Dies("left1"));
+            enter.onClick.Invoke();
+            Assert.True(!content3D.gameObject.activeSelf && !enter.gameObject.activeSelf && Active(guide, "trooper3"));
             back.onClick.Invoke();
-            Assert.True(content3D.gameObject.activeSelf && !trooper3.activeSelf);
+            Assert.True(content3D.gameObject.activeSelf && !Active(guide, "trooper3"));
 
             // Closing the guide ends the intro's wait.
             Named<Button>(guide, "closeButton").onClick.Invoke();

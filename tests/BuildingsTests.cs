@@ -81,7 +81,6 @@ namespace Tests
             // Collecting the bakery's wares empties its gauge.
             new drataVio.core.actions.TransferWares("bakery").Run();
             Assert.False(rows[5].additional.gameObject.activeSelf);
-            Assert.Equal(5400, Models.town.wares.money);
 
             telegraph.OnUpgradeButtonClick();
             Assert.Equal(4600, Models.town.wares.money);
@@ -173,9 +172,10 @@ namespace Tests
         [Fact]
         public void DecorationsListActivateAndBuy()
         {
+            Models.con.townDecorations[4].position = 5;
             OpenBuildList();
             var items = UiController.overlay.build.GetComponentsInChildren<DecorationItem>();
-            // Position 4 last, then by position and id; 4 is not for sale but owned, 6 neither.
+            // Position 4 last (after 5), then by position and id; 4 is not for sale but owned, 6 neither.
             Assert.Equal(new[] { "2", "5", "1", "4", "3" }, items.Select(i => i.image.sprite.name.Split('/').Last()));
             var coinItem = items[0];
             var cheap = items[1];

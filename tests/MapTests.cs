@@ -10,7 +10,6 @@ using prefabs;
 using prefabs.rankings;
 using scene.ui;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -43,12 +42,7 @@ namespace Tests
             _server.Dispose();
         }
 
-        private void Tap(bool dragging = false)
-        {
-            var e = TownTests.Pointer(_region.region.gameObject, Vector3.zero);
-            e.dragging = dragging;
-            _ground.OnPointerClick(e);
-        }
+        private void Tap(bool dragging = false) => TownTests.Tap(_ground, _region.region.gameObject, dragging);
 
         private static bool Shown<T>() where T : Component
         {
@@ -115,17 +109,8 @@ namespace Tests
         public void CameraDragsAndZoomsWithinBoundsAndHandsTapsToTheMap()
         {
             var camera = _ground.camera;
-            var input = _ground.GetComponent<scene.PinchAndDragInput>();
-            void Drag(float by)
-            {
-                var e = TownTests.Pointer(_ground.gameObject, Vector3.zero);
-                input.OnBeginDrag(e);
-                e.pointerCurrentRaycast = new RaycastResult { gameObject = _ground.gameObject, worldPosition = new Vector3(-by, 0, -by) };
-                input.OnDrag(e);
-                input.OnEndDrag(e);
-            }
-            void Scroll(float by) =>
-                _ground.OnScroll(new PointerEventData(EventSystem.current) { position = Screen.safeArea.center, scrollDelta = new Vector2(0, by) });
+            void Drag(float by) => TownTests.Drag(_ground, new Vector3(-by, 0, -by));
+            void Scroll(float by) => TownTests.Scroll(_ground, by, Screen.safeArea.center);
 
             // Zoomed out (68) the camera keeps within x 20 and y 6, zoomed in (22) within 100 and 60.
             Assert.Equal(68, camera.fieldOfView);
@@ -140,12 +125,7 @@ namespace Tests
             Assert.Equal(new Vector3(20, 6, 0), camera.transform.localPosition);
 
             // Two fingers 200 apart spread to 400: the field of view halves.
-            var first = TownTests.Pointer(_ground.gameObject, Vector3.zero, new Vector2(440, 960));
-            var second = TownTests.Pointer(_ground.gameObject, Vector3.zero, new Vector2(640, 960));
-            input.OnBeginDrag(first);
-            input.OnBeginDrag(second);
-            second.position = new Vector2(840, 960);
-            input.OnDrag(second);
+            TownTests.Pinch(_ground, 440, 640, 840);
             Assert.Equal(34, camera.fieldOfView, 3);
 
             // A tap that ends a drag is no tap.

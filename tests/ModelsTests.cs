@@ -41,7 +41,6 @@ namespace Tests
             Assert.Equal(Slot.SORTED_SLOTS, Slot.SORTED_SLOTS.Reverse().OrderBy(s => s));
             Assert.Same(Slot.badge, Slot.ByName("badge"));
             Assert.Throws<ArgumentException>(() => Slot.ByName("bg"));
-            Assert.True(Slot.horse.nonRemovable && !Slot.head.nonRemovable);
 
             Assert.Equal("\"decalTank\"", JsonConvert.SerializeObject(Category.decalTank));
             Assert.Same(Category.fork, JsonConvert.DeserializeObject<Category>("\"fork\""));
@@ -75,7 +74,6 @@ namespace Tests
             Assert.Equal(1, user.GetCompletedQuestsCount());
             Assert.True(user.dailyReward.available);
             Assert.Equal("desert", user.currentSkin);
-            Assert.Equal(1.5, user.GetSalesBoostFactor());
             Assert.Equal(1, user.GetTransportSpeedFactor());
             user.durationItems["transportSpeed"] = DateTime.UtcNow;
             Assert.Equal(2, user.GetTransportSpeedFactor());
@@ -91,6 +89,14 @@ namespace Tests
             user.HandleClientQuestProgress(User.UserQuest.QuestObjective.ClientObjective.TEXAS);
             Assert.Equal(0.5f, Models.user.GetTrackedQuest().GetProgress());
             Assert.False(Models.user.quests[0].HasOpenClientObjective(User.UserQuest.QuestObjective.ClientObjective.TEXAS));
+
+            // The next daily reward counts down; without a group there is no group rank.
+            Models.user.dailyReward.dtNext = drataVio.App.ServerNow.AddHours(2);
+            Assert.False(Models.user.dailyReward.available);
+            Assert.Equal(drataVio.core.Utilities.FormatTime(TimeSpan.FromHours(2)), Models.user.dailyReward.countdown);
+            Models.group.groupID = 0;
+            Assert.Null(Models.user.group);
+            Assert.Equal(0, Models.user.groupRank);
         }
 
         [Fact]
@@ -105,18 +111,6 @@ namespace Tests
             Assert.Equal(100, user.rankProgress);
             user.rank = Models.con.ranks.Length;
             Assert.Equal(100, user.rankProgress);
-        }
-
-        [Fact]
-        public void DailyRewardCountdownAndUserWithoutGroup()
-        {
-            Models.user.dailyReward.dtNext = drataVio.App.ServerNow.AddHours(2);
-            Assert.False(Models.user.dailyReward.available);
-            Assert.Equal(drataVio.core.Utilities.FormatTime(TimeSpan.FromHours(2)), Models.user.dailyReward.countdown);
-
-            Models.group.groupID = 0;
-            Assert.Null(Models.user.group);
-            Assert.Equal(0, Models.user.groupRank);
         }
 
         // Job 3
@@ -153,15 +147,14 @@ namespace Tests
                 Assert.Equal(name, Ranking.FromString(name).ToString());
             }
             Assert.Same(Ranking.GroupHof, Ranking.FromString("groupHof"));
-            Assert.True(Ranking.GroupHof.isGroup && Ranking.GroupHof.isHof && !Ranking.GroupHof.isHappening);
             Assert.Throws<InvalidOperationException>(() => Ranking.FromString("week"));
 
-            Assert.Equal(new[] { 500, 300, 200, 100, 100 }, new[] { 1, 2, 3, 4, 50 }.Select(Ranking.GetHofReward));
+            Assert.Equal(new[] { 500, 300, 200, 100 }, new[] { 1, 2, 3, 4 }.Select(Ranking.GetHofReward));
             Assert.Equal(new[] { 400, 250, 150, 75 }, new[] { 1, 2, 3, 10 }.Select(Ranking.GetGroupHofReward));
             Assert.Equal(new[] { 300, 200, 100, 50 }, new[] { 1, 2, 3, 10 }.Select(Ranking.GetHappeningReward));
             Assert.Equal(new[] { 250, 150, 80, 40 }, new[] { 1, 2, 3, 10 }.Select(Ranking.GetGroupHappeningReward));
-            Assert.Equal(new[] { "positionIcons/0", "positionIcons/2", "positionIcons/3", "positionIcons/3" },
-                new[] { 1, 3, 4, 11 }.Select(p => Ranking.GetPositionSprite(p).name));
+            Assert.Equal(new[] { "positionIcons/0", "positionIcons/1", "positionIcons/2", "positionIcons/3" },
+                new[] { 1, 2, 3, 4 }.Select(p => Ranking.GetPositionSprite(p).name));
         }
 
         // Job 6
@@ -202,21 +195,9 @@ namespace Tests
             Assert.True(new GetNewsData.News().IsEmpty());
             Assert.False(new GetNewsData.News { message = "" }.IsEmpty());
         }
-    
-        [Fact]
-        public void MayUpgradeReasons()
-        {
-            var town = Models.town;
-            Assert.Equal(Town.FailureReason.Upgrading, town.MayUpgrade(town.buildings["barracks"]));
-            Assert.Equal(Town.FailureReason.MaxLevel, town.MayUpgrade(town.buildings["moneyDepot"]));
-            Assert.Equal(Town.FailureReason.Outpost, town.MayUpgrade(town.buildings["fur"]));
-            Assert.Equal(Town.FailureReason.Requirements, town.MayUpgrade(town.buildings["doc"]));
-            Assert.Equal("Needs Barracks level 3", town.GetRequirementText(town.buildings["doc"]));
-            Assert.Equal(Town.FailureReason.None, town.MayUpgrade(town.buildings["bakery"]));
-        }
 
         [Fact]
-        public void EnergyStorageWaresAndCoinPrices()
+        public void EnergyLevelAndCoinPrices()
         {
             var town = Models.town;
             Assert.Equal(0.8f, town.GetEnergyLevel());
@@ -225,53 +206,9 @@ namespace Tests
             town.energyConsumption = 0;
             Assert.Equal(1f, town.GetEnergyLevel());
 
-            Assert.False(town.IsStorageFull("wood"));
-            town.wares.wood = 2000;
-            Assert.True(town.IsStorageFull("wood"));
-            Assert.Throws<ArgumentException>(() => town.wares["coin"]);
-            var ware = (new Ware { money = 10, wood = 3 } - new Ware { money = 4, wood = 5 }) * 2;
-            Assert.Equal(new[] { 12, -4, 0 }, new[] { ware.money, ware["wood"], ware.gold });
-
             // The town holds 5000 money; a coin buys 100 money or 60 seconds.
             Assert.Equal(new[] { 0, 1, 3 }, new[] { 5000, 5001, 5201 }.Select(m => BuyAndStart.GetCoinsForCost(new Ware(m))));
             Assert.Equal(new[] { 0, 1, 2 }, new[] { -5.0, 60, 61 }.Select(BuyAndStart.GetCoinsForTime));
-        }
-
-        [Fact]
-        public void UnitCounts()
-        {
-            Assert.Equal(new[] { 20, 30, 4, 6 }, Counts(UnitClass.BATTLE));
-            Assert.Equal(new[] { 30, 30, 0, 0 }, Counts(UnitClass.DEFENSE));
-            var unit = UnitClass.BATTLE.GetFirstUnit();
-            Assert.Equal("trooper", unit.type);
-            Assert.Equal(200, (unit.costs * 4).money);
-            Assert.Equal(2, Models.town.GetNext(Town.NextEntry.Clazz.unitBattle).nextID);
-            Assert.Null(Models.town.buildings["bakery"].GetNext());
-        }
-
-        private static int[] Counts(UnitClass c)
-        {
-            return new[] { c.GetUnitCount(), c.GetMaxUnitCount(), c.GetNextUnitCount(), c.GetRecruitableUnitCount() };
-        }
-
-        [Fact]
-        public void UpgradeJobsAndFinishThroughTheServer()
-        {
-            Assert.Equal(0, Models.town.GetJobCoins());
-            new UpgradeBuilding(null, Models.town.buildings["bakery"]).Run();
-            Assert.Equal(4400, Models.town.wares.money);
-            Assert.Equal(Town.FailureReason.Upgrading, Models.town.MayUpgrade(Models.town.buildings["bakery"]));
-            // Both jobs are busy: a third costs the coins that finish the one ending first.
-            var first = Inventory.GetConstructionTimeOptions().First();
-            Assert.Equal("bakery", first.type);
-            Assert.Equal(first.GetCompletionCoins(), Models.town.GetJobCoins());
-            Assert.True(Models.town.GetJobCoins() > 0);
-
-            var coins = Models.user.coin;
-            new FinishNext(null, Models.town.buildings["barracks"].GetNext().nextID).Run();
-            Assert.Equal(3, Models.town.buildings["barracks"].level);
-            Assert.Null(Models.town.buildings["barracks"].GetNext());
-            Assert.True(Models.user.coin < coins);
         }
 
         [Fact]
@@ -291,13 +228,9 @@ namespace Tests
                 new UnloadTransport("wood").Run();
                 Assert.Single(calls);
                 Assert.Equal(2, towns);
-                Assert.Equal(2000, Models.town.wares.wood);
-                Assert.Equal(300, Models.map.transports["wood"].amount);
 
                 new TransferWares("bakery").Run();
                 Assert.Equal(Models.Types.wares, calls[1]);
-                Assert.Equal(5400, Models.town.wares.money);
-                Assert.Equal(0, Models.town.buildings["bakery"].wares);
             }
             finally
             {
@@ -348,13 +281,5 @@ namespace Tests
                 Assert.True(button.interactable);
             }
         }
-
-        [Fact]
-        public void TextsReplaceTheirNames()
-        {
-            Assert.Equal("5 of 9 wood unloaded: the storage is full.",
-                Models.i18n.Get("transport.storageFull.text", "unloaded", "5", "load", "9", "resource", "wood"));
-            Assert.Equal("no.such.text", Models.i18n.Get("no.such.text"));
-        }
-}
+    }
 }

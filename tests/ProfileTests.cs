@@ -39,11 +39,6 @@ namespace Tests
 
         private static Constants.AvatarItem Item(int id) => Models.con.avatarItems[id];
 
-        private void ConfirmDialog()
-        {
-            _scene.ui.dialog.okButton.onClick.Invoke();
-        }
-
         private static string[] Cart(AvatarPageController page) =>
             page.cartItemList.GetComponentsInChildren<CartItemController>().Where(c => c.icon.sprite).Select(c => c.coinValue.gameObject.activeSelf ? c.coinValue.text : "-").ToArray();
 
@@ -78,7 +73,7 @@ namespace Tests
 
             page.SelectItem(Item(22));
             page.OnBuyAndSaveClick();
-            ConfirmDialog();
+            _scene.ui.dialog.okButton.onClick.Invoke();
             Assert.Equal(450, Models.user.coin);
             Assert.Equal("1.10.1.22.30.40.0.0.0", Models.user.image);
             Assert.False(page.buyAndSaveButton.gameObject.activeSelf);

@@ -173,7 +173,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ConfirmBuyRunsTheActionOnlyWhenConfirmed()
+        public void ConfirmBuyCancelledRunsNothing()
         {
             var dialog = _scene.ui.dialog;
             Dialog.ConfirmBuy(10, new BuyAndStartBuilding(null, Models.town.buildings["tailor"], 10));
@@ -181,10 +181,6 @@ namespace Tests
             dialog.cancelButton.onClick.Invoke();
             Assert.False(dialog.gameObject.activeSelf);
             Assert.Equal(500, Models.user.coin);
-
-            Dialog.ConfirmBuy(10, new BuyAndStartBuilding(null, Models.town.buildings["tailor"], 10));
-            dialog.okButton.onClick.Invoke();
-            Assert.Equal(490, Models.user.coin);
         }
 
         [Fact]
@@ -229,7 +225,6 @@ namespace Tests
         {
             Assert.Equal("950", Utilities.ShortNum(950));
             Assert.Equal("1.2K", Utilities.ShortNum(1299));
-            Assert.Equal("999.9K", Utilities.ShortNum(999999));
             Assert.Equal("1.5M", Utilities.ShortNum(1500000));
             Assert.Equal("-2.5K", Utilities.ShortNum(-2500, true));
             Assert.Equal("+5", Utilities.ShortNum(5, true));

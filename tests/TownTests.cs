@@ -36,10 +36,13 @@ namespace Tests
 
         public void Dispose() => _server.Dispose();
 
-        internal static PointerEventData Pointer(GameObject hit, Vector3 world, Vector2 screen = default)
+        /// <summary>
+        /// A pointer at the screen point whose ray hits the object at the world origin.
+        /// </summary>
+        private static PointerEventData Pointer(GameObject hit, Vector2 screen = default)
         {
             var e = new PointerEventData(EventSystem.current) { position = screen, pressPosition = screen };
-            e.pointerCurrentRaycast = e.pointerPressRaycast = new RaycastResult { gameObject = hit, worldPosition = world };
+            e.pointerCurrentRaycast = e.pointerPressRaycast = new RaycastResult { gameObject = hit };
             return e;
         }
 
@@ -59,12 +62,17 @@ namespace Tests
             new FinishNext(null, Models.town.buildings[type].GetNext().nextID).Run();
         }
 
-        private void Tap(GameObject go, bool dragging = false)
+        /// <summary>
+        /// A tap on the object through the camera's click handler, at the end of a drag or not.
+        /// </summary>
+        internal static void Tap(IPointerClickHandler ground, GameObject go, bool dragging = false)
         {
-            var e = Pointer(go, Vector3.zero);
+            var e = Pointer(go);
             e.dragging = dragging;
-            _scene.town.cameraController.OnPointerClick(e);
+            ground.OnPointerClick(e);
         }
+
+        private void Tap(GameObject go, bool dragging = false) => Tap(_scene.town.cameraController, go, dragging);
 
         private static Vector3 GroundUnder(Camera camera, Vector2 screen) =>
             new Plane(Vector3.up, Vector3.zero).GetIntersection(camera.ScreenPointToRay(screen));
@@ -72,10 +80,10 @@ namespace Tests
         /// <summary>
         /// One finger drags the ground from its origin to the given point.
         /// </summary>
-        private PointerEventData Drag(Vector3 to)
+        internal static PointerEventData Drag(Component ground, Vector3 to)
         {
-            var input = _scene.town.cameraController.GetComponent<PinchAndDragInput>();
-            var e = Pointer(input.gameObject, Vector3.zero);
+            var input = ground.GetComponent<PinchAndDragInput>();
+            var e = Pointer(input.gameObject);
             input.OnBeginDrag(e);
             e.pointerCurrentRaycast = new RaycastResult { gameObject = input.gameObject, worldPosition = to };
             input.OnDrag(e);
@@ -83,8 +91,24 @@ namespace Tests
             return e;
         }
 
-        private void Scroll(float delta, Vector2 screen) =>
-            _scene.town.cameraController.OnScroll(new PointerEventData(EventSystem.current) { position = screen, scrollDelta = new Vector2(0, delta) });
+        internal static void Scroll(IScrollHandler ground, float delta, Vector2 screen) =>
+            ground.OnScroll(new PointerEventData(EventSystem.current) { position = screen, scrollDelta = new Vector2(0, delta) });
+
+        /// <summary>
+        /// Two fingers at x1 and x2 (y 960), the second moving to x3.
+        /// </summary>
+        internal static void Pinch(Component ground, float x1, float x2, float x3)
+        {
+            var input = ground.GetComponent<PinchAndDragInput>();
+            var first = Pointer(ground.gameObject, new Vector2(x1, 960));
+            var second = Pointer(ground.gameObject, new Vector2(x2, 960));
+            input.OnBeginDrag(first);
+            input.OnBeginDrag(second);
+            second.position = new Vector2(x3, 960);
+            input.OnDrag(second);
+            input.OnEndDrag(second);
+            input.OnEndDrag(first);
+        }
 
         // Job 14
         [Fact]
@@ -96,32 +120,24 @@ namespace Tests
 
             // Dragging the ground 100 to the left moves the camera right up to the clamp box of
             // field of view 12 (x at most 18).
-            Drag(new Vector3(-100, 0, 0));
+            Drag(ground, new Vector3(-100, 0, 0));
             Assert.Equal(18, camera.transform.localPosition.x, 3);
 
             // The ground under the pointer stays under it while scrolling.
             var screen = new Vector2(300, 600);
             var before = GroundUnder(camera, screen);
-            Scroll(2, screen);
+            Scroll(ground, 2, screen);
             Assert.Equal(10, camera.fieldOfView);
             Assert.Equal(before.x, GroundUnder(camera, screen).x, 2);
             Assert.Equal(before.z, GroundUnder(camera, screen).z, 2);
 
             // Two fingers 400 apart spread to 800: the field of view halves.
-            var input = ground.GetComponent<PinchAndDragInput>();
-            var first = Pointer(ground.gameObject, Vector3.zero, new Vector2(340, 960));
-            var second = Pointer(ground.gameObject, Vector3.zero, new Vector2(740, 960));
-            input.OnBeginDrag(first);
-            input.OnBeginDrag(second);
-            second.position = new Vector2(1140, 960);
-            input.OnDrag(second);
+            Pinch(ground, 340, 740, 1140);
             Assert.Equal(5, camera.fieldOfView, 3);
-            input.OnEndDrag(second);
-            input.OnEndDrag(first);
             // A locked camera cancels the gesture.
             var at = camera.transform.localPosition;
             ground.SetState(new CameraState(at, camera.transform.localRotation, 5, 0, true));
-            Assert.Null(Drag(new Vector3(-100, 0, 0)).pointerDrag);
+            Assert.Null(Drag(ground, new Vector3(-100, 0, 0)).pointerDrag);
             Assert.Equal(at, camera.transform.localPosition);
             ground.SetState(new CameraState(camera.transform.localPosition, camera.transform.localRotation, 5, 0));
             Host.Frame();
@@ -137,15 +153,16 @@ namespace Tests
         [Fact]
         public void CameraClampsAtBothFieldOfViewEnds()
         {
-            var camera = _scene.town.cameraController.camera;
-            Scroll(100, Screen.safeArea.center);
+            var ground = _scene.town.cameraController;
+            var camera = ground.camera;
+            Scroll(ground, 100, Screen.safeArea.center);
             Assert.Equal(4, camera.fieldOfView);
-            Drag(new Vector3(-100, 0, -100));
+            Drag(ground, new Vector3(-100, 0, -100));
             // Zoomed in, the box is 72 x 44 around (-2, 5).
             Assert.Equal(new Vector3(34, 27, 0), camera.transform.localPosition);
 
             // Zoomed out, the box is 36 x 22, and the camera is pulled back into it.
-            Scroll(-100, Screen.safeArea.center);
+            Scroll(ground, -100, Screen.safeArea.center);
             Assert.Equal(13, camera.fieldOfView);
             Assert.Equal(new Vector3(16, 16, 0), camera.transform.localPosition);
         }

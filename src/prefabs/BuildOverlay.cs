@@ -11,11 +11,5 @@ namespace prefabs
         {
             gameObject.SetActive(false);
         }
-
-        public void OnCloseClick()
-        {
-            scene.audio.Sound.BUTTON.Play();
-            SlideOut();
-        }
     }
 }

@@ -12,18 +12,15 @@ namespace prefabs
     {
         public Text title;
         public Text text;
-        public Image icon;
         public Button okButton;
         public Text okLabel;
         public Button cancelButton;
         public Text cancelLabel;
 
-        public void Show(string title, string text, string ok, Action onOk, string cancel, Action onCancel, Sprite icon)
+        public void Show(string title, string text, string ok, Action onOk, string cancel, Action onCancel)
         {
             this.title.text = title;
             this.text.text = text;
-            this.icon.sprite = icon;
-            this.icon.SetActive(icon != null);
             okLabel.text = ok;
             SetButton(okButton, onOk);
             cancelLabel.text = cancel;

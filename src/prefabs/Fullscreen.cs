@@ -13,16 +13,11 @@ namespace prefabs
     {
         private static readonly List<Component> _history = new List<Component>();
 
-        public static T Show<T>() where T : Component
-        {
-            return Show<T>(null);
-        }
-
         /// <summary>
         /// Finds the scene's page of type T, runs init on it, hides the page shown before and shows
         /// it on top of the history (a page already in the history moves to the top).
         /// </summary>
-        public static T Show<T>(Action<T> init) where T : Component
+        public static T Show<T>(Action<T> init = null) where T : Component
         {
             var page = UiController.FindPage<T>();
             if (init != null)

@@ -11,16 +11,11 @@ namespace prefabs
     {
         private static Component _current;
 
-        public static T Show<T>() where T : Component
-        {
-            return Show<T>(null);
-        }
-
         /// <summary>
         /// Finds the scene's page of type T, runs init on it, hides the window shown before and
         /// shows it.
         /// </summary>
-        public static T Show<T>(Action<T> init) where T : Component
+        public static T Show<T>(Action<T> init = null) where T : Component
         {
             var page = UiController.FindPage<T>();
             if (init != null)

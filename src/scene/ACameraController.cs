@@ -17,7 +17,7 @@ namespace scene
         /// <summary>
         /// Layers the camera leaves out while a visit or the intro runs.
         /// </summary>
-        public readonly HashSet<string> ignoredLayers = new HashSet<string>();
+        private readonly HashSet<string> _ignoredLayers = new HashSet<string>();
 
         private CameraState _target;
         private Vector3 _fromPosition;
@@ -48,12 +48,12 @@ namespace scene
 
         public void IgnoreLayers(params string[] layers)
         {
-            ignoredLayers.UnionWith(layers);
+            _ignoredLayers.UnionWith(layers);
         }
 
         public void UnignoreLayers(params string[] layers)
         {
-            ignoredLayers.ExceptWith(layers);
+            _ignoredLayers.ExceptWith(layers);
         }
 
         protected void Update()

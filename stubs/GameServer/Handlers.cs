@@ -52,7 +52,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// {result, models, serverTime}, or {error} for an unknown action or a failing handler.
+        /// {result, models}, or {error} for an unknown action or a failing handler.
         /// </summary>
         public JObject Handle(string action, JObject parameters)
         {
@@ -79,8 +79,7 @@ namespace GameServer
             return new JObject
             {
                 ["result"] = result ?? new JObject(),
-                ["models"] = models,
-                ["serverTime"] = DateTime.UtcNow
+                ["models"] = models
             };
         }
 

@@ -8,8 +8,6 @@ namespace RSG
     {
         /// <summary>Seconds since the wait began.</summary>
         public float elapsedTime;
-        public float deltaTime;
-        public int elapsedUpdates;
     }
 
     public class PromiseCancelledException : Exception
@@ -33,12 +31,10 @@ namespace RSG
             public Promise promise;
             public Func<TimeData, bool> predicate;
             public float startTime;
-            public int startUpdates;
         }
 
         private readonly List<Wait> _waits = new List<Wait>();
         private float _time;
-        private int _updates;
 
         public IPromise WaitFor(float seconds)
         {
@@ -52,7 +48,7 @@ namespace RSG
 
         public IPromise WaitUntil(Func<TimeData, bool> predicate)
         {
-            var wait = new Wait { promise = new Promise(), predicate = predicate, startTime = _time, startUpdates = _updates };
+            var wait = new Wait { promise = new Promise(), predicate = predicate, startTime = _time };
             _waits.Add(wait);
             return wait.promise;
         }
@@ -70,12 +66,11 @@ namespace RSG
         public void Update(float deltaTime)
         {
             _time += deltaTime;
-            _updates++;
             foreach (var wait in _waits.ToArray())
             {
                 if (!_waits.Contains(wait))
                     continue;
-                var data = new TimeData { elapsedTime = _time - wait.startTime, deltaTime = deltaTime, elapsedUpdates = _updates - wait.startUpdates };
+                var data = new TimeData { elapsedTime = _time - wait.startTime };
                 bool done;
                 try { done = wait.predicate(data); }
                 catch (Exception e) { _waits.Remove(wait); wait.promise.Reject(e); continue; }

@@ -5,14 +5,10 @@ namespace UnityEngine.AI
 	public class NavMeshAgent : Behaviour
 	{
 		public float speed = 3.5f, stoppingDistance;
-		public bool updateRotation = true;
 		[System.NonSerialized] Vector3 _destination;
 		[field: System.NonSerialized] public bool hasPath { get; private set; }
-		[field: System.NonSerialized] public Vector3 velocity { get; set; }
-		public bool isStopped { get; set; }
 		public bool pathPending => false;
 		public Vector3 destination { get => _destination; set => SetDestination(value); }
-		public float remainingDistance => hasPath ? Vector3.Distance(transform.position, _destination) : 0;
 
 		public bool SetDestination(Vector3 target)
 		{
@@ -27,19 +23,19 @@ namespace UnityEngine.AI
 			ResetPath();
 			return true;
 		}
-		public void ResetPath() { hasPath = false; velocity = Vector3.zero; }
+		public void ResetPath() => hasPath = false;
 		public void CompleteOffMeshLink() { }
 		internal override void EnabledChanged() { if (!enabled) ResetPath(); }
 
 		internal override void EngineUpdate()
 		{
-			if (!hasPath || isStopped) { velocity = Vector3.zero; return; }
+			if (!hasPath) return;
 			var d = _destination - transform.position;
 			var dist = d.magnitude;
 			if (dist <= stoppingDistance) { ResetPath(); return; }
 			var dir = dist > 0 ? d / dist : Vector3.zero;
 			var step = speed * Time.deltaTime;
-			if (updateRotation && new Vector3(dir.x, 0, dir.z).sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(new Vector3(dir.x, 0, dir.z));
+			if (new Vector3(dir.x, 0, dir.z).sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(new Vector3(dir.x, 0, dir.z));
 			if (dist - stoppingDistance - step < 1e-3f)
 			{
 				// arrived: a hair inside the stopping distance, path done
@@ -47,7 +43,6 @@ namespace UnityEngine.AI
 				ResetPath();
 				return;
 			}
-			velocity = dir * speed;
 			transform.position += dir * step;
 		}
 	}

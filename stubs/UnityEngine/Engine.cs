@@ -4,23 +4,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
-		internal System.Collections.IEnumerator routine;
 		internal readonly Stack<System.Collections.IEnumerator> stack = new Stack<System.Collections.IEnumerator>();
-		internal object wait;
-		internal bool done;
 		internal int frame = -1;
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal readonly float seconds;
-		internal float until;
-		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
 	public static class Time
@@ -50,12 +38,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message) => Console.WriteLine(message);
-		public static void Log(object message, Object context) => Log(message);
 		public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Console.WriteLine("Error: " + message);
-		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception e) => Console.WriteLine("Exception: " + e);
 	}
 
@@ -63,13 +47,8 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 		public static void SetInt(string key, int value) => values[key] = value;
-		public static void SetFloat(string key, float value) => values[key] = value;
-		public static void SetString(string key, string value) => values[key] = value;
 		public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-		public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static bool HasKey(string key) => values.ContainsKey(key);
-		public static void DeleteKey(string key) => values.Remove(key);
 		public static void DeleteAll() => values.Clear();
 		public static void Save() { }
 	}
@@ -79,7 +58,6 @@ namespace UnityEngine
 		internal static readonly Dictionary<(Type, string), Object> cache = new Dictionary<(Type, string), Object>();
 		// Blank asset of type T named by the path (no art here); the same one for the same path.
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-		public static Object Load(string path) => Load(path, typeof(Object));
 		public static Object Load(string path, Type type)
 		{
 			if (!cache.TryGetValue((type, path), out var o))
@@ -91,20 +69,11 @@ namespace UnityEngine
 			}
 			return o;
 		}
-		public static T[] LoadAll<T>(string path) where T : Object => new T[0];
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		public Type m_Type0, m_Type1, m_Type2;
-		public RequireComponent(Type t0, Type t1 = null, Type t2 = null) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
-	}
 
 	// ---- engine components and assets ----
 
@@ -140,7 +109,7 @@ namespace UnityEngine
 	public class Mesh : Object { }
 	public class Material : Object { }
 	public class Sprite : Object { }
-	public class AudioClip : Object { public float length; }
+	public class AudioClip : Object { }
 	public class AnimationClip : Object { public float length; }
 	// The clips as the scene gives them (settable here).
 	public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips = new AnimationClip[0]; }
@@ -151,22 +120,16 @@ namespace UnityEngine
 	{
 		// Stand-in: how often Play was called.
 		[NonSerialized] public int playCount;
-		public bool isPlaying { get; private set; }
 		public float time;
 		public Color startColor = Color.white;
-		public void Play() { playCount++; isPlaying = true; }
-		public void Stop() => isPlaying = false;
+		public void Play() => playCount++;
 	}
 
 	public class AudioSource : Behaviour
 	{
-		// Stand-in: every clip played (Play and PlayOneShot), in order.
+		// Stand-in: every clip played, in order.
 		[NonSerialized] public List<AudioClip> played = new List<AudioClip>();
-		public AudioClip clip;
 		public float volume = 1, pitch = 1;
-		public bool isPlaying { get; private set; }
-		public void Play() { played.Add(clip); isPlaying = true; }
-		public void Stop() => isPlaying = false;
 		public void PlayOneShot(AudioClip c) => played.Add(c);
 		public void PlayOneShot(AudioClip c, float volumeScale) => played.Add(c);
 	}
@@ -174,19 +137,12 @@ namespace UnityEngine
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1;
-		public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
 	}
 
-	public struct AnimatorStateInfo
-	{
-		public int shortNameHash;
-		public float normalizedTime, length;
-	}
+	public struct AnimatorStateInfo { }
 
 	public abstract class StateMachineBehaviour : ScriptableObject
 	{
-		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 	}
 
@@ -208,20 +164,11 @@ namespace UnityEngine
 
 		T Get<T>(int id) => parameters.TryGetValue(id, out var v) && v is T t ? t : default;
 		public void SetBool(int id, bool value) => parameters[id] = value;
-		public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
 		public bool GetBool(int id) => Get<bool>(id);
 		public bool GetBool(string name) => GetBool(StringToHash(name));
 		public void SetFloat(int id, float value) => parameters[id] = value;
-		public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
 		public float GetFloat(int id) => Get<float>(id);
 		public float GetFloat(string name) => GetFloat(StringToHash(name));
-		public void SetInteger(int id, int value) => parameters[id] = value;
-		public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
-		public int GetInteger(int id) => Get<int>(id);
-		public int GetInteger(string name) => GetInteger(StringToHash(name));
 		public void SetTrigger(int id) => parameters[id] = true;
-		public void SetTrigger(string name) => SetTrigger(StringToHash(name));
-		public void ResetTrigger(int id) => parameters[id] = false;
-		public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
 	}
 }

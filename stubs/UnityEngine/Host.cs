@@ -268,32 +268,23 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			var c = new Coroutine { owner = owner, routine = routine };
+			var c = new Coroutine { owner = owner };
 			c.stack.Push(routine);
 			coroutines.Add(c);
 			Step(c);
 			return c;
 		}
-		internal static void StopCoroutine(MonoBehaviour owner, object routine) =>
-			coroutines.RemoveAll(c => c.owner == owner && (routine == null || c == routine || c.routine == routine));
 
 		static void Step(Coroutine c)
 		{
 			c.frame = Time.frameCount;
-			if (c.wait is WaitForSeconds w && Time.time < w.until) return;
-			if (c.wait is Coroutine inner && !inner.done) return;
-			c.wait = null;
 			while (c.stack.Count > 0)
 			{
 				var e = c.stack.Peek();
 				if (!e.MoveNext()) { c.stack.Pop(); continue; }
-				var cur = e.Current;
-				if (cur is IEnumerator nested) { c.stack.Push(nested); continue; }
-				if (cur is WaitForSeconds ws) ws.until = Time.time + ws.seconds;
-				c.wait = cur;
+				if (e.Current is IEnumerator nested) { c.stack.Push(nested); continue; }
 				return;
 			}
-			c.done = true;
 			coroutines.Remove(c);
 		}
 

@@ -14,7 +14,6 @@ namespace UnityEngine
 		[NonSerialized] readonly int id = ++nextId;
 
 		public virtual string name { get => _name; set => _name = value; }
-		public int GetInstanceID() => id;
 		public override string ToString() => $"{name} ({GetType().Name})";
 		public override bool Equals(object o) => ReferenceEquals(this, o) || o == null && destroyed;
 		public override int GetHashCode() => id;
@@ -31,15 +30,11 @@ namespace UnityEngine
 		public static void Destroy(Object obj) => Host.Destroy(obj);
 		public static void Destroy(Object obj, float t) => Host.DestroyLater(obj, t);
 
-		public static T Instantiate<T>(T original) where T : Object => (T)Host.Clone(original, null, false);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Host.Clone(original, parent, false);
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Host.Clone(original, parent, worldPositionStays);
 	}
 
-	public class ScriptableObject : Object
-	{
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
-	}
+	public class ScriptableObject : Object { }
 
 	public class Component : Object
 	{
@@ -50,7 +45,6 @@ namespace UnityEngine
 		public string tag { get => go.tag; set => go.tag = value; }
 		public bool CompareTag(string t) => go.CompareTag(t);
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type t) => go.GetComponent(t);
 		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
@@ -87,9 +81,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool awoken, onEnabled, started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
-		public void StopCoroutine(Coroutine routine) => Host.StopCoroutine(this, routine);
-		public void StopCoroutine(IEnumerator routine) => Host.StopCoroutine(this, routine);
-		public void StopAllCoroutines() => Host.StopCoroutine(this, null);
 	}
 
 	public sealed class GameObject : Object
@@ -99,12 +90,7 @@ namespace UnityEngine
 		[NonSerialized] internal bool asset;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (var t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool register)
 		{
 			this.name = name;
@@ -113,7 +99,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform => (Transform)components[0];
-		public GameObject gameObject => this;
 		public bool activeSelf => _activeSelf;
 		public bool activeInHierarchy => _activeSelf && !destroyed && !asset && (transform.parent == null || transform.parent.go.activeInHierarchy);
 		public bool CompareTag(string t) => tag == t;
@@ -130,9 +115,6 @@ namespace UnityEngine
 		public Component AddComponent(Type t)
 		{
 			if (typeof(Transform).IsAssignableFrom(t)) return transform;
-			foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var rt in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (rt != null && GetComponent(rt) == null) AddComponent(rt);
 			var c = (Component)Activator.CreateInstance(t, true);
 			c.go = this;
 			components.Add(c);
@@ -146,7 +128,6 @@ namespace UnityEngine
 			foreach (var c in components) if (c is T t && !c.destroyed) return t;
 			return default;
 		}
-		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 		public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		public Vector3 localPosition;
@@ -15,12 +13,9 @@ namespace UnityEngine
 		[System.NonSerialized] internal readonly List<Transform> children = new List<Transform>();
 
 		public Transform parent { get => _parent; set => SetParent(value, true); }
-		public Transform root => _parent == null ? this : _parent.root;
-		public int childCount => children.Count;
 		public Transform GetChild(int i) => children[i];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == _parent) return;
@@ -66,11 +61,6 @@ namespace UnityEngine
 			set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
 		}
 		public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -82,26 +72,13 @@ namespace UnityEngine
 			var v = Quaternion.Inverse(localRotation) * ((_parent == null ? p : _parent.InverseTransformPoint(p)) - localPosition);
 			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
 		}
-		public void Rotate(Vector3 eulers, Space space = Space.Self)
-		{
-			var q = Quaternion.Euler(eulers);
-			if (space == Space.Self) localRotation = localRotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z, Space space = Space.Self) => Rotate(new Vector3(x, y, z), space);
-		public void Rotate(Vector3 axis, float angle, Space space = Space.Self)
-		{
-			var q = Quaternion.AngleAxis(angle, axis);
-			if (space == Space.Self) localRotation = localRotation * q;
-			else rotation = q * rotation;
-		}
+		public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
 		public void LookAt(Vector3 target) => LookAt(target, Vector3.up);
 		public void LookAt(Vector3 target, Vector3 worldUp)
 		{
 			var d = target - position;
 			if (d.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(d, worldUp);
 		}
-		public void LookAt(Transform target) => LookAt(target.position);
 	}
 
 	public sealed class RectTransform : Transform

@@ -24,26 +24,16 @@ namespace UnityEngine.UI
 
 	public struct ColorBlock
 	{
-		public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor;
+		public Color normalColor, highlightedColor, pressedColor, disabledColor;
 		public float colorMultiplier, fadeDuration;
-		public static ColorBlock defaultColorBlock => new ColorBlock
-		{
-			normalColor = Color.white,
-			highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f),
-			pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f),
-			selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f),
-			disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f),
-			colorMultiplier = 1,
-			fadeDuration = 0.1f,
-		};
 	}
 
 	public class Selectable : UIBehaviour
 	{
-		public enum Transition { None, ColorTint, SpriteSwap, Animation }
+		public enum Transition { None, ColorTint }
 		public bool interactable = true;
 		public Transition transition = Transition.ColorTint;
-		public ColorBlock colors = ColorBlock.defaultColorBlock;
+		public ColorBlock colors;
 		public Graphic targetGraphic;
 		public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
 		public bool IsInteractable() => interactable;
@@ -68,24 +58,10 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		public class SliderEvent : UnityEvent<float> { }
-		public SliderEvent onValueChanged = new SliderEvent();
 		public RectTransform fillRect;
-		public float minValue, maxValue = 1;
-		public bool wholeNumbers;
+		public float maxValue = 1;
 		float m_Value;
-		public float value
-		{
-			get => m_Value;
-			set
-			{
-				var v = Mathf.Clamp(value, minValue, maxValue);
-				if (wholeNumbers) v = Mathf.Round(v);
-				if (m_Value == v) return;
-				m_Value = v;
-				onValueChanged.Invoke(v);
-			}
-		}
+		public float value { get => m_Value; set => m_Value = Mathf.Clamp(value, 0, maxValue); }
 		internal override void Prefab()
 		{
 			base.Prefab();
@@ -101,24 +77,15 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
-		public class OnChangeEvent : UnityEvent<string> { }
-		public class SubmitEvent : UnityEvent<string> { }
-		public OnChangeEvent onValueChanged = new OnChangeEvent();
-		public SubmitEvent onEndEdit = new SubmitEvent();
 		public Text textComponent;
-		public int characterLimit;
 		string m_Text = "";
 		public string text
 		{
 			get => m_Text;
 			set
 			{
-				value ??= "";
-				if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
-				if (m_Text == value) return;
-				m_Text = value;
-				if (textComponent) textComponent.text = value;
-				onValueChanged.Invoke(value);
+				m_Text = value ?? "";
+				if (textComponent) textComponent.text = m_Text;
 			}
 		}
 		internal override void Prefab()

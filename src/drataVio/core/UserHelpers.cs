@@ -12,11 +12,11 @@ namespace drataVio.core
         }
 
         /// <summary>
-        /// The text "rank.N" of the profile's rank.
+        /// The text "rank_N" of the profile's rank.
         /// </summary>
         public static string RankText(IUserProfile profile)
         {
-            return Models.i18n.Get("rank." + profile.rank);
+            return Models.i18n.Get("rank_" + profile.rank);
         }
 
         public static string GroupText(IUserProfileable user)

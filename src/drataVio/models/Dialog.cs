@@ -6,7 +6,7 @@ using UnityEngine;
 namespace drataVio.models
 {
     /// <summary>
-    /// Shows the scene's one dialog (UiController gives it); every message is also logged.
+    /// Shows the scene's one dialog (UiController gives it).
     /// </summary>
     public static class Dialog
     {
@@ -27,10 +27,9 @@ namespace drataVio.models
         /// </summary>
         public static void Show(string title, string text, string ok, Action onOk, string cancel, Action onCancel, Sprite icon)
         {
-            Debug.Log("Dialog: " + title + ": " + text);
             if (view)
             {
-                view.Show(title, text, ok, onOk, cancel, onCancel, icon);
+                view.Show(title, text, ok, onOk, cancel, onCancel);
             }
         }
 

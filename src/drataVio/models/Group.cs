@@ -8,7 +8,6 @@ namespace drataVio.models {
   /// </summary>
   public sealed class Group : ChangeEventSource<Group>, IGroupProfileable {
     public sealed class Member {
-      public string name;
       public int groupRank;
       public string image { get; set; }
     }

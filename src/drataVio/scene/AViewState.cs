@@ -4,7 +4,6 @@ namespace drataVio.scene
 {
     public interface IViewState
     {
-        void Enter(IViewState origin);
         void Leave(IViewState target);
     }
 

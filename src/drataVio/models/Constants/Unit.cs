@@ -26,11 +26,9 @@ namespace drataVio.models.Constants {
   }
 
   public sealed class UnitPosition {
-    public int id;
   }
 
   public sealed class BoosterItem {
-    public string type;
     /// <summary>Effect name -> bonus in percent.</summary>
     public Dictionary<string, int> effects;
   }

@@ -41,9 +41,7 @@ namespace drataVio.models.profiles {
   /// </summary>
   public sealed class UserProfile : IUserProfileable {
     public enum FriendStatus {
-      none,
-      pending,
-      friend
+      none
     }
 
     public string name { get; set; }
