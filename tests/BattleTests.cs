@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Assets.scripts.models;
 using battle;
@@ -25,20 +24,10 @@ namespace Tests
     /// <summary>
     /// Jobs 19-24 (battles) through the example's scene against the server stand-in.
     /// </summary>
-    public sealed class BattleTests : IDisposable
+    public sealed class BattleTests : SceneTests
     {
-        private readonly ServerFixture _server;
-        private readonly MainScene _scene;
 
-        public BattleTests()
-        {
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            _scene = MainScene.Build();
-            _server = new ServerFixture();
-            Host.Frames(20);
-        }
-
-        public void Dispose() => _server.Dispose();
+        public BattleTests() : base(20) { }
 
         private TownBattleController Battle => _scene.town.battleController;
 

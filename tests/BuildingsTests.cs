@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using drataVio.models;
 using drataVio.scene.ui;
@@ -16,23 +15,10 @@ namespace Tests
     /// Jobs 27-30 (build list, building menu, decorations, logos) through the example's scene
     /// against the server stand-in.
     /// </summary>
-    public sealed class BuildingsTests : IDisposable
+    public sealed class BuildingsTests : SceneTests
     {
-        private readonly ServerFixture _server;
-        private readonly MainScene _scene;
 
-        public BuildingsTests()
-        {
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            _scene = MainScene.Build();
-            _server = new ServerFixture();
-            Host.Frames(5);
-        }
-
-        public void Dispose()
-        {
-            _server.Dispose();
-        }
+        public BuildingsTests() : base(5) { }
 
         private static string T(string key, params object[] args) => Models.i18n.Get(key, args);
 

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using drataVio;
 using drataVio.map;
 using drataVio.models;
@@ -18,28 +17,17 @@ namespace Tests
     /// Jobs 25-26 (the map) through the example's scene against the server stand-in, the map
     /// toggled on from the town.
     /// </summary>
-    public sealed class MapTests : IDisposable
+    public sealed class MapTests : SceneTests
     {
-        private readonly ServerFixture _server;
-        private readonly MainScene _scene;
         private readonly MapCameraController _ground;
         private readonly HappeningRegionController _region;
 
-        public MapTests()
+        public MapTests() : base(2)
         {
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            _scene = MainScene.Build();
-            _server = new ServerFixture();
-            Host.Frames(2);
             _scene.game.ToggleMap();
             Host.Frames(20);
             _ground = _scene.map.GetComponentInChildren<MapCameraController>();
             _region = _scene.map.GetComponentInChildren<HappeningRegionController>();
-        }
-
-        public void Dispose()
-        {
-            _server.Dispose();
         }
 
         private void Tap(bool dragging = false) => TownTests.Tap(_ground, _region.region.gameObject, dragging);

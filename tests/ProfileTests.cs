@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using drataVio.models;
 using drataVio.models.types;
@@ -17,23 +16,10 @@ namespace Tests
     /// Jobs 31-33 (avatar editor, my profile, medals) through the example's scene against the
     /// server stand-in.
     /// </summary>
-    public sealed class ProfileTests : IDisposable
+    public sealed class ProfileTests : SceneTests
     {
-        private readonly ServerFixture _server;
-        private readonly MainScene _scene;
 
-        public ProfileTests()
-        {
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            _scene = MainScene.Build();
-            _server = new ServerFixture();
-            Host.Frames(5);
-        }
-
-        public void Dispose()
-        {
-            _server.Dispose();
-        }
+        public ProfileTests() : base(5) { }
 
         private static string T(string key, params object[] args) => Models.i18n.Get(key, args);
 

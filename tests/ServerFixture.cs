@@ -1,5 +1,8 @@
 using System;
+using System.Globalization;
 using drataVio.core.actions;
+using Example;
+using UnityEngine;
 
 namespace Tests
 {
@@ -23,5 +26,24 @@ namespace Tests
         {
             server.Stop();
         }
+    }
+
+    /// <summary>
+    /// The example's main scene joined to a fresh server stand-in, after some frames.
+    /// </summary>
+    public abstract class SceneTests : IDisposable
+    {
+        protected readonly MainScene _scene;
+        protected readonly ServerFixture _server;
+
+        protected SceneTests(int frames)
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            _scene = MainScene.Build();
+            _server = new ServerFixture();
+            Host.Frames(frames);
+        }
+
+        public void Dispose() => _server.Dispose();
     }
 }

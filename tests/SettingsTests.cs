@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using battle;
 using drataVio.core.actions;
@@ -20,23 +19,10 @@ namespace Tests
     /// Jobs 34-36 (audio settings, animated overlay, group event wins) through the example's scene
     /// against the server stand-in.
     /// </summary>
-    public sealed class SettingsTests : IDisposable
+    public sealed class SettingsTests : SceneTests
     {
-        private readonly ServerFixture _server;
-        private readonly MainScene _scene;
 
-        public SettingsTests()
-        {
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            _scene = MainScene.Build();
-            _server = new ServerFixture();
-            Host.Frames(5);
-        }
-
-        public void Dispose()
-        {
-            _server.Dispose();
-        }
+        public SettingsTests() : base(5) { }
 
         private static string T(string key, params object[] args) => Models.i18n.Get(key, args);
 

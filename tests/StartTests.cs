@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using drataVio;
 using drataVio.core;
@@ -24,23 +23,10 @@ namespace Tests
     /// Jobs 9-13 (the start and the HUD) through the example's scene against the server stand-in,
     /// then the UI framework's branches.
     /// </summary>
-    public sealed class StartTests : IDisposable
+    public sealed class StartTests : SceneTests
     {
-        private readonly MainScene _scene;
-        private readonly ServerFixture _server;
 
-        public StartTests()
-        {
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            _scene = MainScene.Build();
-            _server = new ServerFixture();
-            Host.Frames(2);
-        }
-
-        public void Dispose()
-        {
-            _server.Dispose();
-        }
+        public StartTests() : base(2) { }
 
         private static bool Shown<T>() where T : Component
         {

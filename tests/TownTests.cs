@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using drataVio.animations;
 using drataVio.core;
@@ -21,20 +20,10 @@ namespace Tests
     /// <summary>
     /// Jobs 14-18 (the town) through the example's scene against the server stand-in.
     /// </summary>
-    public sealed class TownTests : IDisposable
+    public sealed class TownTests : SceneTests
     {
-        private readonly ServerFixture _server;
-        private readonly MainScene _scene;
 
-        public TownTests()
-        {
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            _scene = MainScene.Build();
-            _server = new ServerFixture();
-            Host.Frames(20);
-        }
-
-        public void Dispose() => _server.Dispose();
+        public TownTests() : base(20) { }
 
         /// <summary>
         /// A pointer at the screen point whose ray hits the object at the world origin.
