@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.scripts.models;
@@ -9,7 +8,6 @@ using drataVio.models.profiles;
 using drataVio.scene;
 using drataVio.scene.ui;
 using drataVio.town;
-using Example;
 using prefabs;
 using prefabs.battleGuide;
 using scene.transitions;

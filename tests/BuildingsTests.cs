@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using drataVio.models;
 using drataVio.scene.ui;
-using Example;
 using prefabs;
 using prefabs.group;
 using scene.ui;

@@ -1,9 +1,7 @@
-using System;
 using drataVio;
 using drataVio.map;
 using drataVio.models;
 using drataVio.models.types;
-using Example;
 using Newtonsoft.Json.Linq;
 using prefabs;
 using prefabs.rankings;

@@ -1,7 +1,5 @@
-using System;
 using System.Linq;
 using drataVio.models;
-using drataVio.models.types;
 using Example;
 using prefabs;
 using prefabs.profile;

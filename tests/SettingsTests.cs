@@ -4,7 +4,6 @@ using battle;
 using drataVio.core.actions;
 using drataVio.models;
 using drataVio.models.types;
-using Example;
 using models.types;
 using prefabs.settings;
 using prefabs.ui.fullscreenWindow.group;

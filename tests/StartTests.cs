@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using drataVio;
 using drataVio.core;
 using drataVio.core.actions;
@@ -7,7 +6,6 @@ using drataVio.models;
 using drataVio.models.types;
 using drataVio.scene.ui;
 using drataVio.town;
-using Example;
 using Newtonsoft.Json.Linq;
 using prefabs;
 using prefabs.group;

@@ -8,7 +8,6 @@ using drataVio.models.profiles;
 using drataVio.scene;
 using drataVio.town;
 using drataVio.town.props;
-using Example;
 using scene;
 using scene.transitions;
 using UnityEngine;

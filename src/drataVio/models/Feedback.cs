@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using drataVio.tutorial;
-using UnityEngine;
 
 namespace drataVio.models
 {
