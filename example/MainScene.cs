@@ -334,7 +334,7 @@ namespace Example
             building.tag = type;
             building.model.tag = "building";
             Child(building.forSaleIcon.transform, "icon").tag = "forSaleIcon";
-            var icon = building.GetType().GetField("waresIcon")?.GetValue(building) as WaresIcon;
+            var icon = building.GetComponentInChildren<WaresIcon>(true);
             if (icon)
             {
                 icon.buildingType = type;
@@ -369,22 +369,22 @@ namespace Example
             battle.unitUiPrefab = unitUi;
             battle.attackerPositions = Positions(battle.transform, "attacker");
             battle.defenderPositions = Positions(battle.transform, "defender");
-            foreach (var overlay in new[] { "attackerOverlay", "defenderOverlay" })
-            {
-                var o = Make<BattlePartyOverlayController>(battle.transform, overlay, false);
-                Set(o, "boosterIcons", BOOSTERS.Select(type => Make<BoosterIcon>(o.transform, type)).ToArray());
-                typeof(T).GetField(overlay).SetValue(battle, o);
-            }
+            battle.attackerOverlay = PartyOverlay(battle.transform, "attackerOverlay");
+            battle.defenderOverlay = PartyOverlay(battle.transform, "defenderOverlay");
             Host.Fill(battle);
             // The party overlays' nested parts (logos and their images) as their prefabs hold them.
             for (var depth = 0; depth < 2; depth++)
             {
-                foreach (var part in battle.GetComponentsInChildren<MonoBehaviour>(true))
-                {
-                    Host.Fill(part);
-                }
+                FillParts(battle);
             }
             return battle;
+        }
+
+        private static BattlePartyOverlayController PartyOverlay(Transform battle, string name)
+        {
+            var overlay = Make<BattlePartyOverlayController>(battle, name, false);
+            Set(overlay, "boosterIcons", BOOSTERS.Select(type => Make<BoosterIcon>(overlay.transform, type)).ToArray());
+            return overlay;
         }
 
         private static PositionController[] Positions(Transform battle, string party)

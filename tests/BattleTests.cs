@@ -206,7 +206,7 @@ namespace Tests
         [Fact]
         public void BattleGuideRunsChaptersStepsAndStagedFights()
         {
-            var guide = _scene.ui.pages.Select(p => p.GetComponent<BattleGuide>()).First(g => g);
+            var guide = UiController.FindPage<BattleGuide>();
             var content3D = guide.GetComponentInChildren<BattleGuideContent3D>(true);
             var enter = Named<Button>(guide, "enterButton");
             var back = Named<Button>(guide, "backButton");

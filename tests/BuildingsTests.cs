@@ -19,8 +19,6 @@ namespace Tests
 
         public BuildingsTests() : base(5) { }
 
-        private static string T(string key, params object[] args) => Models.i18n.Get(key, args);
-
         /// <summary>
         /// Opens the build overlay by the HUD's build button; gives the rows of the types.
         /// </summary>
@@ -127,7 +125,7 @@ namespace Tests
             Assert.True(menu._btnBarracks.gameObject.activeSelf);
             Assert.False(menu._btnDefense.gameObject.activeSelf);
             menu.OnBarracksClick();
-            Assert.True(UiController.FindPage<RecruitUnitsPage>().gameObject.activeSelf);
+            Assert.True(Shown<RecruitUnitsPage>());
 
             menu.Show("doc");
             Assert.Equal(0.5f, menu._btnInfo.image.color.a);
@@ -137,10 +135,10 @@ namespace Tests
             Assert.Equal("wood", UiController.FindPage<OutpostsPageController>().type);
             menu.Show("shootingrange");
             menu.OnTrainingClick();
-            Assert.True(UiController.FindPage<Training>().gameObject.activeSelf);
+            Assert.True(Shown<Training>());
             menu.Show("telegraph");
             menu.OnGroupClick();
-            Assert.True(UiController.FindPage<GroupPageController>().gameObject.activeSelf);
+            Assert.True(Shown<GroupPageController>());
 
             // The info page shows the building's row.
             var page = UiController.FindPage<BuildingUpgradePage>();
@@ -199,7 +197,7 @@ namespace Tests
             var groupLogo = Host.Create<GroupLogo>();
             groupLogo.SetData(Models.group);
             groupLogo.button.onClick.Invoke();
-            Assert.True(UiController.FindPage<GroupPageController>().gameObject.activeSelf);
+            Assert.True(Shown<GroupPageController>());
             groupLogo.SetData(Models.group, false);
             Assert.False(groupLogo.button.interactable);
 

@@ -30,11 +30,6 @@ namespace Tests
 
         private void Tap(bool dragging = false) => TownTests.Tap(_ground, _region.region.gameObject, dragging);
 
-        private static bool Shown<T>() where T : Component
-        {
-            return UiController.FindPage<T>().gameObject.activeSelf;
-        }
-
         private void AssertLook(Color color, bool icon, bool countdown)
         {
             Assert.Equal(color, _region.region.color);

@@ -1,6 +1,5 @@
 using System.Linq;
 using drataVio.models;
-using Example;
 using prefabs;
 using prefabs.profile;
 using scene.ui;
@@ -18,8 +17,6 @@ namespace Tests
     {
 
         public ProfileTests() : base(5) { }
-
-        private static string T(string key, params object[] args) => Models.i18n.Get(key, args);
 
         private static Constants.AvatarItem Item(int id) => Models.con.avatarItems[id];
 
@@ -138,11 +135,11 @@ namespace Tests
             var tiles = achievements.achievementsContainer.GetComponentsInChildren<ProfileAchievement>();
             Assert.Equal(new[] { 1f, 1f, 1f, 0.35f }, tiles.Select(a => a.canvasGroup.alpha));
             page.SwitchToGroup();
-            Assert.True(UiController.FindPage<prefabs.group.GroupPageController>().gameObject.activeSelf);
+            Assert.True(Shown<prefabs.group.GroupPageController>());
             Fullscreen.Show<MyProfilePageController>();
             page.OnShowRanksClick();
             Assert.False(page.gameObject.activeSelf);
-            Assert.True(UiController.FindPage<RanksPage>().gameObject.activeSelf);
+            Assert.True(Shown<RanksPage>());
         }
 
         // Job 33

@@ -1,7 +1,9 @@
 using System;
 using System.Globalization;
 using drataVio.core.actions;
+using drataVio.models;
 using Example;
+using scene.ui;
 using UnityEngine;
 
 namespace Tests
@@ -29,21 +31,27 @@ namespace Tests
     }
 
     /// <summary>
-    /// The example's main scene joined to a fresh server stand-in, after some frames.
+    /// The example's main scene joined to a fresh server stand-in, after some frames (the scene's
+    /// App loads the models on the first).
     /// </summary>
     public abstract class SceneTests : IDisposable
     {
         protected readonly MainScene _scene;
-        protected readonly ServerFixture _server;
+        private readonly GameServer.Server _server;
 
         protected SceneTests(int frames)
         {
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             _scene = MainScene.Build();
-            _server = new ServerFixture();
+            _server = GameServer.Server.Start();
+            Server.url = _server.Url;
             Host.Frames(frames);
         }
 
-        public void Dispose() => _server.Dispose();
+        public void Dispose() => _server.Stop();
+
+        protected static bool Shown<T>() where T : Component => UiController.FindPage<T>().gameObject.activeSelf;
+
+        protected static string T(string key, params object[] args) => Models.i18n.Get(key, args);
     }
 }

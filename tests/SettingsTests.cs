@@ -23,8 +23,6 @@ namespace Tests
 
         public SettingsTests() : base(5) { }
 
-        private static string T(string key, params object[] args) => Models.i18n.Get(key, args);
-
         /// <summary>
         /// A range control on the object of its audio setting, as a settings row holds them.
         /// </summary>

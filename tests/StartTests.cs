@@ -26,11 +26,6 @@ namespace Tests
 
         public StartTests() : base(2) { }
 
-        private static bool Shown<T>() where T : Component
-        {
-            return UiController.FindPage<T>().gameObject.activeSelf;
-        }
-
         [Fact]
         public void StartLoadsModelsAndShowsTownWithMainHud()
         {

@@ -171,7 +171,7 @@ namespace Tests
             Assert.True(_scene.hud.buildingMenu.gameObject.activeSelf);
 
             Tap(Controllers.specialEvents.xmas.transform.Find("event").gameObject);
-            Assert.True(_scene.ui.pages.First(p => p.name == "XmasEventPage").activeSelf);
+            Assert.True(Shown<prefabs.specialEvents.XmasEventPage>());
 
             Tap(_scene.town.cameraController.gameObject);
             Assert.False(Building("fur").selection.activeSelf);

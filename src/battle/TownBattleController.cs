@@ -13,8 +13,7 @@ namespace battle {
     /// </summary>
     public void ShowDefense() {
       Clear();
-      attackerOverlay.SetActive(false);
-      defenderOverlay.SetActive(true);
+      ShowStart();
       var type = UnitClass.DEFENSE.GetFirstUnit().type;
       Place(_defenders, BattlePartyType.defender, new Dictionary<string, int> { { type, UnitClass.DEFENSE.GetUnitCount() } },
         new Dictionary<string, int> { { type, 0 } }, defenderPositions);

@@ -5,17 +5,11 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 
-	public abstract class UnityEventBase
-	{
-		internal abstract void Clear();
-		public void RemoveAllListeners() => Clear();
-	}
-
-	public class UnityEvent : UnityEventBase
+	public class UnityEvent
 	{
 		readonly List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) => calls.Add(call);
+		public void RemoveAllListeners() => calls.Clear();
 		public void Invoke() { foreach (var c in calls.ToArray()) c(); }
-		internal override void Clear() => calls.Clear();
 	}
 }

@@ -90,8 +90,7 @@ namespace UnityEngine
 		// The same as Create, but as a prefab asset: outside the scene, no messages; Instantiate gives scene copies.
 		public static T Prefab<T>(string name = null) where T : Component
 		{
-			var go = new GameObject(name ?? typeof(T).Name) { asset = true };
-			objects.Remove(go);
+			var go = new GameObject(name ?? typeof(T).Name, false) { asset = true };
 			var c = go.AddComponent<T>();
 			Fill(c);
 			return c;
@@ -133,41 +132,21 @@ namespace UnityEngine
 			var sb = new StringBuilder();
 			foreach (var root in objects.Where(g => g.transform.parent == null && g.activeInHierarchy))
 			{
-				var groups = new List<(string, List<string>)>();
-				var own = Texts(root.transform, false);
-				if (own.Count > 0) groups.Add((root.name, own));
-				foreach (Transform child in root.transform)
-				{
-					var texts = Texts(child, true);
-					if (texts.Count > 0) groups.Add((root.name + "/" + child.name, texts));
-				}
-				foreach (var (n, texts) in groups) sb.Append(n).Append(": ").AppendLine(string.Join(" | ", texts));
+				Line(sb, root.name, root.GetComponents<UI.Text>());
+				foreach (Transform child in root.transform) Line(sb, root.name + "/" + child.name, child.GetComponentsInChildren<UI.Text>());
 			}
 			return sb.ToString();
 		}
-		static List<string> Texts(Transform t, bool deep)
+		static void Line(StringBuilder sb, string name, UI.Text[] texts)
 		{
-			var list = new List<string>();
-			if (!t.gameObject.activeInHierarchy) return list;
-			foreach (var x in t.GetComponents<UI.Text>()) if (x.enabled && !string.IsNullOrEmpty(x.text)) list.Add(x.text.Replace("\n", " "));
-			if (deep) foreach (Transform c in t) list.AddRange(Texts(c, true));
-			return list;
+			var shown = texts.Where(x => x.enabled && !string.IsNullOrEmpty(x.text)).Select(x => x.text.Replace("\n", " ")).ToList();
+			if (shown.Count > 0) sb.Append(name).Append(": ").AppendLine(string.Join(" | ", shown));
 		}
 
 		// ---- messages and activation ----
 
-		internal static IEnumerable<Behaviour> Behaviours()
-		{
-			var list = new List<Behaviour>();
-			foreach (var g in objects.ToList()) if (g.transform.parent == null) Collect(g, list);
-			return list;
-		}
-		static void Collect(GameObject g, List<Behaviour> list)
-		{
-			if (!g.activeInHierarchy) return;
-			list.AddRange(g.components.OfType<Behaviour>());
-			foreach (var c in g.transform.children) Collect(c.go, list);
-		}
+		internal static IEnumerable<Behaviour> Behaviours() =>
+			objects.Where(g => g.transform.parent == null).SelectMany(g => g.GetComponentsInChildren<Behaviour>()).ToList();
 
 		internal static object Send(MonoBehaviour m, string message)
 		{
@@ -239,8 +218,8 @@ namespace UnityEngine
 			else if (obj is Transform) Debug.LogError("Destroying the Transform component is not permitted.");
 			else if (obj is Component c)
 			{
-				if (c is MonoBehaviour m) { Disable(m); coroutines.RemoveAll(x => x.owner == m); if (m.awoken) Send(m, "OnDestroy"); }
-				c.destroyed = true;
+				if (c is MonoBehaviour m) Disable(m);
+				Destroyed(c);
 				c.gameObject.components.Remove(c);
 			}
 			else obj.destroyed = true;
@@ -248,13 +227,14 @@ namespace UnityEngine
 		static void DestroyTree(GameObject g)
 		{
 			g.destroyed = true;
-			foreach (var c in g.components)
-			{
-				if (c is MonoBehaviour m) { coroutines.RemoveAll(x => x.owner == m); if (m.awoken) Send(m, "OnDestroy"); }
-				c.destroyed = true;
-			}
+			foreach (var c in g.components) Destroyed(c);
 			foreach (var c in g.transform.children.ToList()) DestroyTree(c.go);
 			objects.Remove(g);
+		}
+		static void Destroyed(Component c)
+		{
+			if (c is MonoBehaviour m) { coroutines.RemoveAll(x => x.owner == m); if (m.awoken) Send(m, "OnDestroy"); }
+			c.destroyed = true;
 		}
 		static void MarkDestroyed(GameObject g)
 		{
@@ -352,7 +332,7 @@ namespace UnityEngine
 			{
 				case null: return null;
 				case Object o: return map.TryGetValue(o, out var m) ? m : o;
-				case Events.UnityEventBase e: return Activator.CreateInstance(e.GetType());
+				case Events.UnityEvent e: return Activator.CreateInstance(e.GetType());
 				case Array a:
 					var na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
 					for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map, depth), i);

@@ -8,7 +8,7 @@ namespace drataVio.core
     {
         public static Sprite RankIcon(IUserProfile profile)
         {
-            return global::scene.ResourceHolder.rankIconsNamed[profile.rank];
+            return Models.con.GetRankSprite(profile.rank);
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace drataVio.models {
     private static void Add(Types types, Delegate handler) {
       _listeners.Add(new KeyValuePair<Types, Delegate>(types, handler));
       // Called at once with the types of its own that are loaded.
-      if ((types & _loaded) != 0) {
+      if (types.Has(_loaded)) {
         Call(handler, types & _loaded);
       }
     }

@@ -151,11 +151,10 @@ namespace drataVio.models {
     /// ends first; otherwise none.
     /// </summary>
     public int GetJobCoins() {
-      var running = next.Values.Where(e => e.clazz == NextEntry.Clazz.building).OrderBy(e => e.dtEnd).ToList();
-      if (running.Count < Models.con.game.buildingJobs) {
+      if (next.Values.Count(e => e.clazz == NextEntry.Clazz.building) < Models.con.game.buildingJobs) {
         return 0;
       }
-      return running[0].GetCompletionCoins();
+      return GetNext(NextEntry.Clazz.building).GetCompletionCoins();
     }
   }
 }
