@@ -52,8 +52,11 @@ namespace Tests
             AssertLook(MapColors.happeningActive, true, true);
             Assert.StartsWith("01:59:5", _region.countdown.text);
 
+            // One tap steps each open "texas" objective once; a done one stays.
             Tap();
-            Assert.Equal(1, Models.user.quests[0].objectives[0].progress);
+            Assert.Equal(new[] { 1f, 1f }, new[] { Models.user.quests[0].objectives[0].progress, Models.user.quests[2].objectives[0].progress });
+            Tap();
+            Assert.Equal(new[] { 1f, 2f }, new[] { Models.user.quests[0].objectives[0].progress, Models.user.quests[2].objectives[0].progress });
             Assert.True(Shown<RankingPageController>());
             Assert.Equal(Ranking.Happening, UiController.FindPage<RankingPageController>().ranking);
         }

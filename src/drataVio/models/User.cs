@@ -344,11 +344,11 @@ namespace drataVio.models
         {
 	        foreach (var q in quests)
 	        {
-		        // One AddQuestProgress runs for each quest with an open objective of this type, so
-		        // two such quests trigger two runs.
+		        // One AddQuestProgress steps every open objective of this type, so it runs once.
 		        if (q.HasOpenClientObjective(obj))
 		        {
 			        new AddQuestProgress(obj).Run();
+			        break;
 		        }
 	        }
         }
