@@ -184,13 +184,17 @@ namespace Example
                 case BattleGuide guide:
                     Guide(guide);
                     break;
+                case RecruitUnitsPage recruit:
+                    Make<InstantRecruit>(recruit.transform, "instantRecruit");
+                    break;
             }
         }
 
         /// <summary>
         /// The battle guide's parts as its prefab holds them: a damage column and a unit prefab per
         /// unit type, the chapters' screens (hidden) and the booster hints by name, five places a
-        /// side for the staged fights.
+        /// side for the staged fights on a stage beside the page, which stays active when the page
+        /// closes.
         /// </summary>
         private static void Guide(BattleGuide guide)
         {
@@ -218,9 +222,10 @@ namespace Example
             var units = GUIDE_UNITS.Select(type => Host.Prefab<BattleGuideUnit>(type)).ToArray();
             Set(content3D, "unitPrefabsLeft", units);
             Set(content3D, "unitPrefabsRight", units);
+            var stage = Child(guide.transform.parent, "battleGuideStage").transform;
             foreach (var side in new[] { "left", "right" })
             {
-                Set(content3D, side + "Positions", Enumerable.Range(0, 5).Select(i => Child(content3D.transform, side + i).transform).ToArray());
+                Set(content3D, side + "Positions", Enumerable.Range(0, 5).Select(i => Child(stage, side + i).transform).ToArray());
             }
         }
 

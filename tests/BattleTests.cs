@@ -29,12 +29,6 @@ namespace Tests
 
         private TownBattleController Battle => _scene.town.battleController;
 
-        private sealed class Npc : INpcProfile
-        {
-            public string name { get; set; }
-            public void Accept(IProfileView view) => view.Visit(this);
-        }
-
         private static T Named<T>(Component c, string name) where T : Component =>
             c.GetComponentsInChildren<T>(true).First(t => t.name == name);
 
@@ -82,7 +76,7 @@ namespace Tests
         [Fact]
         public void TargetsAndDefenseShowInTheirStates()
         {
-            var revenge = new BattleTargetModel(new Revenge { battleID = 9, opponent = new Npc { name = "Bandits" }, units = Of(("trooper", 40)), positions = Of(("trooper", 1)), skin = "desert" });
+            var revenge = new BattleTargetModel(new Revenge { battleID = 9, opponent = new NpcProfile { name = "Bandits" }, units = Of(("trooper", 40)), positions = Of(("trooper", 1)), skin = "desert" });
             Assert.Equal(new[] { 501, 9 }, new[] { revenge.sectorID, revenge.originalBattleID });
             var doc = new UserProfile { name = "Doc", image = "1.10.3.22.32.40.0.0.0", builtBuildings = new[] { "doc" }, townDecorations = new int[0] };
             var target = new BattleTargetModel(12, doc, revenge.units, revenge.positions, "default");
@@ -122,7 +116,8 @@ namespace Tests
         [Fact]
         public void InstantRecruitUsesTheUnitsItemOrCoins()
         {
-            var recruit = Host.Create<InstantRecruit>();
+            _scene.hud.middleLeft.OnUnitsClick();
+            var recruit = UiController.FindPage<RecruitUnitsPage>().GetComponentInChildren<InstantRecruit>();
             var button = recruit.GetComponentInChildren<Button>();
             // 30 places less 20 units and 4 in training leave 6 free; with the 4 that makes 10.
             Assert.Equal("+10", Named<Text>(recruit, "_amount").text);
@@ -130,11 +125,13 @@ namespace Tests
             button.onClick.Invoke();
             Assert.Equal(26, Models.town.units["battle"]);
             Assert.Equal(1, Models.user.inventory.GetUnitsItem().amount);
+            // Only the 4 in training are left to fill.
+            Assert.Equal("+4", Named<Text>(recruit, "_amount").text);
             // Nothing left to fill: the item is not consumed, and the dialog says so.
             button.onClick.Invoke();
             Assert.Equal(new[] { "Not usable", "This item can't be used now." }, new[] { Dialog.view.title.text, Dialog.view.text.text });
 
-            // Without the item and with 100 money, 6 troopers lack 200 money (2 coins), and
+            // Without the item and with 100 money, 6 troopers cost 300 and lack 200 money (2 coins), and
             // finishing the 4 in training (30 s of 100 s left) and the 6 takes 30 + 6 * 25 s (3 coins).
             Models.user.inventory.GetUnitsItem().amount = 0;
             Models.town.units["battle"] = 20;
@@ -145,7 +142,7 @@ namespace Tests
             next.dtStart = drataVio.App.ServerNow.AddSeconds(-70);
             next.dtEnd = drataVio.App.ServerNow.AddSeconds(30);
             button.onClick.Invoke();
-            Assert.Equal("300 money is missing: 2 coins, and 3 coins to finish the training.", Dialog.view.text.text);
+            Assert.Equal("The units cost 300 money; the missing money costs 2 coins, and finishing the training 3 coins.", Dialog.view.text.text);
             var coins = Models.user.coin;
             Dialog.view.okButton.onClick.Invoke();
             Assert.Equal(coins - 5, Models.user.coin);
@@ -210,7 +207,7 @@ namespace Tests
             var content3D = guide.GetComponentInChildren<BattleGuideContent3D>(true);
             var enter = Named<Button>(guide, "enterButton");
             var back = Named<Button>(guide, "backButton");
-            bool Dies(string place) => Named<Transform>(guide, place).GetComponentInChildren<Animator>().GetBool("Die");
+            bool Dies(string place) => Named<Transform>(_scene.ui, place).GetComponentInChildren<Animator>().GetBool("Die");
 
             var introDone = false;
             BattleGuide.ShowForIntro().Then(() => introDone = true);
@@ -232,9 +229,11 @@ namespace Tests
             back.onClick.Invoke();
             Assert.True(content3D.gameObject.activeSelf && !Active(guide, "trooper3"));
 
-            // Closing the guide ends the intro's wait.
+            // Closing the guide ends the intro's wait; reopened, only the first step's two units stand.
             Named<Button>(guide, "closeButton").onClick.Invoke();
             Assert.True(introDone && !guide.gameObject.activeSelf);
+            BattleGuide.ShowForIntro();
+            Assert.Equal(2, Named<Transform>(_scene.ui, "battleGuideStage").GetComponentsInChildren<BattleGuideUnit>().Length);
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using battle;
 using drataVio.core;
 using drataVio.core.actions;
+using drataVio.models;
 using drataVio.scene;
 using drataVio.town;
 using prefabs.specialEvents;
@@ -43,6 +45,7 @@ namespace drataVio
             Controllers.town = town;
             Controllers.specialEvents = specialEvents;
             Sound.source = audioSource;
+            Models.AddListener(Models.Types.user | Models.Types.town, InstantRecruit.Refresh);
         }
 
         private void Start()

@@ -63,4 +63,15 @@ namespace drataVio.models.profiles {
       view.Visit(this);
     }
   }
+
+  /// <summary>
+  /// A non-player opponent's profile (revenges, events).
+  /// </summary>
+  public sealed class NpcProfile : INpcProfile {
+    public string name { get; set; }
+
+    public void Accept(IProfileView view) {
+      view.Visit(this);
+    }
+  }
 }
