@@ -150,6 +150,13 @@ namespace Example
                 Make<Text>(page.transform, "title").text = type.Name;
                 return page;
             }).ToArray();
+            // The upgrade buttons hold their Button on their own object, as their prefab does.
+            foreach (var button in ui.GetComponentsInChildren<UpgradeButton2>(true).Append(decorations.prefab.btnUpgrade))
+            {
+                UnityEngine.Object.Destroy(button.button.gameObject);
+                button.button = button.gameObject.AddComponent<Button>();
+                Host.Fill(button.button);
+            }
         }
 
         /// <summary>
@@ -175,8 +182,12 @@ namespace Example
                         UnityEngine.Object.Destroy(part.gameObject);
                     }
                     avatar.avatarChange.controller = avatar.itemBox.pageController = avatar.cartItemList.pageController = avatar;
+                    // The tile starts unmarked with the plain border, the cart row hidden.
                     avatar.itemBox.avatarItemPrefab = Host.Prefab<AvatarItemController>();
+                    avatar.itemBox.avatarItemPrefab.activeIcon.gameObject.SetActive(false);
+                    avatar.itemBox.avatarItemPrefab.border.color = new Color(0, 0, 0);
                     avatar.cartItemList.cartItemPrefab = Host.Prefab<CartItemController>();
+                    avatar.cartItemList.cartItemPrefab.gameObject.SetActive(false);
                     break;
                 case MedalsPageController medals:
                     medals.medalPrefab.gameObject.AddComponent<CanvasGroup>();

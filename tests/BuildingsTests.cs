@@ -65,6 +65,8 @@ namespace Tests
             new drataVio.core.actions.TransferWares("bakery").Run();
             Assert.False(rows[5].additional.gameObject.activeSelf);
 
+            // The hidden button takes no click.
+            rows[2].OnUpgradeButtonClick();
             telegraph.OnUpgradeButtonClick();
             Assert.Equal(4600, Models.town.wares.money);
             Assert.NotNull(Models.town.buildings["telegraph"].GetNext());

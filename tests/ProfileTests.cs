@@ -21,7 +21,7 @@ namespace Tests
         private static Constants.AvatarItem Item(int id) => Models.con.avatarItems[id];
 
         private static string[] Cart(AvatarPageController page) =>
-            page.cartItemList.GetComponentsInChildren<CartItemController>().Where(c => c.icon.sprite).Select(c => c.coinValue.gameObject.activeSelf ? c.coinValue.text : "-").ToArray();
+            page.cartItemList.GetComponentsInChildren<CartItemController>().Select(c => c.coinValue.gameObject.activeSelf ? c.coinValue.text : "-").ToArray();
 
         // Job 31
         [Fact]
@@ -33,7 +33,11 @@ namespace Tests
             Assert.Equal("500", page.userCoins.text);
             Assert.False(page.buyAndSaveButton.gameObject.activeSelf);
             // Male and sexless items only: horses 10, 11, clothes 20, 22, heads 30, 32, beard 40, badge 50.
-            Assert.Equal(8, page.itemBox.GetComponentsInChildren<AvatarItemController>().Length);
+            var tiles = page.itemBox.GetComponentsInChildren<AvatarItemController>();
+            Assert.Equal(8, tiles.Length);
+            // The worn items carry the mark; the ones not owned keep the plain border.
+            Assert.Equal(new[] { 20, 30, 40, 10 }, tiles.Where(t => t.activeIcon.gameObject.activeSelf).Select(t => t.item.id));
+            Assert.Equal(new[] { 22, 11, 32, 50 }, tiles.Where(t => t.border.color.Equals(new Color(0, 0, 0))).Select(t => t.item.id));
 
             page.SelectItem(Item(22));
             page.SelectItem(Item(32));
@@ -150,7 +154,7 @@ namespace Tests
             UiController.FindPage<MyProfilePageController>().OnShowMedalsClick();
             var medals = page.medalsContainer.GetComponentsInChildren<Medal>();
             Assert.Equal(25, medals.Length);
-            Assert.Equal(T("map.region.3"), medals[3].title.text);
+            Assert.Equal(Enumerable.Range(1, 25).Select(i => "Region " + i), medals.Select(m => m.title.text));
             // Iteration 5 unlocks medals 0 to 4.
             Assert.Equal(Enumerable.Range(0, 25).Select(i => i < 5 ? 1f : 0.25f), medals.Select(m => m.GetComponent<CanvasGroup>().alpha));
         }

@@ -8,11 +8,12 @@ namespace drataVio.core
 {
     public static class Extensions
     {
+        /// <summary>
+        /// A copy of the prefab under parent; it keeps the prefab's active state, as Instantiate does.
+        /// </summary>
         public static T AddInstance<T>(this GameObject parent, T prefab) where T : Component
         {
-            var instance = UnityEngine.Object.Instantiate(prefab, parent.transform);
-            instance.gameObject.SetActive(true);
-            return instance;
+            return UnityEngine.Object.Instantiate(prefab, parent.transform);
         }
 
         /// <summary>
