@@ -13,6 +13,7 @@ using prefabs.group;
 using prefabs.menu;
 using prefabs.profile;
 using prefabs.rankings;
+using prefabs.settings;
 using prefabs.specialEvents;
 using prefabs.ui.overlay.animated;
 using scene;
@@ -86,6 +87,8 @@ namespace Example
             s.app.town = s.town;
             s.app.specialEvents = s.town.GetComponentInChildren<SpecialEvents>(true);
             s.app.audioSource = appGo.AddComponent<AudioSource>();
+            // The music plays on the App's object; the menu's music row sets its volume.
+            s.ui.GetComponentInChildren<MusicSetting>(true).music = Child(appGo.transform, "music").AddComponent<AudioSource>();
             s.game = appGo.AddComponent<GameController>();
             s.game.map = s.map;
 
@@ -133,9 +136,14 @@ namespace Example
             decorations.prefab = Host.Prefab<DecorationItem>();
             Host.Fill(decorations);
             ui.overlays.build.SetActive(false);
-            // The items' waypoints, one per target.
+            // The items' waypoints, one per target, in a row along the top of the screen.
             var animated = Make<AnimatedOverlay>(ui.transform, "animatedOverlay");
-            animated.targets = Enum.GetNames(typeof(Waypoint.Target)).Select(target => Child(animated.transform, target).transform).ToArray();
+            animated.targets = Enum.GetNames(typeof(Waypoint.Target)).Select((target, i) =>
+            {
+                var waypoint = Child(animated.transform, target).transform;
+                waypoint.localPosition = new Vector3(80 * i, 1800, 0);
+                return waypoint;
+            }).ToArray();
             Make<TransferWaresAni>(ui.transform, "transferWaresAni");
             ui.dialog = Make<DialogView>(ui.transform, "dialog");
             ui.dialog.SetActive(false);
@@ -177,6 +185,13 @@ namespace Example
                     avatar.avatarChange.controller = avatar.itemBox.pageController = avatar.cartItemList.pageController = avatar;
                     avatar.itemBox.avatarItemPrefab = Host.Prefab<AvatarItemController>();
                     avatar.cartItemList.cartItemPrefab = Host.Prefab<CartItemController>();
+                    break;
+                case MenuPage menu:
+                    // The audio settings rows, each setting with its range control on its object.
+                    foreach (var row in new AAudioSetting[] { Make<SoundSetting>(menu.transform, "sound", false), Make<MusicSetting>(menu.transform, "music", false) })
+                    {
+                        Host.Fill(row.gameObject.AddComponent<RangeSetting>());
+                    }
                     break;
                 case MedalsPageController medals:
                     medals.medalPrefab.gameObject.AddComponent<CanvasGroup>();
@@ -284,7 +299,8 @@ namespace Example
 
         /// <summary>
         /// Town life: a citizen walking between two waypoints 10 apart, a cow and a horse (their
-        /// animators beside them, for the animation exit), the train running 100 along x in 10 s.
+        /// animators beside them, for the animation exit), the train running 100 along x in 10 s,
+        /// a rider walking round three waypoints at speed 10.
         /// </summary>
         private static void TownLife(Transform life)
         {
@@ -309,6 +325,15 @@ namespace Example
             train.end.localPosition = new Vector3(100, 0, 0);
             train.positionCurve = train.wheeleCurve = AnimationCurve.Linear(0, 0, 1, 1);
             train.speed = 0.1f;
+            var rider = Make<Walk>(life, "rider");
+            rider.gameObject.AddComponent<Rigidbody>();
+            rider.Speed = 10;
+            rider.Waypoints = new[] { new Vector3(10, 0, 0), new Vector3(10, 0, 10), new Vector3(0, 0, 10) }.Select((p, i) =>
+            {
+                var waypoint = Child(life, "riderWaypoint" + i).transform;
+                waypoint.localPosition = p;
+                return waypoint;
+            }).ToArray();
         }
 
         private void BuildMap()

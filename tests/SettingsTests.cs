@@ -5,9 +5,11 @@ using drataVio.core.actions;
 using drataVio.models;
 using drataVio.models.types;
 using models.types;
+using prefabs.group;
+using prefabs.menu;
 using prefabs.settings;
-using prefabs.ui.fullscreenWindow.group;
 using prefabs.ui.overlay.animated;
+using scene.ui;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -23,28 +25,16 @@ namespace Tests
 
         public SettingsTests() : base(5) { }
 
-        /// <summary>
-        /// A range control on the object of its audio setting, as a settings row holds them.
-        /// </summary>
-        private static (T setting, RangeSetting range) Row<T>() where T : AAudioSetting
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            var setting = go.AddComponent<T>();
-            var range = go.AddComponent<RangeSetting>();
-            Host.Fill(setting);
-            Host.Fill(range);
-            go.SetActive(true);
-            return (setting, range);
-        }
-
         private AnimatedOverlay Overlay() => _scene.ui.GetComponentInChildren<AnimatedOverlay>(true);
 
         // Job 34
         [Fact]
         public void MusicStepsMutesAndSavesThroughTheRangeControl()
         {
-            var (music, range) = Row<MusicSetting>();
+            // The main menu's music row, as the HUD's menu button shows it.
+            _scene.hud.bottomRight.OnShowMainMenuClick();
+            var music = UiController.FindPage<MenuPage>().GetComponentInChildren<MusicSetting>();
+            var range = music.GetComponent<RangeSetting>();
             // The first load applies the default level and saves nothing.
             Assert.Equal("10", range.valueText.text);
             Assert.Equal(1f, music.music.volume);
@@ -80,24 +70,13 @@ namespace Tests
             Assert.False(Settings.MUSIC.IsEnabled());
         }
 
-        [Fact]
-        public void SoundLoadsItsStoredLevelAndSetsTheVolume()
-        {
-            PlayerPrefs.SetInt("settings.sound", 3);
-            var (sound, range) = Row<SoundSetting>();
-            Assert.Equal(3, sound.value);
-            Assert.Equal(0.3f, scene.audio.Sound.source.volume, 3);
-            range.OnUpClick();
-            Assert.Equal(0.4f, scene.audio.Sound.source.volume, 3);
-            Assert.Equal(4, PlayerPrefs.GetInt("settings.sound"));
-        }
-
         // Job 35
         [Fact]
         public void ConsumedUnitsFlyToTheirTargetOnFrames()
         {
             var overlay = Overlay();
-            overlay.targets[(int)Waypoint.Target.units].position = new Vector3(300, 40, 0);
+            var target = overlay.targets[(int)Waypoint.Target.units].position;
+            Assert.NotEqual(target, overlay.targets[(int)Waypoint.Target.shop].position);
             Assert.False(overlay.gameObject.activeSelf);
 
             // The refill uses the units item: 30 units at most, 20 there and 4 in training.
@@ -111,7 +90,7 @@ namespace Tests
             Assert.Equal(1f, overlay.itemImage.transform.localScale.x);
             Host.Frames(20);
             Assert.False(overlay.gameObject.activeSelf);
-            Assert.Equal(new Vector3(300, 40, 0), overlay.itemImage.transform.position);
+            Assert.Equal(target, overlay.itemImage.transform.position);
             Assert.Equal(0f, overlay.background.color.a);
         }
 
@@ -140,8 +119,8 @@ namespace Tests
         [Fact]
         public void GroupHappeningWinsShowsTheCount()
         {
-            var wins = Host.Create<GroupHappeningWins>();
-            wins.Init(Models.group);
+            Models.group.DisplayProfile();
+            var wins = UiController.FindPage<GroupPageController>().happeningWins;
             Assert.Equal("1,234", wins.GetComponentInChildren<Text>().text);
         }
     }

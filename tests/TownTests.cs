@@ -184,6 +184,9 @@ namespace Tests
             var visited = new UserProfile { name = "Doc", builtBuildings = new[] { "doc" }, townDecorations = new[] { 2 } };
             Transitions.PanTo(new TownController.VisitState(visited));
             Assert.Same(visited, _scene.town.GetOwner());
+            // The camera leaves out the layers 8 and 9 (ignoreDuringVisit, ignoreDuringVisitAndIntro).
+            var camera = _scene.town.cameraController.camera;
+            Assert.Equal(~0x300, camera.cullingMask);
             Assert.True(Building("doc").model.activeSelf);
             Assert.False(Building("telegraph").model.activeSelf);
             Assert.False(Building("doc").forSaleIcon.activeSelf);
@@ -201,6 +204,7 @@ namespace Tests
             Assert.True(Building("fur").model.activeSelf);
             Assert.True(Building("telegraph").model.activeSelf);
             Assert.Equal(new[] { true, false }, FirstDecorations().Take(2));
+            Assert.Equal(-1, camera.cullingMask);
             // The seed's user takes part in the Christmas event only.
             Assert.True(Controllers.specialEvents.xmas.gameObject.activeSelf);
             Assert.False(Controllers.specialEvents.easter.gameObject.activeSelf);
@@ -264,8 +268,12 @@ namespace Tests
         {
             var life = _scene.town.hideDuringBattle[0];
             var citizen = life.GetComponentInChildren<CitizenController>();
+            var rider = life.GetComponentInChildren<Walk>();
             Assert.True(citizen.animator.GetBool("walk"));
-            var xs = Enumerable.Range(0, 100).Select(_ => { Host.Frame(); return citizen.transform.position.x; }).ToList();
+            var riderAt = new System.Collections.Generic.List<Vector3>();
+            var xs = Enumerable.Range(0, 100).Select(_ => { Host.Frame(); riderAt.Add(rider.transform.position); return citizen.transform.position.x; }).ToList();
+            // The rider passes each of its waypoints.
+            Assert.All(rider.Waypoints, w => Assert.Contains(riderAt, p => Vector3.Distance(p, w.position) < 1));
             // Within sqrt(1.5) of a waypoint (at 0 and 10) the citizen heads for the other one.
             Assert.InRange(xs.Max(), 10 - Math.Sqrt(1.5), 10);
             Assert.InRange(xs.Min(), 0, Math.Sqrt(1.5));
@@ -293,20 +301,6 @@ namespace Tests
             Assert.InRange(seen, 50, 100);
             Host.Frames(12, 1);
             Assert.False(train.train.activeSelf);
-        }
-
-        [Fact]
-        public void WalkFollowsItsWaypoints()
-        {
-            var walker = new GameObject("walker");
-            var body = walker.AddComponent<Rigidbody>();
-            var walk = walker.AddComponent<Walk>();
-            walk.Speed = 10;
-            walk.Waypoints = new[] { new Vector3(10, 0, 0), new Vector3(10, 0, 10) }
-                .Select(p => new GameObject("waypoint") { transform = { position = p } }.transform).ToArray();
-            Host.Frames(15);
-            Assert.Equal(new Vector3(0, 0, 10), body.velocity);
-            Assert.Equal(10, walker.transform.position.x, 3);
         }
     }
 }

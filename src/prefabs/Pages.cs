@@ -62,6 +62,15 @@ namespace prefabs.group
 {
     public class GroupPageController : FullscreenWindow
     {
+        public prefabs.ui.fullscreenWindow.group.GroupHappeningWins happeningWins;
+
+        /// <summary>
+        /// The page shows the user's group.
+        /// </summary>
+        private void OnEnable()
+        {
+            happeningWins.Init(drataVio.models.Models.group);
+        }
     }
 }
 

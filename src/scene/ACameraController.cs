@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace scene
@@ -13,11 +12,6 @@ namespace scene
         public Camera camera;
 
         public event Action<ACameraController> OnCameraReady;
-
-        /// <summary>
-        /// Layers the camera leaves out while a visit or the intro runs.
-        /// </summary>
-        private readonly HashSet<string> _ignoredLayers = new HashSet<string>();
 
         private CameraState _target;
         private Vector3 _fromPosition;
@@ -46,14 +40,17 @@ namespace scene
             _fromFieldOfView = camera.fieldOfView;
         }
 
+        /// <summary>
+        /// Leaves the named layers out of what the camera draws; UnignoreLayers takes them back in.
+        /// </summary>
         public void IgnoreLayers(params string[] layers)
         {
-            _ignoredLayers.UnionWith(layers);
+            camera.cullingMask &= ~LayerMask.GetMask(layers);
         }
 
         public void UnignoreLayers(params string[] layers)
         {
-            _ignoredLayers.ExceptWith(layers);
+            camera.cullingMask |= LayerMask.GetMask(layers);
         }
 
         protected void Update()

@@ -80,6 +80,7 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60, nearClipPlane = 0.3f;
+		public int cullingMask = -1;
 		public float aspect => (float)Screen.width / Screen.height;
 		public static Camera main
 		{
@@ -98,6 +99,23 @@ namespace UnityEngine
 			var local = new Vector3(nx * tan * aspect, ny * tan, 1);
 			var dir = transform.rotation * local;
 			return new Ray(transform.position + dir * nearClipPlane, dir);
+		}
+	}
+
+	public struct LayerMask
+	{
+		// The layers as the project's layer settings name them: the engine's built-in ones, then the project's own from 8.
+		static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "ignoreDuringVisit", "ignoreDuringVisitAndIntro" };
+
+		public static int GetMask(params string[] layerNames)
+		{
+			var mask = 0;
+			foreach (var name in layerNames)
+			{
+				var layer = Array.IndexOf(layers, name);
+				if (layer >= 0) mask |= 1 << layer;
+			}
+			return mask;
 		}
 	}
 
