@@ -5,6 +5,7 @@ using drataVio.core.actions;
 using drataVio.models;
 using drataVio.models.types;
 using models.types;
+using prefabs;
 using prefabs.group;
 using prefabs.menu;
 using prefabs.settings;
@@ -80,8 +81,8 @@ namespace Tests
             Assert.False(overlay.gameObject.activeSelf);
 
             // The refill uses the units item: 30 units at most, 20 there and 4 in training.
-            var recruit = Host.Create<InstantRecruit>();
-            recruit.GetComponentInChildren<Button>().onClick.Invoke();
+            _scene.hud.middleLeft.OnUnitsClick();
+            UiController.FindPage<RecruitUnitsPage>().GetComponentInChildren<InstantRecruit>().GetComponentInChildren<Button>().onClick.Invoke();
             Assert.True(overlay.gameObject.activeSelf);
             Assert.Equal(T("animatedOverview_inventory_caption", "item", new Reward { clazz = "units", type = "battle", amount = 1 }.GetCaption()), overlay.caption.text);
             Assert.InRange(overlay.background.color.a, 0.1f, 0.9f);
