@@ -99,6 +99,9 @@ namespace Tests
             rows[1].OnUpgradeButtonClick();
             // Both building jobs run: the first ends in 600 s, 10 coins to free it.
             Assert.Equal(T("buyAndStart.building.job") + "\n" + T("buy.confirm.text", "price", "10"), _scene.ui.dialog.text.text);
+            // The coins finish the barracks' job, which frees a builder.
+            ConfirmDialog();
+            Assert.Equal(3, Models.town.buildings["barracks"].level);
         }
 
         [Fact]

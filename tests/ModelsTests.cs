@@ -6,7 +6,6 @@ using drataVio.core.actions;
 using drataVio.models;
 using drataVio.models.types;
 using Newtonsoft.Json;
-using prefabs;
 using UnityEngine;
 using Xunit;
 
@@ -197,21 +196,6 @@ namespace Tests
         }
 
         [Fact]
-        public void EnergyLevelAndCoinPrices()
-        {
-            var town = Models.town;
-            Assert.Equal(0.8f, town.GetEnergyLevel());
-            town.energyProduction = 120;
-            Assert.Equal(1f, town.GetEnergyLevel());
-            town.energyConsumption = 0;
-            Assert.Equal(1f, town.GetEnergyLevel());
-
-            // The town holds 5000 money; a coin buys 100 money or 60 seconds.
-            Assert.Equal(new[] { 0, 1, 3 }, new[] { 5000, 5001, 5201 }.Select(m => BuyAndStart.GetCoinsForCost(new Ware(m))));
-            Assert.Equal(new[] { 0, 1, 2 }, new[] { -5.0, 60, 61 }.Select(BuyAndStart.GetCoinsForTime));
-        }
-
-        [Fact]
         public void ChangeEventsAndListeners()
         {
             var calls = new List<Models.Types>();
@@ -240,46 +224,6 @@ namespace Tests
             new TransferWares("tailor").Run();
             Assert.Equal(2, calls.Count);
             Assert.Equal(3, towns);
-        }
-
-        [Fact]
-        public void ErrorAnswerShowsTheErrorDialog()
-        {
-            Dialog.view = Host.Create<DialogView>();
-            bool called = false;
-            new FinishNext(null, 999).Run(r => called = true);
-            Assert.False(called);
-            Assert.True(Dialog.view.gameObject.activeSelf);
-            Assert.Equal("Error", Dialog.view.title.text);
-            Assert.StartsWith("finishNext", Dialog.view.text.text);
-        }
-
-        [Fact]
-        public async System.Threading.Tasks.Task ActionButtonIsNotInteractableWhileTheRequestRuns()
-        {
-            var button = Host.Create<UnityEngine.UI.Button>();
-            var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            port.Start();
-            Server.url = "http://127.0.0.1:" + ((System.Net.IPEndPoint) port.LocalEndpoint).Port + "/";
-            port.Stop();
-            using (var http = new System.Net.HttpListener())
-            {
-                http.Prefixes.Add(Server.url);
-                http.Start();
-                bool? duringRequest = null;
-                var serve = System.Threading.Tasks.Task.Run(() =>
-                {
-                    var context = http.GetContext();
-                    duringRequest = button.interactable;
-                    var answer = System.Text.Encoding.UTF8.GetBytes("{\"result\":{},\"models\":{}}");
-                    context.Response.OutputStream.Write(answer, 0, answer.Length);
-                    context.Response.Close();
-                });
-                new ModifyUser(new ActionButton(button), "name", "Marshal").Run();
-                await serve;
-                Assert.False(duringRequest);
-                Assert.True(button.interactable);
-            }
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Tests
     public abstract class SceneTests : IDisposable
     {
         protected readonly MainScene _scene;
-        private readonly GameServer.Server _server;
+        protected readonly GameServer.Server _server;
 
         protected SceneTests(int frames)
         {

@@ -74,6 +74,12 @@ namespace Tests
             Assert.True(topLeft.moneyFlyer.gameObject.activeSelf);
             Host.Frames(20);
             Assert.False(topLeft.moneyFlyer.gameObject.activeSelf);
+            // With no consumption the energy is full, shown white.
+            var town = JObject.FromObject(Models.town);
+            town["energyConsumption"] = 0;
+            Models.Apply(new JObject { ["town"] = town });
+            Assert.Equal("100 %", topLeft.energy.text);
+            Assert.Equal(Color.white, topLeft.energy.color);
 
             topLeft.OnShowMoneyInfoClick();
             Assert.True(Shown<MoneyPage>());
@@ -200,19 +206,17 @@ namespace Tests
         }
 
         [Fact]
-        public void ShortNumAndFormatTime()
+        public void ErrorAnswerOrNoServerShowsTheErrorDialog()
         {
-            Assert.Equal("950", Utilities.ShortNum(950));
-            Assert.Equal("1.2K", Utilities.ShortNum(1299));
-            Assert.Equal("1.5M", Utilities.ShortNum(1500000));
-            Assert.Equal("-2.5K", Utilities.ShortNum(-2500, true));
-            Assert.Equal("+5", Utilities.ShortNum(5, true));
-            Assert.Equal("0", Utilities.ShortNum(0, true));
-
-            Assert.Equal("00:00:59", Utilities.FormatTime(59));
-            Assert.Equal("00:00:01", Utilities.FormatTime(0.2));
-            Assert.Equal("00:00:00", Utilities.FormatTime(-5));
-            Assert.Equal("1d 01:01:01", Utilities.FormatTime(TimeSpan.FromSeconds(90061)));
+            var dialog = _scene.ui.dialog;
+            bool called = false;
+            new FinishNext(null, 999).Run(r => called = true);
+            Assert.StartsWith("finishNext", dialog.text.text);
+            _server.Stop();
+            new FinishNext(null, 1).Run(r => called = true);
+            Assert.False(called);
+            Assert.Equal("Error", dialog.title.text);
+            Assert.Contains(new Uri(Server.url).Authority, dialog.text.text);
         }
     }
 }

@@ -122,6 +122,15 @@ namespace Tests
             // Two fingers 400 apart spread to 800: the field of view halves.
             Pinch(ground, 340, 740, 1140);
             Assert.Equal(5, camera.fieldOfView, 3);
+            // Zoomed in to 4, the box is 72 x 44 around (-2, 5); zoomed out to 13, it is 36 x 22,
+            // and the camera is pulled back into it.
+            Scroll(ground, 100, Screen.safeArea.center);
+            Assert.Equal(4, camera.fieldOfView);
+            Drag(ground, new Vector3(-100, 0, -100));
+            Assert.Equal(new Vector3(34, 27, 0), camera.transform.localPosition);
+            Scroll(ground, -100, Screen.safeArea.center);
+            Assert.Equal(13, camera.fieldOfView);
+            Assert.Equal(new Vector3(16, 16, 0), camera.transform.localPosition);
             // A locked camera cancels the gesture.
             var at = camera.transform.localPosition;
             ground.SetState(new CameraState(at, camera.transform.localRotation, 5, 0, true));
@@ -136,23 +145,6 @@ namespace Tests
             Tap(Building("telegraph").model);
             Assert.True(Building("telegraph").selection.activeSelf);
             Assert.True(_scene.hud.buildingMenu.gameObject.activeSelf);
-        }
-
-        [Fact]
-        public void CameraClampsAtBothFieldOfViewEnds()
-        {
-            var ground = _scene.town.cameraController;
-            var camera = ground.camera;
-            Scroll(ground, 100, Screen.safeArea.center);
-            Assert.Equal(4, camera.fieldOfView);
-            Drag(ground, new Vector3(-100, 0, -100));
-            // Zoomed in, the box is 72 x 44 around (-2, 5).
-            Assert.Equal(new Vector3(34, 27, 0), camera.transform.localPosition);
-
-            // Zoomed out, the box is 36 x 22, and the camera is pulled back into it.
-            Scroll(ground, -100, Screen.safeArea.center);
-            Assert.Equal(13, camera.fieldOfView);
-            Assert.Equal(new Vector3(16, 16, 0), camera.transform.localPosition);
         }
 
         // Job 15

@@ -32,7 +32,7 @@ namespace GameServer
             {
                 { "getModels", GetModels },
                 { "getNewsData", p => _state["news"] },
-                { "getBattleInfo", p => _state["battles"][(string) p["battleID"]] },
+                { "getBattleInfo", p => _state["battles"][(string) p["battleID"]] ?? throw new ArgumentException("no battle " + p["battleID"]) },
                 { "modifyUser", ModifyUser },
                 { "modifyUserSystem", ModifyUserSystem },
                 { "transferWares", TransferWares },
@@ -158,7 +158,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The coins pay for what the town lacks, so the costs take the stock down to no less than 0.
+        /// The coins pay for what the town lacks, so the costs take the stock down to no less than 0,
+        /// and, with every builder busy, for finishing the building job that ends first.
         /// </summary>
         private JToken BuyAndStartBuilding(JObject p)
         {
@@ -169,6 +170,11 @@ namespace GameServer
                 Town["wares"][ware] = Math.Max(0, (int) Town["wares"][ware] - (int) (costs[ware] ?? 0));
             }
             Add(User, "coin", -(int) p["coins"]);
+            var jobs = Town["next"].Values().Where(e => (string) e["clazz"] == "building").ToList();
+            if (jobs.Count >= (int) Con["game"]["buildingJobs"])
+            {
+                Finish((string) jobs.OrderBy(e => (DateTime) e["dtEnd"]).First()["nextID"]);
+            }
             StartUpgrade(type);
             Changed("user", "town");
             return null;
@@ -196,12 +202,19 @@ namespace GameServer
         /// </summary>
         private JToken FinishNext(JObject p)
         {
-            var next = (JObject) Town["next"];
             var id = (string) p["nextID"];
-            var entry = next[id];
-            var secondsLeft = ((DateTime) entry["dtEnd"] - DateTime.UtcNow).TotalSeconds;
+            var secondsLeft = ((DateTime) Town["next"][id]["dtEnd"] - DateTime.UtcNow).TotalSeconds;
             var coins = secondsLeft <= 0 ? 0 : (int) Math.Ceiling(secondsLeft / (int) Con["game"]["secondsPerCoin"]);
             Add(User, "coin", -coins);
+            Finish(id);
+            Changed("user", "town");
+            return null;
+        }
+
+        private void Finish(string id)
+        {
+            var next = (JObject) Town["next"];
+            var entry = next[id];
             if ((string) entry["clazz"] == "building")
             {
                 Add(Town["buildings"][(string) entry["type"]], "level", 1);
@@ -211,8 +224,6 @@ namespace GameServer
                 Add(Town["units"], "battle", (int) entry["num"]);
             }
             next.Remove(id);
-            Changed("user", "town");
-            return null;
         }
 
         /// <summary>
@@ -312,18 +323,23 @@ namespace GameServer
 
         /// <summary>
         /// The units are bought and their training finished: queued training ends and the amount
-        /// joins the class.
+        /// joins the class. The units not queued cost the class's first unit's money, the coins
+        /// covering what the town lacks.
         /// </summary>
         private JToken BuyAndFinishUnits(JObject p)
         {
             var unitClass = (string) p["unitClass"];
+            var bought = (int) p["amount"];
             if (unitClass == "battle")
             {
                 foreach (var entry in ((JObject) Town["next"]).Properties().Where(e => (string) e.Value["clazz"] == "unitBattle").ToList())
                 {
+                    bought -= (int) entry.Value["num"];
                     entry.Remove();
                 }
             }
+            var unit = Con["units"].Values().First(u => (string) u["clazz"] == unitClass);
+            Town["wares"]["money"] = Math.Max(0, (int) Town["wares"]["money"] - bought * (int) (unit["costs"]["money"] ?? 0));
             Add(Town["units"], unitClass, (int) p["amount"]);
             Add(User, "coin", -(int) p["coins"]);
             Changed("user", "town");

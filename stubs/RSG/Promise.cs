@@ -1,6 +1,7 @@
 // Small replacement for the RSG promise library, written from the game's calls; not the library itself.
 using System;
 using System.Collections.Generic;
+using System.Runtime.ExceptionServices;
 
 namespace RSG
 {
@@ -91,9 +92,17 @@ namespace RSG
             return next;
         }
 
-        /// <summary>Ends the chain; a rejection that reaches it (e.g. a cancelled wait) goes no further.</summary>
+        /// <summary>
+        /// Ends the chain; a cancellation that reaches it goes no further, any other rejection is
+        /// thrown as unhandled to the code that settled the promise (or to the caller, if settled).
+        /// </summary>
         public void Done()
         {
+            Subscribe(() => { }, e =>
+            {
+                if (!(e is PromiseCancelledException))
+                    ExceptionDispatchInfo.Capture(e).Throw();
+            });
         }
     }
 }

@@ -20,12 +20,10 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		static Rect? _safeArea;
-		public static int width { get; set; } = 1080;
-		public static int height { get; set; } = 1920;
-		// Settable here (stand-in), full screen by default.
-		public static Rect safeArea { get => _safeArea ?? new Rect(0, 0, width, height); set => _safeArea = value; }
-		internal static void Reset() { width = 1080; height = 1920; _safeArea = null; }
+		public static int width { get; } = 1080;
+		public static int height { get; } = 1920;
+		// Full screen here (stand-in).
+		public static Rect safeArea => new Rect(0, 0, width, height);
 	}
 
 	public static class Random

@@ -55,7 +55,7 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) Frame(deltaTime);
 		}
 
-		// Destroys every object; resets Time, PlayerPrefs, Screen, Random, Resources, the EventSystem.
+		// Destroys every object; resets Time, PlayerPrefs, Random, Resources, the EventSystem.
 		public static void Reset()
 		{
 			foreach (var g in objects.Where(g => g.transform.parent == null).ToList())
@@ -70,7 +70,6 @@ namespace UnityEngine
 			Time.deltaTime = 0.1f;
 			Time.frameCount = 0;
 			PlayerPrefs.DeleteAll();
-			Screen.Reset();
 			Random.InitState(0);
 			Resources.cache.Clear();
 			EventSystems.EventSystem.current = null;

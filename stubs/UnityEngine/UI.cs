@@ -36,7 +36,6 @@ namespace UnityEngine.UI
 		public ColorBlock colors;
 		public Graphic targetGraphic;
 		public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
-		public bool IsInteractable() => interactable;
 		internal override void Reset() { if (!targetGraphic) targetGraphic = GetComponent<Graphic>(); }
 		internal override void Prefab()
 		{
@@ -45,15 +44,10 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Selectable
 	{
 		public class ButtonClickedEvent : UnityEvent { }
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-		// A tap: runs onClick if the button is active and interactable, as the engine does.
-		public void OnPointerClick(PointerEventData eventData)
-		{
-			if (IsActive() && IsInteractable()) onClick.Invoke();
-		}
 	}
 
 	public class Slider : Selectable

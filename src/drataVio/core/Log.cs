@@ -1,10 +1,13 @@
-namespace drataVio.core {
-  public static class Log {
-    public enum LogLevel {
-      debug,
-      info,
-      warn,
-      error
+namespace drataVio.core
+{
+    public static class Log
+    {
+        public enum LogLevel
+        {
+            debug,
+            info,
+            warn,
+            error
+        }
     }
-  }
 }

@@ -24,7 +24,8 @@ namespace drataVio.core.actions {
 
     /// <summary>
     /// A request to the server: Run sends the action's name and parameters, applies the models of
-    /// the answer, then calls back with the result. An error answer shows an error dialog instead.
+    /// the answer, then calls back with the result. An error answer, or a request that fails,
+    /// shows an error dialog instead.
     /// </summary>
     public abstract class AbstractAction<TResult> where TResult : AResult {
 
@@ -52,6 +53,8 @@ namespace drataVio.core.actions {
             }
             try {
                 answer = Send();
+            } catch (HttpRequestException e) {
+                answer = new JObject { ["error"] = e.Message };
             } finally {
                 if (_button != null) {
                     _button.SetInteractable(true);
