@@ -146,6 +146,8 @@ namespace Tests
             var coins = Models.user.coin;
             Dialog.view.okButton.onClick.Invoke();
             Assert.Equal(coins - 5, Models.user.coin);
+            // The server's town pays the 6 troopers' 300 money out of its 5000.
+            Assert.Equal(4700, Models.town.wares.money);
             Assert.Equal(0, UnitClass.BATTLE.GetNextUnitCount());
         }
 
