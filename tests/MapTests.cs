@@ -82,10 +82,13 @@ namespace Tests
             Tap();
             Assert.Equal("No event", Dialog.view.title.text);
 
-            // Hidden with the map, the region is not refreshed.
-            _scene.game.ToggleMap();
+            // Hidden with the map, the region is not refreshed and its countdown stops.
             SetHappening("active");
-            Assert.Equal(MapColors.happeningDefault, _region.region.color);
+            _scene.game.ToggleMap();
+            SetHappening(null);
+            Host.Frames(11);
+            Assert.Equal(MapColors.happeningActive, _region.region.color);
+            Assert.Equal("00:01:30", _region.countdown.text);
         }
 
         // Job 26

@@ -39,7 +39,9 @@ namespace Tests
             Assert.Equal(new[] { 0, 2, 8 }, new int[] { Slot.bg, Slot.avatar, Slot.frame });
             Assert.Equal(Slot.SORTED_SLOTS, Slot.SORTED_SLOTS.Reverse().OrderBy(s => s));
             Assert.Same(Slot.badge, Slot.ByName("badge"));
-            Assert.Throws<ArgumentException>(() => Slot.ByName("bg"));
+            foreach (var slot in new[] { Slot.bg, Slot.stars, Slot.frame })
+                Assert.Same(slot, JsonConvert.DeserializeObject<Slot>(JsonConvert.SerializeObject(slot)));
+            Assert.Throws<ArgumentException>(() => Slot.ByName("wheel"));
 
             Assert.Equal("\"decalTank\"", JsonConvert.SerializeObject(Category.decalTank));
             Assert.Same(Category.fork, JsonConvert.DeserializeObject<Category>("\"fork\""));

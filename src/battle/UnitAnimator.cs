@@ -41,9 +41,17 @@ namespace battle {
         throw new Exception("illegal state: no CameraShaker found");
       }
       _animationSound = Settings.SOUND.IsEnabled();
-      // Keeps the sound flag in step with the setting while the battle runs. The handler is never
-      // unsubscribed.
-      Settings.SOUND.Changed += isEnabled => { _animationSound = isEnabled; };
+      // Keeps the sound flag in step with the setting while the battle runs; OnDestroy
+      // unsubscribes.
+      Settings.SOUND.Changed += OnSoundChanged;
+    }
+
+    private void OnDestroy() {
+      Settings.SOUND.Changed -= OnSoundChanged;
+    }
+
+    private void OnSoundChanged(bool isEnabled) {
+      _animationSound = isEnabled;
     }
 
     /// <summary>

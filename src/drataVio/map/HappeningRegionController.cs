@@ -20,7 +20,8 @@ namespace drataVio.map
 
         /// <summary>
         /// Subscribing only while enabled keeps a disabled region from being refreshed and from
-        /// piling up handlers across enable cycles.
+        /// piling up handlers across enable cycles. Disabling also drops the countdown timer;
+        /// subscribing again refreshes the region, which registers it anew.
         /// </summary>
         private void OnEnable()
         {
@@ -30,6 +31,8 @@ namespace drataVio.map
         private void OnDisable()
         {
             ChangeEventSource<All>.Changed -= OnAllChanged;
+            TimerController.DeregisterTimer(_timer);
+            _timer = null;
         }
 
         private void OnAllChanged()

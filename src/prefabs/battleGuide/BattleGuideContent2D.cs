@@ -37,7 +37,7 @@ namespace prefabs.battleGuide
         public void InitButtons(Action<Button> enterAction, Action<Button> backAction)
         {
             enterButton.onClick.AddListener(() => enterAction(enterButton));
-            backButton.onClick.AddListener(() => backAction(enterButton));
+            backButton.onClick.AddListener(() => backAction(backButton));
         }
 
         /// <summary>

@@ -107,11 +107,12 @@ namespace prefabs.battleGuide
                 {
                     // A specops survivor idles after half of deadMax, rounded up to whole seconds;
                     // for example, 6.668 becomes 4.
+                    var runningMax = deadMax;
                     if (unit.type == "specops")
-                        deadMax = Mathf.Ceil(deadMax / 2f);
+                        runningMax = Mathf.Ceil(deadMax / 2f);
 
                     // A survivor stops shooting once the last death has played.
-                    var promiseRunning = App.promiseTimer.WaitFor(ATTACK_START_DELAY + deadMax);
+                    var promiseRunning = App.promiseTimer.WaitFor(ATTACK_START_DELAY + runningMax);
                     promiseRunning.Then(() =>
                     {
                         guideUnit.UpdateAnimationState(BattleGuideUnit.State.Idle);

@@ -87,19 +87,21 @@ namespace drataVio.models.types
 		}
 
 		/// <summary>
-		/// Only six names are accepted; "bg", "stars" and "frame" throw here even though they exist
-		/// as slots, and the converter reads them through this method.
+		/// Every slot's name is accepted, so the converter reads back each name it writes.
 		/// </summary>
 		public static Slot ByName(string name)
 		{
 			switch (name)
 			{
+				case "bg": return Slot.bg;
 				case "horse": return Slot.horse;
 				case "avatar": return Slot.avatar;
 				case "clothes": return Slot.clothes;
 				case "head": return Slot.head;
 				case "beard": return Slot.beard;
 				case "badge": return Slot.badge;
+				case "stars": return Slot.stars;
+				case "frame": return Slot.frame;
 			}
 			throw new ArgumentException("no slot for name = " + name);
 		}
