@@ -65,9 +65,9 @@ namespace prefabs.profile
 		/// dictionary see this avatar too.
 		/// </summary>
 		public int[] GetOriginalItems(Constants.AvatarItem avatar) {
-			Dictionary<Slot, Constants.AvatarItem> dictionary = (avatar.sex == AvatarItem.Sex.male) ? this._maleOriginals : this._femaleOriginals;
-			dictionary[Slot.avatar] = avatar;
-			return dictionary.Select((KeyValuePair<Slot, Constants.AvatarItem> e) => e.Value.id).ToArray();
+			Dictionary<Slot, Constants.AvatarItem> originals = (avatar.sex == AvatarItem.Sex.male) ? this._maleOriginals : this._femaleOriginals;
+			originals[Slot.avatar] = avatar;
+			return originals.Select((KeyValuePair<Slot, Constants.AvatarItem> e) => e.Value.id).ToArray();
 		}
 
 		private void OnEnable() {
@@ -85,36 +85,36 @@ namespace prefabs.profile
 		private void Refresh() {
 			Feedback.AddTutorialStep(Tutorial.AvatarStep()).MaybeShowTutorial();
 			this.userCoins.text = Models.user.coin.ToString("N0");
-			Dictionary<Slot, Constants.AvatarItem> dictionary = new Dictionary<Slot, Constants.AvatarItem>();
+			Dictionary<Slot, Constants.AvatarItem> equipped = new Dictionary<Slot, Constants.AvatarItem>();
 			// Only items whose flag is true are equipped; a second item in the same slot would
 			// make Add throw.
 			foreach (int key in from e in Models.user.avatarItems
 			where e.Value
 			select e.Key) {
 				Constants.AvatarItem avatarItem = Models.con.avatarItems[key];
-				dictionary.Add(avatarItem.slot, avatarItem);
+				equipped.Add(avatarItem.slot, avatarItem);
 			}
 			// Builds the opposite-sex outfit from owned items, so switching avatar starts from a
 			// matching look.
-			Dictionary<Slot, Constants.AvatarItem> dictionary2 = new Dictionary<Slot, Constants.AvatarItem>();
-			foreach (Constants.AvatarItem item in dictionary.Values) {
-				Constants.AvatarItem avatarItem2 = this.FindUserCandidate(item);
-				if (avatarItem2 != null) {
-					dictionary2.Add(avatarItem2.slot, avatarItem2);
+			Dictionary<Slot, Constants.AvatarItem> otherSexItems = new Dictionary<Slot, Constants.AvatarItem>();
+			foreach (Constants.AvatarItem item in equipped.Values) {
+				Constants.AvatarItem candidate = this.FindUserCandidate(item);
+				if (candidate != null) {
+					otherSexItems.Add(candidate.slot, candidate);
 				}
 			}
-			this._originalAvatar = dictionary[Slot.avatar];
-			if (dictionary[Slot.avatar].sex == AvatarItem.Sex.male) {
-				this._maleOriginals = dictionary;
-				this._femaleOriginals = dictionary2;
+			this._originalAvatar = equipped[Slot.avatar];
+			if (equipped[Slot.avatar].sex == AvatarItem.Sex.male) {
+				this._maleOriginals = equipped;
+				this._femaleOriginals = otherSexItems;
 			} else {
-				this._maleOriginals = dictionary2;
-				this._femaleOriginals = dictionary;
+				this._maleOriginals = otherSexItems;
+				this._femaleOriginals = equipped;
 			}
 			// Keeps unsaved edits across user refreshes; only an empty cart is reseeded from the
 			// saved outfit.
 			if (this._actives.Count == 0) {
-				this._actives = new Dictionary<Slot, Constants.AvatarItem>(dictionary);
+				this._actives = new Dictionary<Slot, Constants.AvatarItem>(equipped);
 			}
 			this.RefreshItemsToShow(null);
 		}
@@ -142,26 +142,26 @@ namespace prefabs.profile
 		/// sexless), else the first such item, else null.
 		/// </summary>
 		private Constants.AvatarItem FindUserCandidate(Constants.AvatarItem item) {
-			Constants.AvatarItem avatarItem = null;
+			Constants.AvatarItem firstMatch = null;
 			foreach (int key in Models.user.avatarItems.Keys) {
-				Constants.AvatarItem avatarItem2 = Models.con.avatarItems[key];
-				if ((avatarItem2.sex == AvatarItem.Sex.none || avatarItem2.sex != item.sex) && avatarItem2.slot == item.slot) {
-					if (avatarItem2.slotID == item.slotID) {
-						return avatarItem2;
+				Constants.AvatarItem owned = Models.con.avatarItems[key];
+				if ((owned.sex == AvatarItem.Sex.none || owned.sex != item.sex) && owned.slot == item.slot) {
+					if (owned.slotID == item.slotID) {
+						return owned;
 					}
-					if (avatarItem == null) {
-						avatarItem = avatarItem2;
+					if (firstMatch == null) {
+						firstMatch = owned;
 					}
 				}
 			}
-			return avatarItem;
+			return firstMatch;
 		}
 
 		public void SelectItem(Constants.AvatarItem item) {
-			Constants.AvatarItem right;
+			Constants.AvatarItem activeItem;
 			// Clicking the active item toggles it: non-removable slots fall back to the saved
 			// item, others are emptied.
-			if (this._actives.TryGetValue(item.slot, out right) && right.id == item.id) {
+			if (this._actives.TryGetValue(item.slot, out activeItem) && activeItem.id == item.id) {
 				if (item.slot.nonRemovable) {
 					this._actives[item.slot] = this._originals[item.slot];
 				} else {
@@ -185,13 +185,13 @@ namespace prefabs.profile
 		/// </summary>
 		private static bool EqualItems(Dictionary<Slot, Constants.AvatarItem> items1, Dictionary<Slot, Constants.AvatarItem> items2) {
 			foreach (Slot key in Slot.SORTED_SLOTS) {
-				Constants.AvatarItem avatarItem;
-				items1.TryGetValue(key, out avatarItem);
-				Constants.AvatarItem avatarItem2;
-				items2.TryGetValue(key, out avatarItem2);
-				int num = (avatarItem != null) ? avatarItem.id : 0;
-				int num2 = (avatarItem2 != null) ? avatarItem2.id : 0;
-				if (num != num2) {
+				Constants.AvatarItem item1;
+				items1.TryGetValue(key, out item1);
+				Constants.AvatarItem item2;
+				items2.TryGetValue(key, out item2);
+				int id1 = (item1 != null) ? item1.id : 0;
+				int id2 = (item2 != null) ? item2.id : 0;
+				if (id1 != id2) {
 					return false;
 				}
 			}
@@ -201,11 +201,11 @@ namespace prefabs.profile
 		private void RefreshButtons() {
 			// An avatar switch alone still allows saving, but reset only appears when items
 			// differ.
-			bool flag = this._actives[Slot.avatar].id != this._originalAvatar.id;
-			bool flag2 = !AvatarPageController.EqualItems(this._actives, this._originals);
-			this.buyAndSaveButton.SetActive(flag || flag2);
-			this.resetButton.SetActive(flag2);
-			if (!flag && !flag2) {
+			bool avatarChanged = this._actives[Slot.avatar].id != this._originalAvatar.id;
+			bool itemsChanged = !AvatarPageController.EqualItems(this._actives, this._originals);
+			this.buyAndSaveButton.SetActive(avatarChanged || itemsChanged);
+			this.resetButton.SetActive(itemsChanged);
+			if (!avatarChanged && !itemsChanged) {
 				return;
 			}
 			int cartCoins = this.GetCartCoins();
@@ -229,9 +229,9 @@ namespace prefabs.profile
 		/// switch.
 		/// </summary>
 		private void ResetItems() {
-			Constants.AvatarItem value = this._actives[Slot.avatar];
+			Constants.AvatarItem activeAvatar = this._actives[Slot.avatar];
 			this._actives = new Dictionary<Slot, Constants.AvatarItem>(this._originals);
-			this._actives[Slot.avatar] = value;
+			this._actives[Slot.avatar] = activeAvatar;
 			this.Refresh();
 		}
 

@@ -19,18 +19,18 @@ namespace prefabs.profile
 
 		public void SetData(IUserProfile profile) {
 			// Indexed by Slot casts, so the parsed array must cover the avatar and horse slots.
-			int[] array = base.parseAvatarString(profile.image);
-			AvatarItemPositions pos = (Models.con.avatarItems[array[(int)Slot.avatar]].sex == drataVio.models.types.AvatarItem.Sex.male) ? AvatarItemPositions.male : AvatarItemPositions.female;
+			int[] values = base.parseAvatarString(profile.image);
+			AvatarItemPositions pos = (Models.con.avatarItems[values[(int)Slot.avatar]].sex == drataVio.models.types.AvatarItem.Sex.male) ? AvatarItemPositions.male : AvatarItemPositions.female;
 			// With visibleHorse off the horse image is hidden and its sprite left as is.
 			if (this.visibleHorse) {
 				this.horse.rectTransform.anchoredPosition = pos.horse;
-				base.SetImage(ResourceHolder.avatarItemsNamed, this.horse, array[(int)Slot.horse], -1);
+				base.SetImage(ResourceHolder.avatarItemsNamed, this.horse, values[(int)Slot.horse], -1);
 				this.horse.SetActive(true);
 			} else {
 				this.horse.SetActive(false);
 			}
 			base.SetAllPositions(pos);
-			base.SetAllImages(array);
+			base.SetAllImages(values);
 		}
 	}
 }

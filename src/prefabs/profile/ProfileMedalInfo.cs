@@ -20,16 +20,16 @@ namespace prefabs.profile
 		/// </summary>
 		public void Refresh(IUserProfileable user) {
 			// Example: iteration 5 gives 4, shown as "(4 / 24)", adding medals 4, 3 and 2.
-			int num = user.iteration - 1;
-			if (num > 24) {
-				num = 24;
+			int latestMedalID = user.iteration - 1;
+			if (latestMedalID > 24) {
+				latestMedalID = 24;
 			}
-			this.medalTitle.text = new StringBuilder().Append(Models.i18n.Get("profileNewMedals")).Append(" (").Append(num).Append(" / ").Append(24).Append(")").ToString();
+			this.medalTitle.text = new StringBuilder().Append(Models.i18n.Get("profileNewMedals")).Append(" (").Append(latestMedalID).Append(" / ").Append(24).Append(")").ToString();
 			using (GOPoolAdder<ProfileMedal> goPoolAdder = Pool.Adder(this.medalPrefab)) {
-				for (int i = num; i >= 0; i--) {
+				for (int i = latestMedalID; i >= 0; i--) {
 					goPoolAdder.AddTo(this.medalContainer).SetData(i);
-					// Break after the third medal, at num - 2.
-					if (i <= num - 2) {
+					// Break after the third medal, at latestMedalID - 2.
+					if (i <= latestMedalID - 2) {
 						break;
 					}
 				}
