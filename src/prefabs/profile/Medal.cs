@@ -30,8 +30,7 @@ namespace prefabs.profile
 		/// Needs a CanvasGroup on the same object; locked medals are drawn at 25% alpha.
 		/// </summary>
 		public void Unlocked(bool unlocked) {
-			CanvasGroup component = base.GetComponent<CanvasGroup>();
-			component.alpha = (unlocked ? 1f : 0.25f);
+			base.GetComponent<CanvasGroup>().alpha = (unlocked ? 1f : 0.25f);
 		}
 	}
 }

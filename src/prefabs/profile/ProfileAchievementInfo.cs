@@ -29,12 +29,11 @@ namespace prefabs.profile
 		public void Refresh(IUserProfileable user) {
 			this.acvTitle.text = Models.i18n.Get("profileNewAchievements");
 			if (UserHelpers.IsMyUser(user)) {
-				Text text = this.acvTitle;
 				// Only for the own user: counts achievements at max stage over all "user"-class
 				// achievements, e.g. " (12/80)".
-				text.text = string.Concat(new object[]
+				this.acvTitle.text = string.Concat(new object[]
 				{
-					text.text,
+					this.acvTitle.text,
 					" (",
 					Models.user.achievements.Values.Count((User.UserAchievement v) => v.stage == v.GetCon().maxStage),
 					"/",
@@ -42,24 +41,23 @@ namespace prefabs.profile
 					")"
 				});
 			}
-			int num = 0;
+			int shown = 0;
 			// Latest achievements must not exceed the latestAchievements array length.
 			foreach (Achievement achievement in user.latestAchievements) {
-				this.latestAchievements[num].SetData(achievement.acvID, achievement.stage, 1f);
-				num++;
+				this.latestAchievements[shown].SetData(achievement.acvID, achievement.stage, 1f);
+				shown++;
 			}
-			int[] array = ProfileAchievementInfo._defaultAcv;
-			for (int i = 0; i < array.Length; i++) {
-				int num2 = array[i];
+			for (int i = 0; i < ProfileAchievementInfo._defaultAcv.Length; i++) {
+				int defaultAcvID = ProfileAchievementInfo._defaultAcv[i];
 				// Stops at three shown tiles, the size of the default list; defaults already
 				// earned are skipped.
-				if (num >= ProfileAchievementInfo._defaultAcv.Length) {
+				if (shown >= ProfileAchievementInfo._defaultAcv.Length) {
 					break;
 				}
-				if (!user.latestAchievements.Any((Achievement v) => v.acvID == num2)) {
+				if (!user.latestAchievements.Any((Achievement v) => v.acvID == defaultAcvID)) {
 					// Placeholders show stage 1 at 35% alpha.
-					this.latestAchievements[num].SetData(num2, 1, 0.35f);
-					num++;
+					this.latestAchievements[shown].SetData(defaultAcvID, 1, 0.35f);
+					shown++;
 				}
 			}
 		}
