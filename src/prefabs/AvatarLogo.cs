@@ -24,8 +24,8 @@ namespace prefabs
             var avatarItem = Models.con.avatarItems[imageIds[(int)Slot.avatar]];
             // The item in the avatar slot picks male or female logo positions, and these are set
             // before any image is placed.
-            var positionDict = avatarItem.sex == 0 ? AvatarItemPositions.logoMale : AvatarItemPositions.logoFemale;
-            SetAllPositions(positionDict);
+            var positions = avatarItem.sex == drataVio.models.types.AvatarItem.Sex.male ? AvatarItemPositions.logoMale : AvatarItemPositions.logoFemale;
+            SetAllPositions(positions);
 
             SetImage(scene.ResourceHolder.avatarBgNamed, bg, imageIds[(int)Slot.bg], -1);
             SetAllImages(imageIds);

@@ -78,19 +78,19 @@ namespace prefabs.profile {
 		}
 
 		private void SaveUsername() {
-			string text = this.usernameInput.text.Trim();
-			// Trimmed names must pass CheckLength(3, 31), or an error dialog shows and the editor
+			string username = this.usernameInput.text.Trim();
+			// Trimmed names must be 3 to 31 characters long, or an error dialog shows and the editor
 			// stays open.
-			if (!text.CheckLength(3, 31)) {
+			if (!username.CheckLength(User.MIN_USERNAME_LENGTH, User.MAX_USERNAME_LENGTH)) {
 				Dialog.Error(Models.i18n.Get("username.minLengthError"), null);
 				return;
 			}
 			// An unchanged name sends no request but still closes the editor.
-			if (text != Models.user.name) {
+			if (username != Models.user.name) {
 				new ModifyUser(new ActionButton(new Button[]
 				{
 					this.saveUsernameButton
-				}), "name", text).Run();
+				}), "name", username).Run();
 			}
 			this.HideNameEditor();
 		}

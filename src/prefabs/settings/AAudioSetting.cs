@@ -11,7 +11,7 @@ public int value {
 			set {
 				int previous = _value;
 				_value = value;
-				_setting.SetValue(_value > 0);
+				_setting.SetValue(_value > VOLUME_OFF);
 				if (_value != previous) {
 					// The first change away from the -99 start only loads the level: nothing is
 					// saved or applied, but listeners are still notified.
