@@ -95,9 +95,9 @@ namespace drataVio.town
 		/// </summary>
 		private void FocusZoomCenter(Vector3 zoomCenter)
 		{
-			Vector3 preview = groundPlane.GetIntersection(camera.ScreenPointToRay(Screen.safeArea.center));
-			Vector3 focus = groundPlane.GetIntersection(camera.ScreenPointToRay(zoomCenter));
-			camera.transform.position += focus - preview;
+			Vector3 screenCenter = groundPlane.GetIntersection(camera.ScreenPointToRay(Screen.safeArea.center));
+			Vector3 currentCursorWorld = groundPlane.GetIntersection(camera.ScreenPointToRay(zoomCenter));
+			camera.transform.position += currentCursorWorld - screenCenter;
 		}
 		
 		/// <summary>
@@ -106,9 +106,9 @@ namespace drataVio.town
 		/// </summary>
 		private void UnfocusZoomCenter(Vector3 zoomCenter)
 		{
-			Vector3 focus = groundPlane.GetIntersection(camera.ScreenPointToRay(zoomCenter));
-			Vector3 preview = groundPlane.GetIntersection(camera.ScreenPointToRay(Screen.safeArea.center));
-			camera.transform.position += preview - focus;
+			Vector3 currentCursorWorld = groundPlane.GetIntersection(camera.ScreenPointToRay(zoomCenter));
+			Vector3 screenCenter = groundPlane.GetIntersection(camera.ScreenPointToRay(Screen.safeArea.center));
+			camera.transform.position += screenCenter - currentCursorWorld;
 		}
 		
 		public void OnScroll(PointerEventData e)
@@ -118,12 +118,12 @@ namespace drataVio.town
 				return;
 			}
 			FocusZoomCenter(e.position);
-			float previewFOV = camera.fieldOfView;
+			float fovBefore = camera.fieldOfView;
 			camera.fieldOfView = Mathf.Clamp(camera.fieldOfView - e.scrollDelta.y, MIN_FOV, MAX_FOV);
 			UnfocusZoomCenter(e.position);
 			// The clamp box is recomputed only when the field of view actually changed. At a limit
 			// the position still shifts slightly but stays unclamped.
-			if (previewFOV != camera.fieldOfView)
+			if (fovBefore != camera.fieldOfView)
 			{
 				SetFovFactor();
 				ClampPosition(camera.transform.localPosition);
@@ -149,13 +149,13 @@ namespace drataVio.town
 		{
 			Vector2 avgPosition = e.AvgPosition();
 			FocusZoomCenter(avgPosition);
-			float previewFOV = camera.fieldOfView;
+			float fovBefore = camera.fieldOfView;
 			// Field of view scales with the inverse of finger spread. For example, a start of 12
 			// with the fingers moved from 200 to 400 pixels apart gives 12 * sqrt(40000/160000) =
 			// 6, which zooms in. The result is clamped to 4..13.
 			camera.fieldOfView = Mathf.Clamp(_fovStart * Mathf.Sqrt(_sqrDeltaStart / e.SqrDelta()), MIN_FOV, MAX_FOV);
 			UnfocusZoomCenter(avgPosition);
-			if (previewFOV != camera.fieldOfView)
+			if (fovBefore != camera.fieldOfView)
 			{
 				SetFovFactor();
 				ClampPosition(camera.transform.localPosition);

@@ -73,11 +73,11 @@ namespace drataVio.town {
     }
 
     void PlayEffect() {
-      var so = Instantiate(wareRain, transform, false);
+      var effect = Instantiate(wareRain, transform, false);
       // The effect is reparented to this icon's parent, keeping its world position, so shrinking
       // this icon does not shrink the effect.
-      so.transform.SetParent(transform.parent, true);
-      Destroy(so.gameObject, 1.5f);
+      effect.transform.SetParent(transform.parent, true);
+      Destroy(effect.gameObject, 1.5f);
     }
 
     /// <summary>

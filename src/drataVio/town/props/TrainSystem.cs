@@ -46,10 +46,10 @@ namespace drataVio.town.props {
 
     IPromise StartTrain() {
       train.SetActive(true);
-      return _promiseTimer.WaitUntil(timeDelta => {
+      return _promiseTimer.WaitUntil(timeData => {
         // Progress p is elapsed seconds times speed; the run ends at p = 1, so with speed 0.1 a
         // pass takes 10 seconds.
-        var p = timeDelta.elapsedTime * speed;
+        var p = timeData.elapsedTime * speed;
         // Particle time is driven by the same progress, so the smoke and steam stay in step with
         // the train.
         smoke.time = p;
