@@ -9,17 +9,4 @@ namespace drataVio.map
     {
         public RegionController region;
     }
-
-    /// <summary>
-    /// The coloured area of a region.
-    /// </summary>
-    public class RegionController : MonoBehaviour
-    {
-        public Color color { get; private set; }
-
-        public void SetColor(Color color)
-        {
-            this.color = color;
-        }
-    }
 }

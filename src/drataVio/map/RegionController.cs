@@ -74,4 +74,17 @@ namespace drataVio.map
         
         public Color color { get; private set; }
     }
+
+    /// <summary>
+    /// The coloured area of a region.
+    /// </summary>
+    public class RegionController : MonoBehaviour
+    {
+        public Color color { get; private set; }
+
+        public void SetColor(Color color)
+        {
+            this.color = color;
+        }
+    }
 }
