@@ -20,7 +20,7 @@ using Settings = drataVio.models.types.Settings;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 19-24 (battles) through the example's scene against the server stand-in.
+    /// Battles through the example's scene against the server stand-in.
     /// </summary>
     public sealed class BattleTests : SceneTests
     {
@@ -48,7 +48,6 @@ namespace Tests
             return result;
         }
 
-        // Jobs 23 and 19
         [Fact]
         public void PlaybackRunsTheShotsThroughUnitsAndOverlays()
         {
@@ -72,7 +71,6 @@ namespace Tests
             Assert.True(!c.attackerOverlay.gameObject.activeSelf && _scene.town.hideDuringBattle[0].activeSelf);
         }
 
-        // Jobs 20, 19 (user or NPC overlay) and 15 (the battle states)
         [Fact]
         public void TargetsAndDefenseShowInTheirStates()
         {
@@ -112,7 +110,6 @@ namespace Tests
             Assert.Equal(new[] { 1f, 0.4f, 0.4f, 0.4f }, c.defenderOverlay.GetComponentsInChildren<BoosterIcon>(true).Select(i => i.GetComponentInChildren<CanvasGroup>().alpha));
         }
 
-        // Job 21
         [Fact]
         public void InstantRecruitUsesTheUnitsItemOrCoins()
         {
@@ -151,7 +148,6 @@ namespace Tests
             Assert.Equal(0, UnitClass.BATTLE.GetNextUnitCount());
         }
 
-        // Job 22
         [Fact]
         public void UnitsRunShootAndDie()
         {
@@ -201,7 +197,6 @@ namespace Tests
             Assert.Empty(unit.unitAnim.unitAudio.played);
         }
 
-        // Job 24
         [Fact]
         public void BattleGuideRunsChaptersStepsAndStagedFights()
         {

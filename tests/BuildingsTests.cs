@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 27-30 (build list, building menu, decorations, logos) through the example's scene
+    /// The build list, building menu, decorations and logos through the example's scene
     /// against the server stand-in.
     /// </summary>
     public sealed class BuildingsTests : SceneTests
@@ -35,7 +35,6 @@ namespace Tests
             _scene.ui.dialog.okButton.onClick.Invoke();
         }
 
-        // Job 27
         [Fact]
         public void BuildRowsShowEachStateAndUpgradeByMoney()
         {
@@ -118,7 +117,6 @@ namespace Tests
             Assert.StartsWith(T("level") + " 3", barracks.levelText.text);
         }
 
-        // Job 28
         [Fact]
         public void BuildingMenuShowsTitleOpacityAndTheTypesButtons()
         {
@@ -156,7 +154,6 @@ namespace Tests
             Assert.Equal(HUDView.DEFENSE, UiController.headUpDisplay.view);
         }
 
-        // Job 29
         [Fact]
         public void DecorationsListActivateAndBuy()
         {
@@ -195,7 +192,6 @@ namespace Tests
             Assert.True(Models.user.townDecorationInventory.ContainsKey(3));
         }
 
-        // Job 30
         [Fact]
         public void LogosOpenTheGroupDrawTheAvatarDimAndGoBack()
         {

@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 25-26 (the map) through the example's scene against the server stand-in, the map
+    /// The map through the example's scene against the server stand-in, the map
     /// toggled on from the town.
     /// </summary>
     public sealed class MapTests : SceneTests
@@ -43,7 +43,6 @@ namespace Tests
             Models.Apply(new JObject { ["all"] = all });
         }
 
-        // Job 25
         [Fact]
         public void EventRegionShowsThePhaseAndItsTapCountsTheQuestAndOpensTheRanking()
         {
@@ -91,7 +90,6 @@ namespace Tests
             Assert.Equal("00:01:30", _region.countdown.text);
         }
 
-        // Job 26
         [Fact]
         public void CameraDragsAndZoomsWithinBoundsAndHandsTapsToTheMap()
         {

@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 1-8 (models and data) and the rules they rest on, against the server stand-in.
+    /// The models and data and the rules they rest on, against the server stand-in.
     /// </summary>
     public sealed class ModelsTests : IDisposable
     {
@@ -30,7 +30,6 @@ namespace Tests
             _server.Dispose();
         }
 
-        // Job 4
         [Fact]
         public void SlotAndCategoryRoundTripByNameAndOrder()
         {
@@ -52,7 +51,6 @@ namespace Tests
             Assert.ThrowsAny<Exception>(() => JsonConvert.DeserializeObject<Category>("null"));
         }
 
-        // Job 1
         [Fact]
         public void TradePricesCarryTheSalesBoost()
         {
@@ -64,7 +62,6 @@ namespace Tests
             Assert.Equal("1.23", Models.all.FormatTradePrice("fur"));
         }
 
-        // Job 2
         [Fact]
         public void UserRules()
         {
@@ -114,7 +111,6 @@ namespace Tests
             Assert.Equal(100, user.rankProgress);
         }
 
-        // Job 3
         [Fact]
         public void SettingsGoThroughTheServer()
         {
@@ -139,7 +135,6 @@ namespace Tests
             Assert.Equal(1, PlayerPrefs.GetInt(Settings.SOUND.dataStoreName));
         }
 
-        // Job 5
         [Fact]
         public void RankingsRewardsAndIcons()
         {
@@ -158,7 +153,6 @@ namespace Tests
                 new[] { 1, 2, 3, 4 }.Select(p => Ranking.GetPositionSprite(p).name));
         }
 
-        // Job 6
         [Fact]
         public void InventoryUnitsConstructionTimeAndAvatarChoices()
         {
@@ -171,7 +165,6 @@ namespace Tests
             Assert.Null(Models.user.inventory.GetUnitsItem());
         }
 
-        // Job 7
         [Fact]
         public void ConstantsLookups()
         {
@@ -182,7 +175,6 @@ namespace Tests
             Assert.Throws<KeyNotFoundException>(() => new Quest { questID = 99 }.GetCon());
         }
 
-        // Job 8
         [Fact]
         public void NewsFromTheServer()
         {

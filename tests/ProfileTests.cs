@@ -10,7 +10,7 @@ using Constants = drataVio.models.Constants;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 31-33 (avatar editor, my profile, medals) through the example's scene against the
+    /// The avatar editor, my profile and medals through the example's scene against the
     /// server stand-in.
     /// </summary>
     public sealed class ProfileTests : SceneTests
@@ -23,7 +23,6 @@ namespace Tests
         private static string[] Cart(AvatarPageController page) =>
             page.cartItemList.GetComponentsInChildren<CartItemController>().Select(c => c.coinValue.gameObject.activeSelf ? c.coinValue.text : "-").ToArray();
 
-        // Job 31
         [Fact]
         public void AvatarEditorChoosesItemsResetsAndBuys()
         {
@@ -95,7 +94,6 @@ namespace Tests
             Assert.Equal(T("save"), page.buyAndSaveButton.label.text);
         }
 
-        // Job 32
         [Fact]
         public void MyProfileShowsTheBoxesAndRenames()
         {
@@ -146,7 +144,6 @@ namespace Tests
             Assert.True(Shown<RanksPage>());
         }
 
-        // Job 33
         [Fact]
         public void MedalsUnlockByIteration()
         {

@@ -18,7 +18,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 34-36 (audio settings, animated overlay, group event wins) through the example's scene
+    /// Audio settings, the animated overlay and group event wins through the example's scene
     /// against the server stand-in.
     /// </summary>
     public sealed class SettingsTests : SceneTests
@@ -28,7 +28,6 @@ namespace Tests
 
         private AnimatedOverlay Overlay() => _scene.ui.GetComponentInChildren<AnimatedOverlay>(true);
 
-        // Job 34
         [Fact]
         public void MusicStepsMutesAndSavesThroughTheRangeControl()
         {
@@ -71,7 +70,6 @@ namespace Tests
             Assert.False(Settings.MUSIC.IsEnabled());
         }
 
-        // Job 35
         [Fact]
         public void ConsumedUnitsFlyToTheirTargetOnFrames()
         {
@@ -116,7 +114,6 @@ namespace Tests
             Assert.Equal(new[] { Waypoint.Target.gold }, Content.For(consumed).animatedItems.Select(i => i.target));
         }
 
-        // Job 36
         [Fact]
         public void GroupHappeningWinsShowsTheCount()
         {

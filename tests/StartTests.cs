@@ -18,7 +18,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 9-13 (the start and the HUD) through the example's scene against the server stand-in,
+    /// The start and the HUD through the example's scene against the server stand-in,
     /// then the UI framework's branches.
     /// </summary>
     public sealed class StartTests : SceneTests

@@ -17,7 +17,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 14-18 (the town) through the example's scene against the server stand-in.
+    /// The town through the example's scene against the server stand-in.
     /// </summary>
     public sealed class TownTests : SceneTests
     {
@@ -98,7 +98,6 @@ namespace Tests
             input.OnEndDrag(first);
         }
 
-        // Job 14
         [Fact]
         public void CameraPansAndZoomsWithinBoundsAndHandsTapsToTheTown()
         {
@@ -147,7 +146,6 @@ namespace Tests
             Assert.True(_scene.hud.buildingMenu.gameObject.activeSelf);
         }
 
-        // Job 15
         [Fact]
         public void TownViewFollowsTheTownAndRoutesTaps()
         {
@@ -202,7 +200,6 @@ namespace Tests
             Assert.False(Controllers.specialEvents.easter.gameObject.activeSelf);
         }
 
-        // Job 16
         [Fact]
         public void WareAndTransportBuildingsShowTheirWaresIcons()
         {
@@ -214,7 +211,6 @@ namespace Tests
             Assert.Equal((Color) new Color32(74, 255, 33, 50), Icon("bakery").haloGlow.startColor);
         }
 
-        // Job 17
         [Fact]
         public void WaresIconTapCollectsMoneyAndUnloadsTransports()
         {
@@ -254,7 +250,6 @@ namespace Tests
             Assert.Equal("Storage full", Dialog.view.title.text);
         }
 
-        // Job 18
         [Fact]
         public void TownLifeRunsOnFrames()
         {
